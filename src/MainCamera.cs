@@ -1,0 +1,98 @@
+using UnityEngine;
+using UnityStandardAssets.ImageEffects;
+
+public class MainCamera : MonoBehaviour
+{
+    public void configBloom()
+    {
+        var gl = gameObject.GetComponent<BloomOptimized>();
+        if (gl!=null) {
+            // Bloom follows this component's enabled state, and the plain Bloom is always turned
+            // off so only one bloom effect runs.
+            gl.enabled = this.enabled;
+        }
+        
+
+        var gl1 = gameObject.GetComponent<Bloom>();
+        if (gl1!=null) {
+            gl1.enabled = false;
+        }
+    }
+
+    void Awake(){
+        
+    }
+
+    public void configBlur()
+    {
+        var gl = gameObject.GetComponent<BlurOptimized>();
+        if (gl!=null) {
+            gl.enabled = true;
+        }
+        
+
+        var gl1 = gameObject.GetComponent<Blur>();
+        if (gl1!=null) {
+            gl1.enabled = false;
+        }
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+        configBloom();
+        configBlur();
+        GlobalObject.Instance.setSceneId(GlobalObject.Instance.currentLevelID);
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+
+    void getLocalString(string str)
+    {
+    }
+    
+    void gotoHomePage(string str)
+    {
+       
+    }
+
+    public void DidPurchaseFinish(string status)
+    {
+        // Only the exact string "yes" counts as success. Any other status leaves the preference
+        // unset and stays in the scene.
+        if (status == "yes")
+        {
+            PlayerPrefs.SetString("NoAds", "yes");
+            UnityEngine.SceneManagement.SceneManager.LoadScene("HomeScene");
+        }
+    }
+
+          
+    public void TaptapQueryInAdvance(string status)
+    {
+        if (status == "yes")
+        {
+            // Any status other than "yes" stores "no", so the key is always written.
+            PlayerPrefs.SetString("TaptapQueryInAdvance", "yes");
+        }else
+        {
+            PlayerPrefs.SetString("TaptapQueryInAdvance", "no");
+        }
+              
+        
+    }
+    public void AndroidKeyBack()
+    {
+
+
+
+    }
+
+    public void TestScene(string sceneName)
+    {
+        GlobalObject.Instance.LoadLevel(sceneName);
+    }
+}
