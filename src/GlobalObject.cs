@@ -36,6 +36,14 @@ public class GlobalObject : MonoBehaviour {
 		Nothing = 5
 	}
 
+	/// <summary>
+	/// Cast to int for GameOverWithType: 0 is a time-out (costs a life), 1 the ending flow.
+	/// </summary>
+	public enum GameOverType {
+		GAMEOVER_FAIL = 0,
+		GAMEOVER_FAIL_END = 1
+	}
+
 	public List<int> secretIdList = new List<int>();
 
 	public List<int> drawState;
@@ -1751,4 +1759,11 @@ public class GlobalObject : MonoBehaviour {
 			}
 		}
 	}
+}
+
+/// <summary>
+/// Game-over types passed as plain ints; LOSE_TIMEOUT is the time-out, as GAMEOVER_FAIL.
+/// </summary>
+public static class GameOverType {
+	public const int LOSE_TIMEOUT = 0;
 }

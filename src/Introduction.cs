@@ -26,7 +26,7 @@ public class Introduction : MonoBehaviour {
             
         if (GlobalObject.Instance.musicOn == true)
         {
-            GlobalObject.Instance.PlayBGM("Beginning",0);
+            GlobalObject.Instance.PlayBGM("Beginning",0,true);
         }
         else
         {

@@ -24,7 +24,7 @@ public class Localization : MonoBehaviour
             if (infor.Length == 3)
             {
                 string key = infor[0];
-                string lang = GlobalObject.Instance.getSystemLangauge();
+                SystemLanguage lang = GlobalObject.Instance.getSystemLangauge();
                 string value = infor[1];
                
                 // Add throws on a duplicate key. Calling Initialize twice also throws, because the

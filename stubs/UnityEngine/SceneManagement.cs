@@ -1,0 +1,29 @@
+// Stand-in for Unity's SceneManager: loads act at the end of the frame; scene files are not written,
+// so the host builds a scene's objects in its sceneLoaded handler.
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        public string name { get; private set; }
+        public bool isLoaded { get { return true; } }
+        internal Scene(string name) { this.name = name; }
+    }
+
+    public static class SceneManager
+    {
+        public static event System.Action<Scene, LoadSceneMode> sceneLoaded;
+        internal static void RaiseLoaded(Scene scene, LoadSceneMode mode) { sceneLoaded?.Invoke(scene, mode); }
+        internal static void ClearHandlers() { sceneLoaded = null; }
+
+        public static Scene GetActiveScene() { return new Scene(Engine.activeScene); }
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.QueueLoad(sceneName, mode); }
+        public static void LoadScene(int sceneBuildIndex) { LoadScene(Engine.SceneNameOfIndex(sceneBuildIndex)); }
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Engine.QueueLoad(sceneName, mode); }
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(Engine.SceneNameOfIndex(sceneBuildIndex)); }
+    }
+}
