@@ -62,6 +62,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Loads a scene at once, as the player does with the first scene before the first frame.</summary>
+        public static void Load(string sceneName) { LoadNow(new AsyncOperation { sceneName = sceneName, mode = LoadSceneMode.Single }); }
+
         /// <summary>One frame of the player loop.</summary>
         public static void Step(float deltaTime = 1f / 60f)
         {
@@ -83,6 +86,22 @@ namespace UnityEngine
             RunCoroutines(true);
             EndOfFrame();
             Time.frameCount++;
+        }
+
+        /// <summary>One frame with the touch (and the first finger's mouse emulation) at a screen point.</summary>
+        public static void Touch(Vector2 screenPoint, TouchPhase phase, bool onUI = false) { Input.Set(screenPoint, phase, onUI); Step(); }
+        /// <summary>A tap: Began on one frame, Ended on the next.</summary>
+        public static void Tap(Vector2 screenPoint, bool onUI = false) { Touch(screenPoint, TouchPhase.Began, onUI); Touch(screenPoint, TouchPhase.Ended, onUI); }
+        /// <summary>A drag: Began, Moved frames along the line, Ended.</summary>
+        public static void Drag(Vector2 from, Vector2 to, int moves = 10)
+        {
+            Touch(from, TouchPhase.Began);
+            for (int i = 1; i <= moves; i++)
+            {
+                float k = (float)i / moves;
+                Touch(new Vector2(from.x + (to.x - from.x) * k, from.y + (to.y - from.y) * k), TouchPhase.Moved);
+            }
+            Touch(to, TouchPhase.Ended);
         }
 
         /// <summary>Runs frames for the given scaled or unscaled seconds of game time.</summary>
@@ -265,7 +284,7 @@ namespace UnityEngine
         {
             for (; t != null && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsNotSerialized && !f.IsInitOnly) yield return f;
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly) yield return f;
         }
 
         static void CopyFields(object from, object to, Dictionary<Object, Object> map)

@@ -22,7 +22,7 @@ namespace UnityEngine
             return an || bn ? an && bn : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public override bool Equals(object o) { return o is Object ob ? this == ob : o == null && destroyed; }
+        public override bool Equals(object o) { return o is Object ob ? ReferenceEquals(this, ob) : o == null && destroyed; }
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public int GetInstanceID() { return base.GetHashCode(); }

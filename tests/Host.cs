@@ -1,0 +1,84 @@
+// The host's part in the tests: a clean engine and PlayerPrefs per test, a scene's objects built as the scene
+// file would hold them, frames and taps driven through the stand-in.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityStandardAssets.ImageEffects;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Host : IDisposable
+{
+    protected Host()
+    {
+        Engine.Reset();
+        PlayerPrefs.DeleteAll();
+        Engine.ThrowExceptions = true;
+        Engine.SceneNameOfIndex = i => (string)GlobalObject.Instance.levels[i][0];
+        Screen.width = 1920; Screen.height = 1080;
+    }
+
+    public void Dispose() { Engine.ThrowExceptions = false; Engine.Reset(); }
+
+    protected static GlobalObject Global { get { return GlobalObject.Instance; } }
+
+    /// <summary>Each time the scene is loaded, build() makes its objects (Awake runs once their fields are set).</summary>
+    protected static void OnScene(string name, Action build)
+    {
+        SceneManager.sceneLoaded += (s, m) => { if (s.name == name) build(); };
+    }
+
+    /// <summary>Loads a scene now and builds it with a camera and an event system, as the scene files hold them.</summary>
+    protected static void Scene(string name, Action build)
+    {
+        OnScene(name, () => { Camera(); build(); });
+        Engine.Load(name);
+    }
+
+    protected static string ActiveScene { get { return SceneManager.GetActiveScene().name; } }
+
+    protected static GameObject Camera()
+    {
+        var cam = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener), typeof(BlurOptimized)) { tag = "MainCamera" };
+        cam.transform.position = new Vector3(0, 0, -10);
+        new GameObject("EventSystem", typeof(EventSystem));
+        return cam;
+    }
+
+    protected static GameObject Obj(string name, params Type[] types) { return new GameObject(name, types); }
+    protected static T Add<T>(string name = null) where T : Component { return new GameObject(name ?? typeof(T).Name).AddComponent<T>(); }
+
+    /// <summary>An object at a world point with a 2D box collider (and a 3D box for ray hits) of the given size.</summary>
+    protected static GameObject Thing(string name, float x, float y, float size = 1f, params Type[] types)
+    {
+        var go = new GameObject(name, types);
+        go.transform.position = new Vector3(x, y, 0);
+        var box2 = go.GetComponent<BoxCollider2D>() ?? go.AddComponent<BoxCollider2D>();
+        box2.size = new Vector2(size, size);
+        var box3 = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();
+        box3.size = new Vector3(size, size, size);
+        return go;
+    }
+
+    /// <summary>Sets a field by name (a private [SerializeField] as Unity's loader sets it).</summary>
+    protected static void Set(object target, string field, object value) { Field(target, field).SetValue(target, value); }
+    protected static T Get<T>(object target, string field) { return (T)Field(target, field).GetValue(target); }
+    static FieldInfo Field(object target, string field)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f != null) return f;
+        }
+        throw new ArgumentException(target.GetType().Name + " has no field " + field);
+    }
+
+    protected static Vector2 ScreenPoint(Vector3 world) { return UnityEngine.Camera.main.WorldToScreenPoint(world); }
+    protected static void Tap(GameObject go) { Engine.Tap(ScreenPoint(go.transform.position)); }
+    protected static void Tap(float x, float y) { Engine.Tap(ScreenPoint(new Vector3(x, y, 0))); }
+    protected static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Step(); }
+    protected static void Seconds(float s) { Engine.Run(s); }
+}
