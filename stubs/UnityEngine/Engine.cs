@@ -58,12 +58,27 @@ namespace UnityEngine
             finally
             {
                 var list = deferred; deferred = null;
+                foreach (var mb in list) FillSerialized(mb);
                 foreach (var mb in list) if (!mb.destroyed && mb.gameObject.activeInHierarchy) Wake(mb);
             }
         }
 
         /// <summary>Loads a scene at once, as the player does with the first scene before the first frame.</summary>
         public static void Load(string sceneName) { LoadNow(new AsyncOperation { sceneName = sceneName, mode = LoadSceneMode.Single }); }
+
+        /// <summary>As Unity's loader: a serialized field left null gets "", an empty list or array, or a new instance.</summary>
+        static void FillSerialized(object o)
+        {
+            foreach (var f in SerializedFields(o.GetType()))
+            {
+                if (f.GetValue(o) != null || typeof(Object).IsAssignableFrom(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                var t = f.FieldType;
+                if (t == typeof(string)) f.SetValue(o, "");
+                else if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsClass && (t.IsDefined(typeof(SerializableAttribute), false) || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) && !t.IsAbstract)
+                    f.SetValue(o, Activator.CreateInstance(t, true));
+            }
+        }
 
         /// <summary>One frame of the player loop.</summary>
         public static void Step(float deltaTime = 1f / 60f)
