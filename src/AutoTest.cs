@@ -80,11 +80,11 @@ public class AutoTest : MonoBehaviour {
         if (dropDown == dropDownLanguage) {
             string language = dropDownLanguage.options[dropDownLanguage.value].text;
             GlobalObject.Instance.currentLanguageInstance.ChangeLanguage(language);
-            // Both zh-CN and zh-CHT map to ChineseSimplified, and only zh-TW maps to
-            // ChineseTraditional. Any code not listed falls back to English, just as "en" does.
-            if (language.CompareTo("zh-CN") == 0 || language.CompareTo("zh-CHT") == 0) {
+            // zh-CN maps to ChineseSimplified, zh-TW and zh-CHT to ChineseTraditional. Any code not
+            // listed falls back to English, just as "en" does.
+            if (language.CompareTo("zh-CN") == 0) {
                 GlobalObject.Instance.ChangeSystemLanguage(UnityEngine.SystemLanguage.ChineseSimplified);
-            } else if (language.CompareTo("zh-TW") == 0) {
+            } else if (language.CompareTo("zh-TW") == 0 || language.CompareTo("zh-CHT") == 0) {
                 GlobalObject.Instance.ChangeSystemLanguage(UnityEngine.SystemLanguage.ChineseTraditional);
             } else if (language.CompareTo("ja") == 0) {
                 GlobalObject.Instance.ChangeSystemLanguage(UnityEngine.SystemLanguage.Japanese);

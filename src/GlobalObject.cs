@@ -398,7 +398,7 @@ public class GlobalObject : MonoBehaviour {
 		SystemLanguage language = Instance.getSystemLangauge();
 		if (language == SystemLanguage.Chinese || language == SystemLanguage.ChineseSimplified)
         {
-            return "en";
+            return "zh-CN";
         }
         else if (language == SystemLanguage.ChineseTraditional)
         {
