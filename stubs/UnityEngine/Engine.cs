@@ -317,7 +317,13 @@ namespace UnityEngine
                 foreach (var e in (IList)v) list.Add(CloneValue(e, t.GetGenericArguments()[0], map, out _));
                 return list;
             }
-            if (v is Events.UnityEventBase) return Activator.CreateInstance(t, true);
+            if (v is Events.UnityEventBase ev)
+            {
+                var copy = (Events.UnityEventBase)Activator.CreateInstance(t, true);
+                foreach (var call in ev.persistent)
+                    copy.persistent.Add(new KeyValuePair<Object, string>(call.Key != null && map.TryGetValue(call.Key, out var target) ? target : call.Key, call.Value));
+                return copy;
+            }
             if (t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t))
             {
                 var copy = Activator.CreateInstance(t, true);

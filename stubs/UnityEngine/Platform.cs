@@ -199,7 +199,8 @@ namespace UnityEngine
 
         // A prefab: {"name":..,"active":true,"components":[{"type":"Name","fields":{..}}],"children":[..]}.
         // A field that points at an object of the tree names it by its path ("Child/Grandchild" or "." for the root),
-        // with ":Type" for a component of that object. The loaded prefab is an inactive-scene asset: Instantiate copies it.
+        // with ":Type" for a component of that object. A UnityEvent field holds its persistent calls:
+        // [{"target": "path:Type", "method": "Name"}]. The loaded prefab is an inactive-scene asset: Instantiate copies it.
         static GameObject LoadPrefab(string file)
         {
             if (prefabs.TryGetValue(file, out var cached) && cached) return cached;
@@ -242,6 +243,13 @@ namespace UnityEngine
         internal static object FromNode(JsonNode node, Type type, GameObject root)
         {
             if (node == null) return null;
+            if (typeof(Events.UnityEventBase).IsAssignableFrom(type))
+            {
+                var ev = (Events.UnityEventBase)Activator.CreateInstance(type, true);
+                foreach (var call in node.AsArray())
+                    ev.persistent.Add(new KeyValuePair<Object, string>((Object)FromNode(call["target"], typeof(Object), root), (string)call["method"]));
+                return ev;
+            }
             if (typeof(Object).IsAssignableFrom(type))
             {
                 var path = ((string)node).Split(':');
