@@ -1,6 +1,7 @@
 // The host's part in the tests: a clean engine and PlayerPrefs per test, a scene's objects built as the scene
 // file would hold them, frames and taps driven through the stand-in.
 using System;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -14,6 +15,7 @@ public abstract class Host : IDisposable
 {
     protected Host()
     {
+        CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-US");
         Engine.Reset();
         PlayerPrefs.DeleteAll();
         Engine.ThrowExceptions = true;

@@ -52,7 +52,7 @@ namespace UnityEngine
         {
             get
             {
-                var p = Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? Path.Combine(Path.GetTempPath(), "game-data");
+                var p = Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? Path.Combine(AppContext.BaseDirectory, "PersistentData");
                 Directory.CreateDirectory(p);
                 return p;
             }
