@@ -104,7 +104,7 @@ public class MenuButtons : MonoBehaviour
 
     /// <summary>
     /// Clears every bonus, then switches on a random subset of bonuses whose size depends on the
-    /// channel and the ad purchase.
+    /// channel, the ad purchase and the best progress.
     /// </summary>
     void InitializeHPBonus ()
     {
@@ -146,7 +146,6 @@ public class MenuButtons : MonoBehaviour
             }
             float f = progress/100.0f;
             if(f > 1.0f ) f = 1.0f;
-            else f = 0.0f;
             int newAdsFrom = (int)(adsFrom*(1.0f-f) + productFrom*f);
             int newAdsTo = (int)(adsTo*(1.0f-f) + productTo*f);
             // The int Random.Range excludes its upper bound. With bounds 7 and 15 the count is 7
@@ -172,7 +171,6 @@ public class MenuButtons : MonoBehaviour
             }
             float f = progress/100.0f;
             if(f > 1.0f ) f = 1.0f;
-            else f = 0.0f;
             int newAdsFrom = (int)(adsFrom*(1.0f-f) + productFrom*f);
             int newAdsTo = (int)(adsTo*(1.0f-f) + productTo*f);
             // With bounds 10 and 15 the count is 10 to 14. With bounds 15 and 20 it is 15 to 19.
@@ -190,24 +188,24 @@ public class MenuButtons : MonoBehaviour
             }
         }
 
-        if(tutorialOn != null) {
+        if(GlobalObject.Instance.tutorialOn) {
             GlobalObject.Instance.hpBonusState[0] = true;
         }
     }
 
     /// <summary>
-    /// Returns 3 by default and 2 once the stored best progress exceeds 50. A missing key reads as
-    /// 0, which gives 3.
+    /// Returns 3 by default, 2 once the stored best progress exceeds 50, and 1 or 2 at full
+    /// progress. A missing key reads as 0, which gives 3.
     /// </summary>
     public int GetSecretItemCount() 
     {
         int count = 3;
         int progress = PlayerPrefs.GetInt("BestProgress");
         
-        if(progress > 50) {
-            count = 2;
-        } else if(progress > 99.99) {
+        if(progress > 99.99) {
             count = UnityEngine.Random.Range(1, 3);
+        } else if(progress > 50) {
+            count = 2;
         }
 
         return count;
