@@ -299,7 +299,7 @@ public class ComputeScore : MonoBehaviour {
 			audioCompute.Play();
 			while(duration < timeElapsed){
 				float t = duration/timeElapsed;
-				tScore.text =  ((int)(((1f-t)*orignTotalScore) + (t*targetTotalScore))).ToString();
+				tScore.text =  LanguageManager.Instance.GetTextValue("Score") + " : " + ((int)(((1f-t)*orignTotalScore) + (t*targetTotalScore))).ToString();
 				tTap.text = LanguageManager.Instance.GetTextValue("Tap") + " : " + ((int)(((1f-t)*GlobalObject.Instance.tap) + (t*0f))).ToString();
 				
 				duration += Time.deltaTime;

@@ -354,12 +354,11 @@ public class GameOverScene : MonoBehaviour {
         }
         else
         {
-            // This box is left unnamed. Its name therefore does not contain "NetWork Failed", and
-            // that branch in OnMessageClosed never sees it.
             MessageBox box = GlobalObject.Instance.MessageBox(LanguageManager.Instance.GetTextValue("Network Failed"),
                 LanguageManager.Instance.GetTextValue("Ok"),
                 "Cancel",
                 0);
+            box.name = "NetWork Failed";
             box.closedDelegate += OnMessageClosed;
             box.Show();
         }

@@ -594,7 +594,7 @@ public class GlobalObject : MonoBehaviour {
         levels.Add(new ArrayList { "DrawHands", null, 0, 1, -1f });
 
         text = LanguageManager.Instance.GetTextValue("Hint.Sunshine");
-        levels.Add(new ArrayList { "SceneSpin", null, 2, 1, 0f });
+        levels.Add(new ArrayList { "SceneSpin", text, 2, 1, 0f });
 
         text = LanguageManager.Instance.GetTextValue("Hint.Palm");
         levels.Add(new ArrayList { "RainSnow", text, 0, 2, 0f });
