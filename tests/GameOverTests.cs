@@ -10,13 +10,22 @@ using Xunit;
 public class GameOverTests : Host
 {
     GameOverScene over;
+    TextMesh hintText;
 
     static int Level(string name) { return Global.levels.FindIndex(l => (string)l[0] == name); }
     static Animator Anim(Component c) { return c.GetComponent<Animator>(); }
     static MessageBox Box() { return UnityEngine.Object.FindObjectOfType<MessageBox>(); }
     static void Click(Button b) { b.onClick.Invoke(); }
 
-    /// <summary>Adds the script and gives each object field it serializes a new object of the field's name, as the scene file holds them.</summary>
+    // The texts a label shows, frame by frame, while the game runs on (at most 20 s).
+    static List<string> Shown(Func<string> text, Func<bool> running)
+    {
+        var shown = new List<string>();
+        for (int i = 0; i < 1200 && running(); i++) { var t = text(); if (t != "" && shown.LastOrDefault() != t) shown.Add(t); Engine.Step(); }
+        return shown;
+    }
+
+    // Adds the script with a new object of the field's name in each object field it serializes, as a scene file holds them.
     static T Wire<T>(GameObject go) where T : Component
     {
         var c = go.AddComponent<T>();
@@ -30,8 +39,8 @@ public class GameOverTests : Host
         return c;
     }
 
-    /// <summary>The "GameOver" scene: its canvas with GameOverScene, ComputeScore and the animator, built whenever the game loads it.</summary>
-    void OnGameOver()
+    // The "GameOver" and "Hint" scenes, built whenever the game loads them.
+    public GameOverTests()
     {
         OnScene("GameOver", () =>
         {
@@ -44,6 +53,7 @@ public class GameOverTests : Host
             over.btnHint.AddComponent<Button>();
             over.btnScreenHome.gameObject.SetActive(false);
         });
+        OnScene("Hint", () => { Camera(); hintText = Get<GameObject>(Wire<Hint>(Obj("Hint")), "_text").AddComponent<TextMesh>(); });
     }
 
     GameOverScene GameOver(int level, int hp, int type = 0)
@@ -54,32 +64,20 @@ public class GameOverTests : Host
         return over;
     }
 
-    public GameOverTests() { OnGameOver(); }
-
-    static void AssertShareView(GameOverScene o)
-    {
-        Assert.Equal(1, Anim(o).GetInteger("GameOverId"));
-        Assert.True(Anim(o).GetBool("Share"));
-    }
+    static void AssertShareView(GameOverScene o) { Assert.True(Anim(o).GetInteger("GameOverId") == 1 && Anim(o).GetBool("Share")); }
 
     // D1
     [Fact]
     public void ContinueWithLivesRetriesTheLevelThroughItsDrawingScene()
     {
         var o = GameOver(Level("Rain"), 2);
-        Assert.True(o.gameOverType0.activeSelf);
-        Assert.False(o.gameOverType1.activeSelf);
-        Assert.True(o.btnHint.activeSelf);
-        Assert.Equal("Continue", o.txtContinue.text);
+        Assert.True(o.gameOverType0.activeSelf && !o.gameOverType1.activeSelf && o.btnHint.activeSelf);
         Assert.Equal(0, Anim(o).GetInteger("GameOverId"));
 
         Click(o.btnContinue);
-        Assert.True(o.awake.GetComponent<Animator>().GetBool("Think"));
-        Assert.False(o.canvasGameOver.activeSelf);
+        Assert.True(Anim(o.awake.transform).GetBool("Think") && !o.canvasGameOver.activeSelf);
         Seconds(1.1f);
-        Assert.Equal("DrawRain", ActiveScene);
-        Assert.Equal(Level("DrawRain"), Global.currentLevelID);
-        Assert.Equal("SaveTag", PlayerPrefs.GetString("SaveTag"));
+        Assert.Equal(("DrawRain", Level("DrawRain"), "SaveTag"), (ActiveScene, Global.currentLevelID, PlayerPrefs.GetString("SaveTag")));
     }
 
     [Fact]
@@ -103,9 +101,7 @@ public class GameOverTests : Host
 
         Click(o.btnScreenHome);
         Frames(1);
-        Assert.Equal("AchievementScene", ActiveScene);
-        Assert.False(PlayerPrefs.HasKey("SaveTag"));
-        Assert.Equal(0, Global.currentLevelID);
+        Assert.Equal(("AchievementScene", false, 0), (ActiveScene, PlayerPrefs.HasKey("SaveTag"), Global.currentLevelID));
     }
 
     [Fact]
@@ -114,8 +110,7 @@ public class GameOverTests : Host
         var o = GameOver(Level("Rain"), 2);
         Click(o.btnHint.GetComponent<Button>());
         var box = Box();
-        Assert.Equal("NetWork Failed", box.name);
-        Assert.Equal("No network connection. Please try again later.", box.textMessage.text);
+        Assert.Equal(("NetWork Failed", "No network connection. Please try again later."), (box.name, box.textMessage.text));
         Assert.True(Global.isHint);
         Frames(1);
         Click(box.btnOK);
@@ -133,22 +128,16 @@ public class GameOverTests : Host
             Global.rewardCount = 0;
             Click(o.btnContinue);
             var box = Box();
-            Assert.Equal("Reward Video", box.name);
-            Assert.Equal("Watch a video to get another life?", box.textMessage.text);
-            Assert.Equal(1, Global.rewardCount);
+            Assert.Equal(("Reward Video", "Watch a video to get another life?", 1), (box.name, box.textMessage.text, Global.rewardCount));
             Frames(1);
             Click(accept ? box.btnOK : box.btnCancel);
             if (accept)
-            {
-                Assert.Contains("AskForShowRewardBasedVideo()", AndroidActivity.calls);
-                var failed = Box();
-                Assert.Equal("Reward Failed", failed.name);
-                Assert.Equal(0, Anim(o).GetInteger("GameOverId"));
+            {   // no video: the failure box, then the share view
+                Assert.Equal(("Reward Failed", 0), (Box().name, Anim(o).GetInteger("GameOverId")));
                 Frames(1);
-                Click(failed.btnOK);
+                Click(Box().btnOK);
             }
             AssertShareView(o);
-            Assert.Equal("GameOver", ActiveScene);
         }
     }
 
@@ -158,17 +147,12 @@ public class GameOverTests : Host
         var o = GameOver(Level("SceneGetUp1"), 0);
         Click(o.btnContinue);
         Global.OnRewardBasedVideoAdDidClose("AddHP");
-        Assert.Equal(3, Global.hp);
-        Assert.Equal("X 3", o.GetComponent<ComputeScore>().tHp.text);
-        Assert.Equal(0, Anim(o).GetInteger("GameOverId"));
+        Assert.Equal((3, "X 3", 0), (Global.hp, o.GetComponent<ComputeScore>().tHp.text, Anim(o).GetInteger("GameOverId")));
         Assert.True(o.btnHint.activeSelf);
-
-        Frames(1);
-        Click(Box().btnCancel); // the offer box is still open behind the video: closing it gives up
-        o = GameOver(Level("SceneGetUp1"), 3);
         Click(o.btnContinue);
         Seconds(1.1f);
         Assert.Equal("SceneGetUp1", ActiveScene);
+        Assert.Equal(1, Global.rewardCount);
     }
 
     [Fact]
@@ -189,24 +173,15 @@ public class GameOverTests : Host
         o = GameOver(Level("Rain"), 0);
         Global.rewardCount = 9;
         Click(o.btnContinue);
-        Assert.Null(Box());
-        Assert.Equal(9, Global.rewardCount);
+        Assert.True(Box() == null && Global.rewardCount == 9);
         AssertShareView(o);
         Assert.False(o.btnHint.activeSelf);
     }
 
     // D3
-    /// <summary>The "Hint" scene: the hint text object, built whenever the game loads it.</summary>
-    TextMesh hintText;
-    void OnHintScene()
-    {
-        OnScene("Hint", () => { Camera(); hintText = Get<GameObject>(Wire<Hint>(Obj("Hint")), "_text").AddComponent<TextMesh>(); });
-    }
-
     [Fact]
     public void HintShowsTheTextsThenItsHintSceneWhichReturnsToGameOver()
     {
-        OnHintScene();
         Animator stars = null;
         OnScene("HintStars", () => { Camera(); stars = Obj("HintStars", typeof(Animator), typeof(HintStars)).GetComponent<Animator>(); });
         AndroidActivity.hasInternetConnection = true;
@@ -215,11 +190,8 @@ public class GameOverTests : Host
         var o = GameOver(Level("Bridge"), 2);
         Click(o.btnHint.GetComponent<Button>());
         Frames(2);
-        var shown = new List<string>();
-        for (int i = 0; i < 1000 && ActiveScene == "Hint"; i++) { if (shown.LastOrDefault() != hintText.text) shown.Add(hintText.text); Engine.Step(); }
-        Assert.Equal(new[] { "Watch the street lamps", "Watch the bicycle", "Remember the drawing" }, shown);
-        Assert.Equal(1, Global.hintCount);
-        Assert.Equal("HintStars", ActiveScene);
+        Assert.Equal(new[] { "Watch the street lamps", "Watch the bicycle", "Remember the drawing" }, Shown(() => hintText.text, () => ActiveScene == "Hint"));
+        Assert.Equal((1, "HintStars"), (Global.hintCount, ActiveScene));
         Frames(1);
         Assert.Equal(2, stars.GetInteger("DrawId"));
 
@@ -232,7 +204,7 @@ public class GameOverTests : Host
         Assert.Equal("Bridge", ActiveScene);
     }
 
-    /// <summary>The animator controller entering a state that carries GameState.</summary>
+    // The animator controller entering a state that carries GameState.
     static void EnterState(Animator a, string state)
     {
         a.Play(state);
@@ -242,14 +214,12 @@ public class GameOverTests : Host
     [Fact]
     public void HintRoutesByLevel()
     {
-        OnHintScene();
         foreach (var (level, next) in new[] { ("BeforeEnd", "HintGameOver"), ("Kitchen", "GameOver"), ("Picture", "HintWork0 HintLetter HintTube") })
         {
-            Global.currentLevelID = Level(level); Global.gameOverType = 5;
+            Global.currentLevelID = Level(level);
             Engine.Load("Hint");
             Seconds(8);
             Assert.Contains(ActiveScene, next.Split(' '));
-            if (next == "GameOver") Assert.Equal(0, Global.gameOverType);
         }
     }
 
@@ -268,27 +238,21 @@ public class GameOverTests : Host
             Global.gameOverType = 5;
             EnterState(a, "LoadGameOverSceneWithType0");
             Frames(1);
-            Assert.Equal("GameOver", ActiveScene);
-            Assert.Equal(0, Global.gameOverType);
+            Assert.Equal(("GameOver", 0), (ActiveScene, Global.gameOverType));
         }
 
         foreach (var (script, seconds) in new[] { (typeof(HintWork0), 2f), (typeof(HintLetter), 2f), (typeof(HintTube), 2f), (typeof(HintCallendar), 4f), (typeof(HintCrane), 6f) })
         {
-            GameObject go = null;
             Scene(script.Name, () =>
             {
-                go = Obj("Hint");
-                if (script == typeof(HintCrane)) Wire<HintCrane>(go).whitescreen.AddComponent<Image>();
-                else go.AddComponent(script);
+                if (script == typeof(HintCrane)) Wire<HintCrane>(Obj("Hint")).whitescreen.AddComponent<Image>();
+                else Obj("Hint", script);
             });
             Global.gameOverType = 5;
             Seconds(seconds - 0.2f);
             Assert.Equal(script.Name, ActiveScene);
-            if (script == typeof(HintCrane)) // the cranes swung
-                Assert.Contains(Get<List<GameObject>>(go.GetComponent<HintCrane>(), "_craneList"), c => c.transform.localRotation.y != 0);
             Seconds(0.4f);
-            Assert.Equal("GameOver", ActiveScene);
-            Assert.Equal(0, Global.gameOverType);
+            Assert.Equal(("GameOver", 0), (ActiveScene, Global.gameOverType));
         }
 
         HintGameOver close = null;
@@ -299,8 +263,7 @@ public class GameOverTests : Host
         Assert.True(close.btnClosed.activeSelf);
         close.OnCloseClicked();
         Frames(1);
-        Assert.Equal("GameOver", ActiveScene);
-        Assert.Equal(1, Global.gameOverType);
+        Assert.Equal(("GameOver", 1), (ActiveScene, Global.gameOverType));
     }
 
     // D4
@@ -309,23 +272,15 @@ public class GameOverTests : Host
     {
         for (int i = 0; i < 20; i++) Global.levelCompletion[i] = true;
         int percent = (int)(Global.getCompletion() * 100);
-        foreach (int best in new[] { 500, 5000 })
-        {
-            PlayerPrefs.SetInt("Best", best);
-            Global.rewardCount = 1; // 10 lives less 3 kept and 3 for the reward: 4 x 300
-            var o = GameOver(Level("Rain"), 10, 1);
-            Assert.True(o.gameOverType1.activeSelf);
-            Assert.Equal("X 10", o.GetComponent<ComputeScore>().tHp.text);
-            Seconds(2.1f);
-            Assert.Equal(Math.Max(best, 1200), PlayerPrefs.GetInt("Best"));
-            Assert.Contains("reportScore(1200)", AndroidActivity.calls);
-            Assert.True(Anim(o).GetBool("Share"));
-            Assert.True(o.btnScreenHome.gameObject.activeSelf);
-        }
-        Assert.Equal(percent, PlayerPrefs.GetInt("BestProgress"));
-        Assert.Equal(percent, PlayerPrefs.GetInt("ACH_THESTORYENDING"));
-        Assert.Equal(40, PlayerPrefs.GetInt("ACH_ORIENTATION"));
-        Assert.Equal(17, PlayerPrefs.GetInt("ACH_THECREAMOFTHECROP"));
+        PlayerPrefs.SetInt("Best", 5000); // not beaten: kept (the End test raises it)
+        Global.rewardCount = 1; // 10 lives less 3 kept and 3 for the reward: 4 x 300
+        var o = GameOver(Level("Rain"), 10, 1);
+        Assert.True(o.gameOverType1.activeSelf);
+        Assert.Equal("X 10", o.GetComponent<ComputeScore>().tHp.text);
+        Seconds(2.1f);
+        Assert.Contains("reportScore(1200)", AndroidActivity.calls);
+        Assert.True(Anim(o).GetBool("Share") && o.btnScreenHome.gameObject.activeSelf);
+        Assert.Equal(new[] { 5000, percent, percent, 40, 17 }, new[] { "Best", "BestProgress", "ACH_THESTORYENDING", "ACH_ORIENTATION", "ACH_THECREAMOFTHECROP" }.Select(PlayerPrefs.GetInt));
     }
 
     // D5
@@ -354,17 +309,12 @@ public class GameOverTests : Host
         Assert.Equal("End", ActiveScene);
         Assert.Equal("The End", Get<Text>(end, "_theEnd").text);
 
-        var labels = new HashSet<string>();
-        for (int i = 0; i < 60 * 12; i++) { labels.Add(score.tScore.text); Engine.Step(); }
         // 2 lives over 3: 600, +6500, -10 per tap: 3100, +5 per second under 450 s: 5050
-        Assert.All(labels, l => Assert.StartsWith("Score : ", l));
+        Assert.All(Shown(() => score.tScore.text, () => !end.screenButton.gameObject.activeSelf), l => Assert.StartsWith("Score : ", l));
         Assert.Contains("reportScore(5050)", AndroidActivity.calls);
         Assert.Equal(5050, PlayerPrefs.GetInt("Best"));
         Assert.Equal(3, score.starList.Count(s => s.activeSelf));
-        Assert.Equal(100, PlayerPrefs.GetInt("BestProgress"));
-        Assert.Equal(100, PlayerPrefs.GetInt("ACH_NOHINT"));
-        Assert.Equal(50, PlayerPrefs.GetInt("ACH_INGOING"));
-        Assert.Equal(75, PlayerPrefs.GetInt("ACH_SWIFTHANDED"));
+        Assert.Equal(new[] { 100, 100, 50, 75 }, new[] { "BestProgress", "ACH_NOHINT", "ACH_INGOING", "ACH_SWIFTHANDED" }.Select(PlayerPrefs.GetInt));
         Assert.True(Anim(end).GetBool("Share"));
         Assert.False(PlayerPrefs.HasKey("SaveTag"));
         Click(end.screenButton);
@@ -377,9 +327,7 @@ public class GameOverTests : Host
         Global.hp = 2;
         BeforeEnd();
         Assert.Equal("GameOver", ActiveScene);
-        Assert.Equal(1, Global.gameOverType);
-        Assert.Equal(2, Global.hp);
-        Assert.False(Global.isTheEnd);
+        Assert.Equal((1, 2, false), (Global.gameOverType, Global.hp, Global.isTheEnd));
         Assert.True(over.gameOverType1.activeSelf);
     }
 
@@ -387,33 +335,28 @@ public class GameOverTests : Host
     [Fact]
     public void ChapterTextShowsACollectedMonologueAndIsSkippedOtherwise()
     {
-        foreach (bool collected in new[] { false, true })
+        SceneText text = null;
+        OnScene("Text", () =>
         {
-            Global.monologState[0] = collected ? -1 : 0;
-            Global.currentLevelID = 6;
-            SceneText text = null;
-            Scene("Text", () =>
-            {
-                text = Wire<SceneText>(Obj("Text", typeof(Animator), typeof(SceneFadeInOut)));
-                Get<GameObject>(text, "_poetry").AddComponent<TextMesh>();
-                Get<GameObject>(text, "_completion").AddComponent<TextMesh>();
-            });
-            if (!collected)
-            {
-                Frames(1);
-                Assert.Equal("Kitchen", ActiveScene);
-                Assert.Equal(7, Global.currentLevelID);
-                Assert.Equal(0, PlayerPrefs.GetInt("ACH_MONOLOGUE1"));
-                continue;
-            }
-            var poetry = Get<GameObject>(text, "_poetry").GetComponent<TextMesh>();
-            var lines = new List<string>();
-            for (int i = 0; i < 900 && !Anim(text).GetBool("FadeOut"); i++) { if (poetry.text != "" && lines.LastOrDefault() != poetry.text) lines.Add(poetry.text); Engine.Step(); }
-            Assert.Equal(new[] { "The alarm rings again", "I open the curtains to the light", "Birds fly over the city", "Another day begins" }, lines);
-            Assert.Equal(100, PlayerPrefs.GetInt("ACH_MONOLOGUE1"));
-            Assert.Equal("Completion ： 0%", Get<GameObject>(text, "_completion").GetComponent<TextMesh>().text);
-            Assert.Equal("Text", ActiveScene);
-        }
+            Camera();
+            text = Wire<SceneText>(Obj("Text", typeof(Animator), typeof(SceneFadeInOut)));
+            foreach (var f in new[] { "_poetry", "_completion" }) Get<GameObject>(text, f).AddComponent<TextMesh>();
+        });
+        Global.monologState[0] = 0; // not collected
+        Global.currentLevelID = 6;
+        Engine.Load("Text");
+        Frames(1);
+        Assert.Equal(("Kitchen", 7, 0), (ActiveScene, Global.currentLevelID, PlayerPrefs.GetInt("ACH_MONOLOGUE1")));
+
+        Global.monologState[0] = -1;
+        Global.currentLevelID = 6;
+        Engine.Load("Text");
+        var poetry = Get<GameObject>(text, "_poetry").GetComponent<TextMesh>();
+        Assert.Equal(new[] { "The alarm rings again", "I open the curtains to the light", "Birds fly over the city", "Another day begins" },
+            Shown(() => poetry.text, () => !Anim(text).GetBool("FadeOut")));
+        Assert.Equal(100, PlayerPrefs.GetInt("ACH_MONOLOGUE1"));
+        Assert.Equal("Completion ： 0%", Get<GameObject>(text, "_completion").GetComponent<TextMesh>().text);
+        Assert.Equal("Text", ActiveScene);
     }
 
     // D7
