@@ -15,21 +15,6 @@ public class HomeTests : Host
     // The game reaches these screens from Startup, so the GlobalObject is there before them.
     public HomeTests() { _ = Global; }
 
-    /// <summary>Fills a screen script's UI fields with the objects a scene file holds for them, named by field.</summary>
-    internal static T Wire<T>(T c) where T : Component
-    {
-        foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-        {
-            if (!f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(c) != null) continue;
-            var t = f.FieldType;
-            if (t == typeof(GameObject)) f.SetValue(c, Obj(f.Name, typeof(RectTransform)));
-            else if (t == typeof(Sprite)) f.SetValue(c, Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
-            else if (t == typeof(Button)) f.SetValue(c, Obj(f.Name, typeof(RectTransform), typeof(Image), t).GetComponent(t));
-            else if (typeof(Component).IsAssignableFrom(t)) f.SetValue(c, Obj(f.Name, typeof(RectTransform), t).GetComponent(t));
-        }
-        return c;
-    }
-
     /// <summary>HomeScene (built again at each load): the menu canvas with MenuButtons and MenuScene, five stars.</summary>
     void Home()
     {
@@ -290,7 +275,7 @@ public class HomeTests : Host
     {
         AndroidActivity.channelId = 1;
         AboutMe about = null;
-        SplashTests.InCulture("zh-CN", () => { Scene("AboutMe", () => about = Wire(Add<AboutMe>())); Frames(1); });
+        InCulture("zh-CN", () => { Scene("AboutMe", () => about = Wire(Add<AboutMe>())); Frames(1); });
         Assert.StartsWith("阿木", about.text.text);
         Assert.Equal(new[] { "返回", "支持阿木", "关注阿木" }, new[] { about.tBack.text, about.tRemoveAds.text, about.tFollow.text });
         Assert.False(about.btnFollowMe.activeSelf);
@@ -335,12 +320,6 @@ public class HomeTests : Host
 /// <summary>The Startup splash: the GlobalObject (made by the splash) takes the device language, so each case sets it first.</summary>
 public class SplashTests : Host
 {
-    internal static void InCulture(string culture, Action run)
-    {
-        var saved = CultureInfo.CurrentUICulture;
-        CultureInfo.CurrentUICulture = new CultureInfo(culture);
-        try { run(); } finally { CultureInfo.CurrentUICulture = saved; }
-    }
 
     [Theory]
     [InlineData(0, "en-US", ",Logo_en")]
@@ -353,7 +332,7 @@ public class SplashTests : Host
         InCulture(culture, () =>
         {
             GameStartup startup = null;
-            Scene("Startup", () => startup = HomeTests.Wire(Add<GameStartup>()));
+            Scene("Startup", () => startup = Wire(Add<GameStartup>()));
             foreach (var logo in new[] { startup.Logo_cn, startup.Logo_en, startup.Warning, startup.Warning_calrobex }) logo.SetActive(false);
             for (Frames(1); ActiveScene == "Startup" && Time.time < 10; Frames(1))
             {

@@ -6,6 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
@@ -63,6 +64,29 @@ public abstract class Host : IDisposable
         var box3 = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();
         box3.size = new Vector3(size, size, size);
         return go;
+    }
+
+    /// <summary>Fills a screen script's UI fields with the objects a scene file holds for them, named by field.</summary>
+    protected static T Wire<T>(T c) where T : Component
+    {
+        foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+        {
+            if (!f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(c) != null) continue;
+            var t = f.FieldType;
+            if (t == typeof(GameObject)) f.SetValue(c, Obj(f.Name, typeof(RectTransform)));
+            else if (t == typeof(Sprite)) f.SetValue(c, Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
+            else if (t == typeof(Button)) f.SetValue(c, Obj(f.Name, typeof(RectTransform), typeof(Image), t).GetComponent(t));
+            else if (typeof(Component).IsAssignableFrom(t)) f.SetValue(c, Obj(f.Name, typeof(RectTransform), t).GetComponent(t));
+        }
+        return c;
+    }
+
+    /// <summary>Runs with the device language of the given culture.</summary>
+    protected static void InCulture(string culture, Action run)
+    {
+        var saved = CultureInfo.CurrentUICulture;
+        CultureInfo.CurrentUICulture = new CultureInfo(culture);
+        try { run(); } finally { CultureInfo.CurrentUICulture = saved; }
     }
 
     /// <summary>Sets a field by name (a private [SerializeField] as Unity's loader sets it).</summary>
