@@ -132,13 +132,14 @@ public class FlowerScene : MonoBehaviour
                     // Extra blooms drawn from 0 up to the roses still closed minus one;
                     // Random.Range excludes the upper bound.
                     int rand = Random.Range(0, _RoseList.Count - _bloomCount);
+                    int newIndex = index;
                     for (int i = 1; i <= rand; i++)
                     {
-                        // Wraps modulo rand+1 rather than the list length, so extras come from the
-                        // first rand+1 entries and may include roses that already bloomed;
-                        // _bloomCount still rises, so the win can come before every rose is open.
-                        // Example: index 4, rand 2 gives 5%3=2 and 6%3=0.
-                        int newIndex = (index + i) % (rand + 1);
+                        // Each extra opens the next rose still closed (collider still on), wrapping
+                        // round the list, so _bloomCount counts open roses and the win comes exactly
+                        // when every rose is open.
+                        do newIndex = (newIndex + 1) % _RoseList.Count;
+                        while (!_RoseList[newIndex].GetComponent<PolygonCollider2D>().enabled);
                         GameObject obj = _RoseList[newIndex];
                         obj.GetComponent<Animator>().SetBool("Bloom", true);
                         obj.GetComponent<PolygonCollider2D>().enabled = false;

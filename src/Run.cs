@@ -124,9 +124,8 @@ public class Run : MonoBehaviour
             _girl.GetComponent<Rigidbody>().velocity = Vector3.zero;
         }
 
-        // There is no _gameover guard here, so Succeed and the achievement repeat every frame once
-        // she is past x = 4.
-        if (_girl.transform.position.x > 4)
+        // The _gameover guard makes the win count once, on the first frame she is past x = 4.
+        if (!_gameover && _girl.transform.position.x > 4)
         {
             GetComponent<SceneFadeInOut>().sceneEnding = true;
             _gameover = true;
