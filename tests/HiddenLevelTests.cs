@@ -9,6 +9,7 @@ using Xunit;
 public class HiddenLevelTests : Host
 {
     // The level object as the scene holds it: a Difficulty keyed by the scene's name, the fade, the script with its canvas.
+    // The fade comes first, so the script still runs on the frame the fade ends (Unity loads the next scene over frames).
     static T Level<T>(string scene, params Type[] more) where T : MonoBehaviour
     {
         var go = Obj(typeof(T).Name, more);
