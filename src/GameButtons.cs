@@ -85,11 +85,15 @@ public class GameButtons : MonoBehaviour {
     }
 
     public void UpdateRestTime(float t) {
+        if (t <= 0)
+            _gameover = true;
     }
 
     public void UpdateProgress(float p) {
         if (_gameover)
             return;
+        progress.SetActive(true);
+        progress.GetComponent<Image>().rectTransform.localScale = new Vector3(p, 1, 1);
     }
 
     public bool isTimeOut() {

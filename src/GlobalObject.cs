@@ -192,7 +192,7 @@ public class GlobalObject : MonoBehaviour {
 
 		// Loads the clip and starts it at volume 0; StopBGM later restores bgmVolume. audioBGM
 		// must already exist, which is why this comes after the Instantiate calls above.
-		preLoadBGM("background.mp3");
+		preLoadBGM("background");
 
         // Must run before initGameData, which reads hint texts from LanguageManager.
         initGameLanguage();
@@ -765,7 +765,7 @@ public class GlobalObject : MonoBehaviour {
             acEffectDict.Add(fileName, acEffect);
 		}
 
-        effectAudioSource.PlayOneShot(acEffect);
+        effectAudioSource.PlayOneShot(acEffect, volume);
 
         // The whole cache is dropped once it holds more than 30 clips. The clip just played is
         // unaffected because PlayOneShot already has it.
@@ -857,6 +857,7 @@ public class GlobalObject : MonoBehaviour {
 
 	public void shake(GameObject obj)
 	{
+		bad(obj);
 	}
 
 	public void bad(GameObject obj)

@@ -271,7 +271,8 @@ namespace UnityEngine
         /// <summary>Host: the clips and volumes PlayOneShot was asked to play.</summary>
         public readonly List<KeyValuePair<AudioClip, float>> oneShots = new List<KeyValuePair<AudioClip, float>>();
         public bool isPlaying { get { return playing && !paused; } }
-        public void Play() { if (clip == null) return; playing = true; paused = false; time = 0; }
+        /// <summary>As Unity: a position set while stopped takes effect when playback begins; Play while playing restarts.</summary>
+        public void Play() { if (clip == null) return; if (isPlaying) time = 0; playing = true; paused = false; }
         public void PlayDelayed(float delay) { Play(); }
         public void Stop() { playing = paused = false; time = 0; }
         public void Pause() { paused = true; }
