@@ -54,7 +54,7 @@ public class FlowTests : Host
     {
         Drag1Level();
         Tap(-3, 0);
-        Assert.Equal("Taps : 1", hud.tapText.text);
+        Assert.Equal("Tap : 1", hud.tapText.text);
         Seconds(1);
 
         hud.PauseButton.onClick.Invoke();
