@@ -249,7 +249,7 @@ public class MorningLevelTests : Host
     }
 
     // A wrong tap (on empty ground, the kettle before the light is off, the glass before its moment) is counted and
-    // wins nothing. The shake it asks for is GlobalObject.shake's part (B3); the second after it lets a shake end.
+    // wins nothing; all but the glass shake, and the second after it lets the shake end.
     [Theory]
     [InlineData("SceneGetUp0", -8f, -4.5f)]
     [InlineData("SceneGetUp1", -8f, -4.5f)]
@@ -265,6 +265,7 @@ public class MorningLevelTests : Host
             : scene == "SceneGetUp2" ? GetUp2(out _) : scene == "SceneCity" ? City() : scene == "Kitchen" ? Kitchen(out _, out _)
             : scene == "Drink" ? Drink(out _) : (Component)Work0(out _);
         Tap(x, y);
+        Assert.Equal(scene != "Drink", Global.isShaking);
         Seconds(1);
         Assert.Equal(1, Global.tap);
         Assert.Equal(0f, Difficulty(scene));

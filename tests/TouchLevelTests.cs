@@ -34,7 +34,7 @@ public class TouchLevelTests : Host
     /// <summary>A finger put down on the object: the Began frame only, so the fade has not yet acted on sceneEnding.</summary>
     static void Press(GameObject go) { Engine.Touch(ScreenPoint(go.transform.position), TouchPhase.Began); }
     /// <summary>A tap on nothing, then the time its shake takes.</summary>
-    static void Miss(float x, float y) { Tap(x, y); Seconds(1); }
+    static void Miss(float x, float y) { Tap(x, y); Assert.True(Global.isShaking); Seconds(1); }
 
     [Fact]
     public void DrawDrag_ChoosesTheDrawingOnceAndShowsItWithTheTutorial()
@@ -175,6 +175,7 @@ public class TouchLevelTests : Host
     {
         var level = GraspLevel();
         Tap(2, 0);
+        Assert.True(Global.isShaking);
         Assert.False(Flag(level, "Grasp"));
         Assert.Equal(0f, Stored("Grasp"));
         Assert.Equal("Tap : 1", Taps);
