@@ -77,9 +77,9 @@ public class SceneVendor : MonoBehaviour
             GameButtons btn = _canvas.GetComponent<GameButtons>();
             btn.UpdateTap(++GlobalObject.Instance.tap);
 
-            // The result is ignored here, so a secret-item tap still goes on to the monolog and
-            // button checks.
-            GlobalObject.Instance.HandleSecretItemClick(this.gameObject, touchPos);
+            // A tap that collects a secret item goes no further, as in the other levels.
+            if (GlobalObject.Instance.HandleSecretItemClick(this.gameObject, touchPos))
+                return;
 
             if (GlobalObject.Instance.HandleMonologClick(this.gameObject, touchPos))
                 return;
