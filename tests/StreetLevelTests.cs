@@ -257,6 +257,8 @@ public class StreetLevelTests : Host
         var level = PassengerLevel();
         HitGirl(11);
         Press(new Vector3(7, 4, 0));
+        Assert.True(Global.isShaking);
+        Seconds(1);
         HitGirl(11);
 
         Assert.False(Ending(level));
