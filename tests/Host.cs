@@ -105,6 +105,8 @@ public abstract class Host : IDisposable
     protected static Vector2 ScreenPoint(Vector3 world) { return UnityEngine.Camera.main.WorldToScreenPoint(world); }
     protected static void Tap(GameObject go) { Engine.Tap(ScreenPoint(go.transform.position)); }
     protected static void Tap(float x, float y) { Engine.Tap(ScreenPoint(new Vector3(x, y, 0))); }
+    /// <summary>A tap on nothing: the level shakes; then the time its shake takes.</summary>
+    protected static void Miss(float x, float y) { Tap(x, y); Assert.True(Global.isShaking); Seconds(1); }
     protected static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Step(); }
     protected static void Seconds(float s) { Engine.Run(s); }
 }

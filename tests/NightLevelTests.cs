@@ -33,8 +33,6 @@ public class NightLevelTests : Host
     static string Taps { get { return UnityEngine.Object.FindObjectOfType<GameButtons>().tapText.text; } }
     /// <summary>A finger put down on the object: the Began frame only, so the fade has not yet acted on sceneEnding.</summary>
     static void Press(GameObject go) { Engine.Touch(ScreenPoint(go.transform.position), TouchPhase.Began); }
-    /// <summary>A tap on nothing, then the time its shake takes.</summary>
-    static void Miss(float x, float y) { Tap(x, y); Seconds(1); }
 
     GameObject boy, trunk, phone;
 
