@@ -44,7 +44,6 @@ public class GameOverTests : Host
     {
         OnScene("GameOver", () =>
         {
-            Camera();
             var go = Obj("GameOverCanvas", typeof(Animator));
             Wire<ComputeScore>(go);
             over = Wire<GameOverScene>(go);
@@ -53,7 +52,7 @@ public class GameOverTests : Host
             over.btnHint.AddComponent<Button>();
             over.btnScreenHome.gameObject.SetActive(false);
         });
-        OnScene("Hint", () => { Camera(); hintText = Get<GameObject>(Wire<Hint>(Obj("Hint")), "_text").AddComponent<TextMesh>(); });
+        OnScene("Hint", () => { hintText = Get<GameObject>(Wire<Hint>(Obj("Hint")), "_text").AddComponent<TextMesh>(); });
     }
 
     GameOverScene GameOver(int level, int hp, int type = 0)
@@ -183,7 +182,7 @@ public class GameOverTests : Host
     public void HintShowsTheTextsThenItsHintSceneWhichReturnsToGameOver()
     {
         Animator stars = null;
-        OnScene("HintStars", () => { Camera(); stars = Obj("HintStars", typeof(Animator), typeof(HintStars)).GetComponent<Animator>(); });
+        OnScene("HintStars", () => { stars = Obj("HintStars", typeof(Animator), typeof(HintStars)).GetComponent<Animator>(); });
         AndroidActivity.hasInternetConnection = true;
         Global.drawState[3] = 2;
 
@@ -297,7 +296,6 @@ public class GameOverTests : Host
         ComputeScore score = null; End end = null;
         OnScene("End", () =>
         {
-            Camera();
             var go = Obj("End", typeof(Animator));
             score = Wire<ComputeScore>(go); score.isEnd = true;
             end = Wire<End>(go); end.screenButton.gameObject.SetActive(false);
@@ -338,7 +336,6 @@ public class GameOverTests : Host
         SceneText text = null;
         OnScene("Text", () =>
         {
-            Camera();
             text = Wire<SceneText>(Obj("Text", typeof(Animator), typeof(SceneFadeInOut)));
             foreach (var f in new[] { "_poetry", "_completion" }) Get<GameObject>(text, f).AddComponent<TextMesh>();
         });

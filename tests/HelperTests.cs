@@ -17,7 +17,6 @@ public class MoreScreenTests : Host
         _ = Global; // resets the More keys: every game "no", push "yes"
         OnScene("More", () =>
         {
-            Camera();
             var assets = Obj("Assets"); assets.SetActive(false); // the item prefab: an asset, not live
             var item = Thing("Item", 0, 0, 6f, typeof(SpriteRenderer), typeof(MoreItem));
             item.transform.SetParent(assets.transform);

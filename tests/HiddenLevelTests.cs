@@ -73,7 +73,6 @@ public class HiddenLevelTests : Host
         var roses = new List<GameObject>();
         OnScene("Rose", () =>
         {
-            Camera();
             level = Level<FlowerScene>("Rose");
             roses.Clear();
             for (int i = 0; i < 12; i++) roses.Add(Poly("Rose" + i, 4 * (i % 4) - 6, 3 * (i / 4) - 3));

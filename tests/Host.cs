@@ -22,6 +22,8 @@ public abstract class Host : IDisposable
         Engine.ThrowExceptions = true;
         Engine.SceneNameOfIndex = i => (string)GlobalObject.Instance.levels[i][0];
         Screen.width = 1920; Screen.height = 1080;
+        // Every scene file of the game holds a camera and an event system.
+        SceneManager.sceneLoaded += (s, m) => { if (m == LoadSceneMode.Single) Camera(); };
     }
 
     public void Dispose() { Engine.ThrowExceptions = false; Engine.Reset(); }
@@ -34,10 +36,10 @@ public abstract class Host : IDisposable
         SceneManager.sceneLoaded += (s, m) => { if (s.name == name) build(); };
     }
 
-    /// <summary>Loads a scene now and builds it with a camera and an event system, as the scene files hold them.</summary>
+    /// <summary>Loads a scene now and builds it.</summary>
     protected static void Scene(string name, Action build)
     {
-        OnScene(name, () => { Camera(); build(); });
+        OnScene(name, build);
         Engine.Load(name);
     }
 
