@@ -68,7 +68,7 @@ namespace UnityEngine
         /// <summary>The enabled camera tagged "MainCamera".</summary>
         public static Camera main
         {
-            get { return Engine.LiveComponents(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); }
+            get { return Engine.LiveComponents(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.gameObject.CompareTag("MainCamera")); }
         }
         float Aspect { get { return (float)Screen.width / Screen.height; } }
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -111,7 +111,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform { get { return collider?.transform; } }
     }
     public static class Physics
     {
@@ -121,7 +120,6 @@ namespace UnityEngine
             hit = all.FirstOrDefault();
             return all.Length > 0;
         }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity) { return RaycastAll(ray, maxDistance).Length > 0; }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity)
         {
             var hits = new List<RaycastHit>();
@@ -147,12 +145,10 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1f;
-        public bool useGravity = true, isKinematic;
-        public void AddForce(Vector3 force) { velocity += force * (Time.fixedDeltaTime / mass); }
+        public bool useGravity = true;
+        public void AddForce(Vector3 force) { velocity += force * Time.fixedDeltaTime; }
         void FixedUpdateBody()
         {
-            if (isKinematic) return;
             if (useGravity) velocity += new Vector3(0, -9.81f, 0) * Time.deltaTime;
             transform.position += velocity * Time.deltaTime;
         }
@@ -215,7 +211,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Transform transform { get { return collider?.transform; } }
         public static implicit operator bool(RaycastHit2D h) { return h.collider != null; }
     }
     public static class Physics2D
@@ -233,7 +228,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string name;
-        public float normalizedTime;
         public bool IsName(string n) { return name == n || (name != null && name.EndsWith("." + n)); }
     }
     public class Animator : Behaviour
@@ -247,8 +241,6 @@ namespace UnityEngine
         public int GetInteger(string n) { return parameters.TryGetValue(n, out var v) && v is int i ? i : 0; }
         public void SetFloat(string n, float v) { parameters[n] = v; }
         public float GetFloat(string n) { return parameters.TryGetValue(n, out var v) && v is float f ? f : 0f; }
-        public void SetTrigger(string n) { parameters[n] = true; }
-        public void ResetTrigger(string n) { parameters.Remove(n); }
         public void Play(string stateName) { state = stateName; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { name = state }; }
     }
@@ -260,13 +252,13 @@ namespace UnityEngine
     }
 
     // ---- Audio: state only; no sound is made ----
-    public class AudioClip : Object { public float length; }
-    public class AudioListener : Behaviour { public static float volume = 1f; public static bool pause; }
+    public class AudioClip : Object { }
+    public class AudioListener : Behaviour { }
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f, time;
-        public bool loop, mute, playOnAwake = true;
+        public float volume = 1f, time;
+        public bool loop;
         bool playing, paused;
         /// <summary>Host: the clips and volumes PlayOneShot was asked to play.</summary>
         public readonly List<KeyValuePair<AudioClip, float>> oneShots = new List<KeyValuePair<AudioClip, float>>();

@@ -14,7 +14,6 @@ namespace UnityEngine
         internal const string DontDestroyScene = "DontDestroyOnLoad";
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
         static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
         static List<MonoBehaviour> deferred;
@@ -26,7 +25,6 @@ namespace UnityEngine
         /// <summary>Runs at the start of the next frame, as a message from the platform arrives.</summary>
         internal static void Later(Action a) { later.Add(a); }
 
-        internal class Invocation { public MonoBehaviour target; public string method; public float at; }
 
         /// <summary>Scene name of a build index (the build settings' list); the host sets it.</summary>
         public static Func<int, string> SceneNameOfIndex = i => i.ToString();
@@ -39,7 +37,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
-            objects.Clear(); later.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); loads.Clear();
+            objects.Clear(); later.Clear(); coroutines.Clear(); destroys.Clear(); loads.Clear();
             deferred = null; loadingScene = null; activeScene = "";
             OpenedUrls.Clear();
             Time.ResetClock();
@@ -94,8 +92,6 @@ namespace UnityEngine
                 Rigidbody.Simulate();
             }
             foreach (var mb in Live()) if (mb.started && mb.isActiveAndEnabled) Call(mb, "Update");
-            foreach (var inv in invokes.ToList())
-                if (Time.time >= inv.at && invokes.Remove(inv) && inv.target) Call(inv.target, inv.method);
             RunCoroutines(false);
             foreach (var mb in Live()) if (mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
             RunCoroutines(true);
@@ -138,7 +134,6 @@ namespace UnityEngine
                 if (Time.time >= d.Value) { destroys.Remove(d); DestroyNow(d.Key); }
             foreach (var op in loads.ToList())
             {
-                if (!op.allowSceneActivation) { op.progress = 0.9f; continue; }
                 loads.Remove(op);
                 LoadNow(op);
             }
@@ -154,7 +149,7 @@ namespace UnityEngine
             loadingScene = op.sceneName;
             try { Build(() => SceneManager.RaiseLoaded(new Scene(op.sceneName), op.mode)); }
             finally { loadingScene = null; }
-            op.isDone = true; op.progress = 1f;
+            op.isDone = true;
         }
 
         internal static AsyncOperation QueueLoad(string name, LoadSceneMode mode)
@@ -482,7 +477,5 @@ namespace UnityEngine
         internal string sceneName;
         internal LoadSceneMode mode;
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
-        public bool allowSceneActivation = true;
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; private set; }
-        public bool isLoaded { get { return true; } }
         internal Scene(string name) { this.name = name; }
     }
 
@@ -19,11 +18,9 @@ namespace UnityEngine.SceneManagement
         internal static void ClearHandlers() { sceneLoaded = null; }
 
         public static Scene GetActiveScene() { return new Scene(Engine.activeScene); }
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.QueueLoad(sceneName, mode); }
+        public static void LoadScene(string sceneName) { Engine.QueueLoad(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(Engine.SceneNameOfIndex(sceneBuildIndex)); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Engine.QueueLoad(sceneName, mode); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(Engine.SceneNameOfIndex(sceneBuildIndex)); }
     }
 }
