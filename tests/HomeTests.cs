@@ -10,21 +10,11 @@ using Xunit;
 /// <summary>The home screen and the first screens around it (issue 4: jobs C1 to C8).</summary>
 public class HomeTests : Host
 {
-    MenuButtons menu;
+    /// <summary>The menu of the HomeScene loaded last (Host.Home builds it again at each load).</summary>
+    static MenuButtons menu { get { return UnityEngine.Object.FindObjectOfType<MenuButtons>(); } }
 
     // The game reaches these screens from Startup, so the GlobalObject is there before them.
     public HomeTests() { _ = Global; }
-
-    /// <summary>HomeScene (built again at each load): the menu canvas with MenuButtons and MenuScene, five stars.</summary>
-    void Home()
-    {
-        Scene("HomeScene", () =>
-        {
-            menu = Wire(Obj("Canvas", typeof(RectTransform), typeof(MenuButtons), typeof(MenuScene)).GetComponent<MenuButtons>());
-            for (int i = 0; i < 5; i++) menu.starList.Add(Obj("Star" + i));
-        });
-        Frames(1);
-    }
 
     static void Reload(string scene) { Engine.Load(scene); Frames(1); }
     static string Click(Button button) { button.onClick.Invoke(); Frames(1); var scene = ActiveScene; Reload("HomeScene"); return scene; }

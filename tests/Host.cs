@@ -41,6 +41,19 @@ public abstract class Host : IDisposable
         Engine.Load(name);
     }
 
+    /// <summary>Loads HomeScene (built again at each load): the menu canvas with MenuButtons and MenuScene, five stars; one frame run.</summary>
+    protected static MenuButtons Home()
+    {
+        MenuButtons menu = null;
+        Scene("HomeScene", () =>
+        {
+            menu = Wire(Obj("Canvas", typeof(RectTransform), typeof(MenuButtons), typeof(MenuScene)).GetComponent<MenuButtons>());
+            for (int i = 0; i < 5; i++) menu.starList.Add(Obj("Star" + i));
+        });
+        Frames(1);
+        return menu;
+    }
+
     protected static string ActiveScene { get { return SceneManager.GetActiveScene().name; } }
 
     protected static GameObject Camera()
