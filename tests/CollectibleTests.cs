@@ -271,6 +271,7 @@ public class CollectibleTests : Host
         Assert.Same(item.spriteList[0], item.GetComponent<SpriteRenderer>().sprite);
 
         Tap(decoy.gameObject);
+        Seconds(1); // the miss's shake
         Tap(item.gameObject);
         Assert.Equal(3, Global.hp);
         Assert.Contains(true, Global.flowerState);
