@@ -3,46 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class DayLevelTests : Host
 {
-    /// <summary>The level object as its scene holds it (its parts, then the script) with the HUD canvas; one frame run.</summary>
-    static MonoBehaviour Level(Type script, string scene, Action<MonoBehaviour> fields, params Type[] parts)
-    {
-        MonoBehaviour level = null;
-        Scene(scene, () =>
-        {
-            var go = Obj(scene, parts.Length > 0 ? parts : new[] { typeof(Difficulty), typeof(SceneFadeInOut) });
-            var difficulty = go.GetComponent<Difficulty>();
-            if (difficulty) difficulty.key = scene;
-            level = (MonoBehaviour)go.AddComponent(script);
-            var hud = Add<GameButtons>("Canvas");
-            hud.tapText = Add<Text>("TapText");
-            hud.progress = Obj("Progress", typeof(Image)); hud.whiteScreen = Obj("WhiteScreen", typeof(Image));
-            hud.PauseButton = Add<Button>(); hud.ResumeButton = Add<Button>(); hud.HomeButton = Add<Button>();
-            Set(level, "_canvas", hud.gameObject);
-            fields(level);
-        });
-        Frames(1);
-        return level;
-    }
-    static T Level<T>(string scene, Action<T> fields, params Type[] parts) where T : MonoBehaviour
-    {
-        return (T)Level(typeof(T), scene, l => fields((T)l), parts);
-    }
-
-    static float Stored(string scene) { return (float)Math.Round(PlayerPrefs.GetFloat(scene), 3); }
-    static bool Flag(Component level, string name) { return level.GetComponent<Animator>().GetBool(name); }
-    static bool Ending(Component level) { return level.GetComponent<SceneFadeInOut>().sceneEnding; }
-    static string Taps { get { return UnityEngine.Object.FindObjectOfType<GameButtons>().tapText.text; } }
-    /// <summary>A finger put down on the object: the Began frame only, so the fade has not yet acted on sceneEnding.</summary>
-    static void Press(GameObject go) { Engine.Touch(ScreenPoint(go.transform.position), TouchPhase.Began); }
-    /// <summary>A tap on nothing, then the time its shake takes.</summary>
-    static void Miss(float x, float y) { Tap(x, y); Seconds(1); }
-    /// <summary>Frames until the level shows what the player waits for (at most the given number).</summary>
-    static void Until(Func<bool> done, int frames) { for (int i = 0; i < frames && !done(); i++) Frames(1); }
+    /// <summary>A tap on nothing, then the time its shake takes (the shake not asserted, unlike Host's).</summary>
+    static new void Miss(float x, float y) { Tap(x, y); Seconds(1); }
     /// <summary>Expects the level lost after a wrong pick: its difficulty down from 0.5, a life lost once its fade ends.</summary>
     static void LostThroughTheFade(string scene, int hp)
     {
@@ -64,7 +30,7 @@ public class DayLevelTests : Host
             Set(l, "_objList", pieces = Enumerable.Range(0, count).Select(i => Thing("Piece" + i, 2.5f * i - 6, -1, 2)).ToList());
             Set(l, "fts", fts = Add<FadeToSprite>("GameOverPicture"));
             Obj("Picture", typeof(SpriteRenderer)).transform.parent = fts.transform;
-        });
+        }, Fading);
         fts.OnFadeOutEnd.AddListener(_ => level.SendMessage("OnFadeOutEnd")); // as wired in the scene
         return level;
     }
@@ -107,7 +73,7 @@ public class DayLevelTests : Host
         {
             Set(l, "_paperList", Enumerable.Range(0, 4).Select(i => Thing("Paper" + i, 3 * i - 4.5f, 0, 2, typeof(SpriteRenderer))).ToList());
             Set(l, "_picList", Enumerable.Range(0, 4).Select(i => Obj("imgPic_" + i, typeof(SpriteRenderer))).ToList());
-        });
+        }, Fading);
         Miss(0, 3);
         int swaps = 0;
         for (int i = 0; i < 4; i++)
@@ -130,7 +96,7 @@ public class DayLevelTests : Host
     [Fact]
     public void DrawHands_ChoosesTheClapOnceAndTapsOnlyCount()
     {
-        var level = Level<DrawHands>("DrawHands", l => { }, typeof(Animator));
+        var level = Level<DrawHands>("DrawHands", null, typeof(Animator));
         int drawn = Global.drawState[6];
         Assert.Contains(drawn, new[] { 0, 1 });
         Assert.Equal(drawn, level.GetComponent<Animator>().GetInteger("DrawId"));
@@ -203,7 +169,7 @@ public class DayLevelTests : Host
             palms.transform.position = new Vector3(0, 100, 0);
             palms.GetComponent<BoxCollider>().size = new Vector3(2, 200, 2);
             Set(l, "_hands", palms);
-        });
+        }, Fading);
     }
 
     [Fact]
@@ -274,7 +240,7 @@ public class DayLevelTests : Host
             var border = Add<SpriteRenderer>("Border");
             border.sprite = Square(80);
             Set(l, "_spriteBorder", border);
-        });
+        }, Fading);
         Func<bool> facingSun = () =>
         {
             var d = sun.transform.position - bird.transform.position;

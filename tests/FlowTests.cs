@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
@@ -12,16 +11,6 @@ public class FlowTests : Host
     Drag1 level;
     GameObject button;
 
-    /// <summary>Fills a script's empty public Button, Text and GameObject fields with plain UI objects, as its scene holds them.</summary>
-    static T Fill<T>(T script) where T : Component
-    {
-        foreach (var f in typeof(T).GetFields().Where(f => f.GetValue(script) == null))
-            if (f.FieldType == typeof(Button)) f.SetValue(script, Obj(f.Name, typeof(Image), typeof(Button)).GetComponent<Button>());
-            else if (f.FieldType == typeof(Text)) f.SetValue(script, Add<Text>(f.Name));
-            else if (f.FieldType == typeof(GameObject)) f.SetValue(script, Obj(f.Name, typeof(Image)));
-        return script;
-    }
-
     /// <summary>SceneDrag1 (table id 12) as its scene holds it: the HUD canvas and the level with its difficulty, fade and animator.</summary>
     void Drag1Level(float? difficulty = null)
     {
@@ -29,7 +18,7 @@ public class FlowTests : Host
         if (difficulty != null) PlayerPrefs.SetFloat("SceneDrag1", difficulty.Value);
         Scene("SceneDrag1", () =>
         {
-            hud = Fill(Add<GameButtons>("Canvas"));
+            hud = Hud();
             var go = Obj("Level", typeof(Animator), typeof(SceneFadeInOut));
             go.AddComponent<Difficulty>().key = "SceneDrag1";
             level = go.AddComponent<Drag1>();
@@ -37,13 +26,6 @@ public class FlowTests : Host
             Set(level, "_btnDrag", button); Set(level, "_boy", Obj("Boy")); Set(level, "_canvas", hud.gameObject);
         });
         Frames(1);
-    }
-
-    /// <summary>The animator enters a state: the engine calls the state's behaviour.</summary>
-    static void Enter<T>(Animator animator, string state) where T : StateMachineBehaviour
-    {
-        animator.Play(state);
-        ScriptableObject.CreateInstance<T>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
     }
 
     static float Blur { get { return UnityEngine.Camera.main.GetComponent<BlurOptimized>().blurSize; } }
@@ -181,7 +163,7 @@ public class FlowTests : Host
         Global.hp = 1; Global.tap = 7; Global.timeElapsed = 42f;
         Global.LoadLevel(12);
         MenuButtons menu = null;
-        Scene("HomeScene", () => menu = Fill(Obj("Menu", typeof(RectTransform)).AddComponent<MenuButtons>()));
+        Scene("HomeScene", () => menu = Wire(Obj("Menu", typeof(RectTransform)).AddComponent<MenuButtons>()));
         Frames(1);
         Assert.True(menu.LoadPage.activeSelf);
         Assert.Equal(3, Global.hp);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -25,34 +24,20 @@ public class GameOverTests : Host
         return shown;
     }
 
-    // Adds the script with a new object of the field's name in each object field it serializes, as a scene file holds them.
-    static T Wire<T>(GameObject go) where T : Component
-    {
-        var c = go.AddComponent<T>();
-        foreach (var f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-        {
-            if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(c) != null) continue;
-            if (f.FieldType == typeof(GameObject)) f.SetValue(c, new GameObject(f.Name));
-            else if (typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(c, new GameObject(f.Name, f.FieldType).GetComponent(f.FieldType));
-            else if (f.FieldType == typeof(List<GameObject>)) f.SetValue(c, Enumerable.Range(0, 5).Select(i => new GameObject(f.Name + i)).ToList());
-        }
-        return c;
-    }
-
     // The "GameOver" and "Hint" scenes, built whenever the game loads them.
     public GameOverTests()
     {
         OnScene("GameOver", () =>
         {
             var go = Obj("GameOverCanvas", typeof(Animator));
-            Wire<ComputeScore>(go);
-            over = Wire<GameOverScene>(go);
+            Wire(go.AddComponent<ComputeScore>());
+            over = Wire(go.AddComponent<GameOverScene>());
             over.canvasWhiteScreen.AddComponent<Image>();
             over.awake.AddComponent<Animator>();
             over.btnHint.AddComponent<Button>();
             over.btnScreenHome.gameObject.SetActive(false);
         });
-        OnScene("Hint", () => { hintText = Get<GameObject>(Wire<Hint>(Obj("Hint")), "_text").AddComponent<TextMesh>(); });
+        OnScene("Hint", () => { hintText = Get<GameObject>(Wire(Add<Hint>()), "_text").AddComponent<TextMesh>(); });
     }
 
     GameOverScene GameOver(int level, int hp, int type = 0)
@@ -194,20 +179,13 @@ public class GameOverTests : Host
         Frames(1);
         Assert.Equal(2, stars.GetInteger("DrawId"));
 
-        EnterState(stars, "LoadGameOverSceneWithType0");
+        Enter<GameState>(stars, "LoadGameOverSceneWithType0");
         Frames(2);
         Assert.Equal("GameOver", ActiveScene);
         Assert.False(over.btnHint.activeSelf); // the hint was seen: no second one, and continue skips the drawing scene
         Click(over.btnContinue);
         Seconds(1.1f);
         Assert.Equal("Bridge", ActiveScene);
-    }
-
-    // The animator controller entering a state that carries GameState.
-    static void EnterState(Animator a, string state)
-    {
-        a.Play(state);
-        ScriptableObject.CreateInstance<GameState>().OnStateEnter(a, a.GetCurrentAnimatorStateInfo(0), 0);
     }
 
     [Fact]
@@ -235,7 +213,7 @@ public class GameOverTests : Host
             Assert.Equal(10 + slot, a.GetInteger("DrawId"));
             Assert.Equal(drawn[slot].Name, ActiveScene); // the animation, not the script, ends these
             Global.gameOverType = 5;
-            EnterState(a, "LoadGameOverSceneWithType0");
+            Enter<GameState>(a, "LoadGameOverSceneWithType0");
             Frames(1);
             Assert.Equal(("GameOver", 0), (ActiveScene, Global.gameOverType));
         }
@@ -244,7 +222,7 @@ public class GameOverTests : Host
         {
             Scene(script.Name, () =>
             {
-                if (script == typeof(HintCrane)) Wire<HintCrane>(Obj("Hint")).whitescreen.AddComponent<Image>();
+                if (script == typeof(HintCrane)) Wire(Add<HintCrane>("Hint")).whitescreen.AddComponent<Image>();
                 else Obj("Hint", script);
             });
             Global.gameOverType = 5;
@@ -255,7 +233,7 @@ public class GameOverTests : Host
         }
 
         HintGameOver close = null;
-        Scene("HintGameOver", () => { close = Wire<HintGameOver>(Obj("HintGameOver")); close.btnClosed.SetActive(false); });
+        Scene("HintGameOver", () => { close = Wire(Add<HintGameOver>()); close.btnClosed.SetActive(false); });
         Seconds(2.9f);
         Assert.False(close.btnClosed.activeSelf);
         Seconds(0.2f);
@@ -297,8 +275,8 @@ public class GameOverTests : Host
         OnScene("End", () =>
         {
             var go = Obj("End", typeof(Animator));
-            score = Wire<ComputeScore>(go); score.isEnd = true;
-            end = Wire<End>(go); end.screenButton.gameObject.SetActive(false);
+            score = Wire(go.AddComponent<ComputeScore>()); score.isEnd = true;
+            end = Wire(go.AddComponent<End>()); end.screenButton.gameObject.SetActive(false);
         });
         for (int i = 0; i < Global.levelCompletion.Count; i++) Global.levelCompletion[i] = true;
         Global.hp = 5; Global.tap = 400; Global.timeElapsed = 60;
@@ -336,7 +314,7 @@ public class GameOverTests : Host
         SceneText text = null;
         OnScene("Text", () =>
         {
-            text = Wire<SceneText>(Obj("Text", typeof(Animator), typeof(SceneFadeInOut)));
+            text = Wire(Obj("Text", typeof(Animator), typeof(SceneFadeInOut)).AddComponent<SceneText>());
             foreach (var f in new[] { "_poetry", "_completion" }) Get<GameObject>(text, f).AddComponent<TextMesh>();
         });
         Global.monologState[0] = 0; // not collected

@@ -251,11 +251,7 @@ public class HelperTests : Host
         GameButtons hud = null;
         Scene("Empty", () =>
         {
-            hud = Add<GameButtons>();
-            hud.PauseButton = Add<Button>(); hud.ResumeButton = Add<Button>(); hud.HomeButton = Add<Button>();
-            hud.tapText = Add<Text>();
-            hud.progress = Add<Image>().gameObject;
-            hud.whiteScreen = Add<Image>().gameObject;
+            hud = Hud();
             Set(Add<EmptyScene>(), "_canvas", hud.gameObject);
         });
         Frames(1);

@@ -2,27 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The hidden levels played as a player plays them; the win is checked where the level's own code ends it.
 public class HiddenLevelTests : Host
 {
-    // The level object as the scene holds it: a Difficulty keyed by the scene's name, the fade, the script with its canvas.
-    // The fade comes first, so the script still runs on the frame the fade ends (Unity loads the next scene over frames).
-    static T Level<T>(string scene, params Type[] more) where T : MonoBehaviour
-    {
-        var go = Obj(typeof(T).Name, more);
-        go.AddComponent<Difficulty>().key = scene;
-        go.AddComponent<SceneFadeInOut>();
-        var level = go.AddComponent<T>();
-        var b = Add<GameButtons>("Canvas");
-        b.tapText = Add<Text>("Tap"); b.progress = Obj("Progress", typeof(Image)); b.whiteScreen = Obj("White", typeof(Image));
-        b.PauseButton = Add<Button>("Pause"); b.ResumeButton = Add<Button>("Resume"); b.HomeButton = Add<Button>("Home");
-        Set(level, "_canvas", b.gameObject);
-        return level;
-    }
-
     // A balloon or a rose: an animated sprite with a polygon collider.
     static GameObject Poly(string name, float x, float y)
     {
@@ -32,9 +16,9 @@ public class HiddenLevelTests : Host
         return go;
     }
 
-    static float Stored(string scene) { return PlayerPrefs.GetFloat(scene); }
-    static bool Ending(MonoBehaviour level) { return level.GetComponent<SceneFadeInOut>().sceneEnding; }
-    static void Until(Func<bool> done) { for (int i = 0; i < 600 && !done(); i++) Engine.Step(); Assert.True(done()); }
+    // The stored difficulty unrounded (Host's rounds it).
+    static new float Stored(string scene) { return PlayerPrefs.GetFloat(scene); }
+    static void Until(Func<bool> done) { Until(done, 600); Assert.True(done()); }
     // After a tap that may shake, the shake is waited out (taps during it are not read), unless the level is won.
     static void ShakeOver(string scene) { Until(() => !Global.isShaking || Stored(scene) > 0); }
 
@@ -47,14 +31,12 @@ public class HiddenLevelTests : Host
     [Fact]
     public void BalloonIsWonWhenEveryBalloonButTheTwoKeptHasFlown()
     {
-        Balloon level = null;
         var balloons = new List<GameObject>();
-        Scene("Balloon", () =>
+        var level = Level<Balloon>("Balloon", l =>
         {
-            level = Level<Balloon>("Balloon");
             for (int i = 0; i < 5; i++) balloons.Add(Poly("Balloon" + i, 3 * i - 6, -2));
-            Set(level, "_BalloonList", balloons);
-        });
+            Set(l, "_BalloonList", balloons);
+        }, Fading);
         foreach (var b in balloons) if (Stored("Balloon") == 0) { Tap(b); ShakeOver("Balloon"); }
         Until(() => Stored("Balloon") > 0);
 
@@ -71,13 +53,13 @@ public class HiddenLevelTests : Host
     {
         FlowerScene level = null;
         var roses = new List<GameObject>();
-        OnScene("Rose", () =>
+        Level<FlowerScene>("Rose", l =>
         {
-            level = Level<FlowerScene>("Rose");
+            level = l;
             roses.Clear();
             for (int i = 0; i < 12; i++) roses.Add(Poly("Rose" + i, 4 * (i % 4) - 6, 3 * (i / 4) - 3));
-            Set(level, "_RoseList", roses);
-        });
+            Set(l, "_RoseList", roses);
+        }, Fading);
         // The extra blooms are random: several plays, each tapping the first rose still closed until the win.
         for (int play = 1; play <= 5; play++)
         {
@@ -97,20 +79,17 @@ public class HiddenLevelTests : Host
     [Fact]
     public void MilkIsWonWithTheDrinkUnderTheSunAndTheMilkBesideIt()
     {
-        MilkScene level = null;
         GameObject drink = null, milk = null;
         var slots = new List<GameObject>();
         var suns = new List<GameObject>();
-        Scene("Milk", () =>
+        var level = Level<MilkScene>("Milk", l =>
         {
-            level = Level<MilkScene>("Milk");
             for (int i = 0; i < 4; i++) { slots.Add(Obj("Slot" + i)); slots[i].transform.position = new Vector3(3 * i - 4.5f, -2, 0); }
             for (int i = 0; i < 3; i++) { suns.Add(Obj("Sun" + i)); suns[i].transform.position = new Vector3(3 * i - 4.5f, 3, 0); suns[i].SetActive(false); }
             drink = Thing("Drink", -4.5f, -2); milk = Thing("Milk", 4.5f, -2);
-            Set(level, "_sun", Obj("Sun")); Set(level, "_drink", drink); Set(level, "_milk", milk);
-            Set(level, "_posList", slots); Set(level, "_sunList", suns); Set(level, "_river", Obj("River"));
-        });
-        Frames(1);
+            Set(l, "_sun", Obj("Sun")); Set(l, "_drink", drink); Set(l, "_milk", milk);
+            Set(l, "_posList", slots); Set(l, "_sunList", suns); Set(l, "_river", Obj("River"));
+        }, Fading);
         int k = suns.FindIndex(s => s.activeSelf);
         // The drink steps right to the sun, the milk steps left until it stands beside the drink.
         for (int i = 0; i < 2; i++) Tap(i < k ? drink : milk);
@@ -128,15 +107,13 @@ public class HiddenLevelTests : Host
 
     void CallendarScene()
     {
-        Scene("Callendar", () =>
+        callendar = Level<Callendar>("Callendar", l =>
         {
-            callendar = Level<Callendar>("Callendar", typeof(Animator), typeof(AudioSource));
             for (int i = 0; i < 7; i++) days.Add(Thing("Day" + i, 2 * i - 6, 0, 1.5f, typeof(SpriteRenderer)));
             targetDay = Obj("TargetDay");
-            Set(callendar, "_dayList", days); Set(callendar, "_targetDay", targetDay);
-            Set(callendar, "_prefabUnlock", Obj("Unlock", typeof(SpriteRenderer), typeof(Unlock)));
-        });
-        Frames(1);
+            Set(l, "_dayList", days); Set(l, "_targetDay", targetDay);
+            Set(l, "_prefabUnlock", Obj("Unlock", typeof(SpriteRenderer), typeof(Unlock)));
+        }, typeof(Animator), typeof(AudioSource), typeof(Difficulty), typeof(SceneFadeInOut));
     }
 
     [Fact]
@@ -173,13 +150,11 @@ public class HiddenLevelTests : Host
 
     void CraneSceneBuilt()
     {
-        Scene("Crane", () =>
+        crane = Level<CraneScene>("Crane", l =>
         {
-            crane = Level<CraneScene>("Crane");
             for (int i = 0; i < 3; i++) cranes.Add(Thing("Crane" + i, 4 * i - 4, 0, 2));
-            Set(crane, "_craneList", cranes);
-        });
-        Frames(1);
+            Set(l, "_craneList", cranes);
+        }, Fading);
     }
 
     static bool Swinging(GameObject c) { var r = c.transform.localRotation; Engine.Step(); return !r.Equals(c.transform.localRotation); }
@@ -223,17 +198,15 @@ public class HiddenLevelTests : Host
 
     void LetterSceneBuilt()
     {
-        Scene("Letter", () =>
+        Global.pictureState[1] = false;
+        letter = Level<LetterScene>("Letter", l =>
         {
-            letter = Level<LetterScene>("Letter");
             stack = Obj("Letters"); desk = Obj("Desk"); hpBonus = Obj("HPBonus");
             desk.transform.position = new Vector3(4, 0, 0);
             var letters = Enumerable.Range(0, 3).Select(i => Thing("Letter" + i, -3, 0, 2, typeof(SpriteRenderer))).ToList();
             letters.ForEach(l => l.transform.parent = stack.transform);
-            Set(letter, "_letterList", letters); Set(letter, "_target", desk); Set(letter, "_map", Obj("Map")); Set(letter, "_hpBonus", hpBonus);
-        });
-        Global.pictureState[1] = false;
-        Frames(1);
+            Set(l, "_letterList", letters); Set(l, "_target", desk); Set(l, "_map", Obj("Map")); Set(l, "_hpBonus", hpBonus);
+        }, Fading);
     }
 
     static int Active(GameObject parent) { return parent.transform.Cast<Transform>().Count(t => t.gameObject.activeSelf); }
@@ -270,15 +243,13 @@ public class HiddenLevelTests : Host
     [Fact]
     public void RunIsWonOnceWhenTheGirlIsPushedPastTheMark()
     {
-        Run level = null;
         GameObject girl = null;
-        Scene("Run", () =>
+        var level = Level<Run>("Run", l =>
         {
-            level = Level<Run>("Run");
             girl = Thing("Girl", 1, -2, 1.5f, typeof(Rigidbody));
             girl.GetComponent<Rigidbody>().useGravity = false;
-            Set(level, "_girl", girl);
-        });
+            Set(l, "_girl", girl);
+        }, Fading);
         var body = girl.GetComponent<Rigidbody>();
         // Each push carries her a while; the next tap waits until she stands, as a tap while she runs stops her.
         for (int i = 0; i < 8 && Stored("Run") == 0; i++)

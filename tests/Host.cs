@@ -1,7 +1,9 @@
 // The host's part in the tests: a clean engine and PlayerPrefs per test, a scene's objects built as the scene
 // file would hold them, frames and taps driven through the stand-in.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -68,7 +70,53 @@ public abstract class Host : IDisposable
         return go;
     }
 
-    /// <summary>Fills a screen script's UI fields with the objects a scene file holds for them, named by field.</summary>
+    /// <summary>The HUD canvas a level's _canvas names: GameButtons with its tap label, progress, white screen and buttons.</summary>
+    protected static GameButtons Hud()
+    {
+        var hud = Add<GameButtons>("Canvas");
+        hud.tapText = Add<Text>("TapText");
+        hud.progress = Obj("Progress", typeof(Image)); hud.whiteScreen = Obj("WhiteScreen", typeof(Image));
+        hud.PauseButton = Add<Button>(); hud.ResumeButton = Add<Button>(); hud.HomeButton = Add<Button>();
+        return hud;
+    }
+
+    /// <summary>Loads the scene, whose level object holds its parts (Difficulty and Animator unless named; Difficulty keyed
+    /// by the scene's name), then the script with the HUD canvas, then what fields sets; one frame run.</summary>
+    protected static MonoBehaviour Level(Type script, string scene, Action<MonoBehaviour> fields, params Type[] parts)
+    {
+        MonoBehaviour level = null;
+        Scene(scene, () =>
+        {
+            var go = Obj(scene, parts.Length > 0 ? parts : new[] { typeof(Difficulty), typeof(Animator) });
+            var difficulty = go.GetComponent<Difficulty>();
+            if (difficulty) difficulty.key = scene;
+            level = (MonoBehaviour)go.AddComponent(script);
+            Set(level, "_canvas", Hud().gameObject);
+            if (fields != null) fields(level);
+        });
+        Frames(1);
+        return level;
+    }
+
+    protected static T Level<T>(string scene, Action<T> fields, params Type[] parts) where T : MonoBehaviour
+    {
+        return (T)Level(typeof(T), scene, fields == null ? null : (Action<MonoBehaviour>)(l => fields((T)l)), parts);
+    }
+
+    /// <summary>Difficulty, then the fade, of a level that ends through it (the fade before the script, so the script still
+    /// runs on the frame the fade ends).</summary>
+    protected static readonly Type[] Fading = { typeof(Difficulty), typeof(SceneFadeInOut) };
+
+    /// <summary>A level's stored difficulty, to 3 decimals.</summary>
+    protected static float Stored(string scene) { return (float)Math.Round(PlayerPrefs.GetFloat(scene), 3); }
+    /// <summary>A bool of the level's animator.</summary>
+    protected static bool Flag(Component level, string name) { return level.GetComponent<Animator>().GetBool(name); }
+    /// <summary>Whether the level's fade is ending the scene.</summary>
+    protected static bool Ending(Component level) { return level.GetComponent<SceneFadeInOut>().sceneEnding; }
+    /// <summary>The HUD's tap label.</summary>
+    protected static string Taps { get { return UnityEngine.Object.FindObjectOfType<GameButtons>().tapText.text; } }
+
+    /// <summary>Fills a script's empty object fields with the objects a scene file holds for them, named by field (a list: five).</summary>
     protected static T Wire<T>(T c) where T : Component
     {
         foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -79,6 +127,7 @@ public abstract class Host : IDisposable
             else if (t == typeof(Sprite)) f.SetValue(c, Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
             else if (t == typeof(Button)) f.SetValue(c, Obj(f.Name, typeof(RectTransform), typeof(Image), t).GetComponent(t));
             else if (typeof(Component).IsAssignableFrom(t)) f.SetValue(c, Obj(f.Name, typeof(RectTransform), t).GetComponent(t));
+            else if (t == typeof(List<GameObject>)) f.SetValue(c, Enumerable.Range(0, 5).Select(i => Obj(f.Name + i)).ToList());
         }
         return c;
     }
@@ -109,6 +158,17 @@ public abstract class Host : IDisposable
     protected static void Tap(float x, float y) { Engine.Tap(ScreenPoint(new Vector3(x, y, 0))); }
     /// <summary>A tap on nothing: the level shakes; then the time its shake takes.</summary>
     protected static void Miss(float x, float y) { Tap(x, y); Assert.True(Global.isShaking); Seconds(1); }
+    /// <summary>The animator enters a state: the engine calls the state's behaviour.</summary>
+    protected static void Enter<T>(Animator animator, string state) where T : StateMachineBehaviour
+    {
+        animator.Play(state);
+        ScriptableObject.CreateInstance<T>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+    }
+    /// <summary>A finger put down at a world point or on an object: the Began frame only, so a fade has not yet acted on sceneEnding.</summary>
+    protected static void Press(Vector3 at) { Engine.Touch(ScreenPoint(at), TouchPhase.Began); }
+    protected static void Press(GameObject go) { Press(go.transform.position); }
     protected static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Step(); }
+    /// <summary>Frames until done (at most the given number).</summary>
+    protected static void Until(Func<bool> done, int frames) { for (int i = 0; i < frames && !done(); i++) Frames(1); }
     protected static void Seconds(float s) { Engine.Run(s); }
 }

@@ -7,36 +7,8 @@ using Xunit;
 
 public class MorningLevelTests : Host
 {
-    // The HUD that every level's _canvas names.
-    static GameObject Hud()
-    {
-        var canvas = Obj("Canvas");
-        var hud = canvas.AddComponent<GameButtons>();
-        hud.tapText = Obj("Tap", typeof(Text)).GetComponent<Text>();
-        hud.progress = Obj("Progress", typeof(Image));
-        hud.whiteScreen = Obj("WhiteScreen", typeof(Image));
-        hud.PauseButton = Obj("Pause", typeof(Button)).GetComponent<Button>();
-        hud.ResumeButton = Obj("Resume", typeof(Button)).GetComponent<Button>();
-        hud.HomeButton = Obj("Home", typeof(Button)).GetComponent<Button>();
-        return canvas;
-    }
-
-    // The level object: Difficulty keyed by the scene's name, animator, audio, the parts named in `before`, the script.
-    static T Level<T>(string scene, Action<T> fields, params Type[] before) where T : MonoBehaviour
-    {
-        T level = null;
-        Scene(scene, () =>
-        {
-            var go = Obj(scene, typeof(Animator), typeof(AudioSource));
-            go.AddComponent<Difficulty>().key = scene;
-            foreach (var t in before) go.AddComponent(t);
-            level = go.AddComponent<T>();
-            Set(level, "_canvas", Hud());
-            fields(level);
-        });
-        Frames(1);
-        return level;
-    }
+    // The level object's parts before its script: Difficulty keyed by the scene's name after the animator and audio.
+    static readonly Type[] Parts = { typeof(Animator), typeof(AudioSource), typeof(Difficulty) };
 
     static AudioSource Sound(GameObject go, bool playing = false)
     {
@@ -45,7 +17,6 @@ public class MorningLevelTests : Host
         if (playing) audio.Play();
         return audio;
     }
-    static bool Flag(Component level, string name) { return level.GetComponent<Animator>().GetBool(name); }
     static float Difficulty(string scene) { return PlayerPrefs.GetFloat(scene); }
     static void Won(Component level, string scene, string flag)
     {
@@ -65,7 +36,7 @@ public class MorningLevelTests : Host
             g._hpText = Obj("HPText", typeof(Text)); g._hpTutorialText = Obj("HPTutorialText", typeof(Text));
             g._tutorialHPBonus = b = Thing("TutorialHPBonus", 0, -3);
             g.textIntroduce = Obj("Introduce", typeof(TextMesh)).GetComponent<TextMesh>();
-        });
+        }, Parts);
         clock = c; lamp = l; bonus = b;
         return level;
     }
@@ -77,7 +48,7 @@ public class MorningLevelTests : Host
         {
             Set(g, "_btnCutain", c = Thing("Curtain", 3, 0)); Set(g, "_arrowCurtain", a = Obj("Arrow"));
             Set(g, "_imgGetUp", Obj("GetUp")); Set(g, "_imgGirl", Obj("Girl")); g._hpBonus = Obj("HPBonus");
-        });
+        }, Parts);
         curtain = c; arrow = a;
         return level;
     }
@@ -91,7 +62,7 @@ public class MorningLevelTests : Host
             Set(g, "_shadow", s = Thing("Shadow", 2, 1)); s.GetComponent<BoxCollider>().enabled = false;
             Set(g, "_hpText", Obj("HPText", typeof(Text))); Set(g, "_hpTutorialText", Obj("HPTutorialText", typeof(Text)));
             Set(g, "_tutorialHPBonus", Obj("TutorialHPBonus")); Set(g, "_hpBonus", Obj("HPBonus")); Set(g, "_hpTutorial", Obj("HPTutorial"));
-        });
+        }, Parts);
         shadow = s;
         return level;
     }
@@ -104,7 +75,7 @@ public class MorningLevelTests : Host
             var bird = Obj("Bird", typeof(Bird), typeof(BoxCollider));
             bird.transform.SetParent(assets.transform);
             Set(g, "_bird", bird); Set(g, "_safeArea", Obj("SafeArea"));
-        }, typeof(SceneFadeInOut));
+        }, typeof(Animator), typeof(AudioSource), typeof(Difficulty), typeof(SceneFadeInOut));
     }
 
     static Kitchen Kitchen(out GameObject light, out GameObject kettle)
@@ -119,7 +90,7 @@ public class MorningLevelTests : Host
             shape.points = new[] { new Vector2(-1, -1), new Vector2(1, -1), new Vector2(1, 1), new Vector2(-1, 1) };
             shape.enabled = false; // the kettle answers only once the light is off
             Set(g, "_btnTeapot", k); Set(g, "_prefabMilk", Obj("Milk"));
-        });
+        }, Parts);
         light = s; kettle = k;
         return level;
     }
@@ -130,7 +101,7 @@ public class MorningLevelTests : Host
         var level = Level<SceneDrink>("Drink", g =>
         {
             g._btnGlass = gl = Thing("Glass", 0, 0); g._waterFall = Obj("WaterFall"); g._water = Obj("Water");
-        });
+        }, Parts);
         glass = gl;
         return level;
     }
@@ -138,7 +109,7 @@ public class MorningLevelTests : Host
     static Work0 Work0(out GameObject work)
     {
         GameObject w = null;
-        var level = Level<Work0>("Work0", g => { Set(g, "_collider", w = Thing("Work", 1, -1)); Set(g, "_work0", Obj("Work0")); });
+        var level = Level<Work0>("Work0", g => { Set(g, "_collider", w = Thing("Work", 1, -1)); Set(g, "_work0", Obj("Work0")); }, Parts);
         work = w;
         return level;
     }

@@ -1,39 +1,10 @@
 // Levels L4: rain and the city at night, played through taps on their scene objects.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class NightLevelTests : Host
 {
-    /// <summary>The level object as its scene holds it (its parts, then the script) with the HUD canvas; one frame run.</summary>
-    static T Level<T>(string scene, Action<T> fields, params Type[] parts) where T : MonoBehaviour
-    {
-        T level = null;
-        Scene(scene, () =>
-        {
-            var go = Obj(scene, parts.Length > 0 ? parts : new[] { typeof(Difficulty), typeof(Animator) });
-            var difficulty = go.GetComponent<Difficulty>();
-            if (difficulty) difficulty.key = scene;
-            level = go.AddComponent<T>();
-            var hud = Add<GameButtons>("Canvas");
-            hud.tapText = Add<Text>("TapText");
-            hud.progress = Obj("Progress", typeof(Image)); hud.whiteScreen = Obj("WhiteScreen", typeof(Image));
-            hud.PauseButton = Add<Button>(); hud.ResumeButton = Add<Button>(); hud.HomeButton = Add<Button>();
-            Set(level, "_canvas", hud.gameObject);
-            if (fields != null) fields(level);
-        });
-        Frames(1);
-        return level;
-    }
-
-    static float Stored(string scene) { return (float)Math.Round(PlayerPrefs.GetFloat(scene), 3); }
-    static bool Flag(Component level, string name) { return level.GetComponent<Animator>().GetBool(name); }
-    static string Taps { get { return UnityEngine.Object.FindObjectOfType<GameButtons>().tapText.text; } }
-    /// <summary>A finger put down on the object: the Began frame only, so the fade has not yet acted on sceneEnding.</summary>
-    static void Press(GameObject go) { Engine.Touch(ScreenPoint(go.transform.position), TouchPhase.Began); }
-
     GameObject boy, trunk, phone;
 
     Rain RainLevel()
@@ -240,8 +211,7 @@ public class NightLevelTests : Host
         Scene("Bridge", () => animator = Obj("Bridge", typeof(Animator), typeof(Bridge)).GetComponent<Animator>());
         Frames(1);
 
-        animator.Play("animStars"); // the controller enters the state, with DefaultState on it
-        ScriptableObject.CreateInstance<DefaultState>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        Enter<DefaultState>(animator, "animStars"); // the controller enters the state, with DefaultState on it
         Assert.Equal(2, animator.GetInteger("DrawId"));
     }
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,26 +7,11 @@ using Xunit;
 /// <summary>Scenes of the shop, ads and shell tests, built as their scene files hold them.</summary>
 public abstract class ShopHost : Host
 {
-    /// <summary>Gives each empty GameObject, Button, Text or Image field of a script a UI object of its own.</summary>
-    protected static T Wired<T>(T script) where T : Component
-    {
-        foreach (var f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            var t = f.FieldType;
-            if (f.GetValue(script) != null || !(t == typeof(GameObject) || t == typeof(Button) || t == typeof(Text) || t == typeof(Image))) continue;
-            var go = t == typeof(Text) ? Obj(f.Name, typeof(RectTransform), typeof(Text))
-                : t == typeof(Button) ? Obj(f.Name, typeof(RectTransform), typeof(Image), typeof(Button)) : Obj(f.Name, typeof(RectTransform), typeof(Image));
-            go.transform.SetParent(script.transform, false);
-            f.SetValue(script, t == typeof(GameObject) ? go : (object)go.GetComponent(t));
-        }
-        return script;
-    }
-
     protected static GameOverScene GameOver()
     {
         var over = Obj("GameOver", typeof(RectTransform), typeof(Animator)).AddComponent<GameOverScene>();
         over.btnHint = Obj("btnHint", typeof(RectTransform), typeof(Image), typeof(Button));
-        return Wired(over);
+        return Wire(over);
     }
 
     /// <summary>The game-over screen's shop button event (btnShop itself is hidden by the screen's Start).</summary>
@@ -39,8 +23,6 @@ public abstract class ShopHost : Host
         over.OnShopClicked();
         return Shop.self;
     }
-
-    protected static GameButtons Hud() { return Wired(Obj("Canvas", typeof(RectTransform)).AddComponent<GameButtons>()); }
 
     protected static void Click(Button b) { b.onClick.Invoke(); }
     protected static void Click(Component root, string path) { Click(root.transform.Find(path).GetComponent<Button>()); }
@@ -134,7 +116,7 @@ public class RemoveAdsTests : ShopHost
     static RemoveAds Open()
     {
         RemoveAds screen = null;
-        Scene("RemoveAds", () => screen = Wired(Add<RemoveAds>()));
+        Scene("RemoveAds", () => screen = Wire(Add<RemoveAds>()));
         Frames(1);
         return screen;
     }
@@ -208,13 +190,7 @@ public class ShellAnswerTests : ShopHost
     public void PolicyClosedContinuesTheStartToTheHomeScreen()
     {
         GameStartup startup = null;
-        Scene("Startup", () =>
-        {
-            startup = Add<GameStartup>();
-            startup.Logo_cn = Obj("Logo_cn"); startup.Logo_en = Obj("Logo_en");
-            startup.Warning = Obj("Warning"); startup.Warning_calrobex = Obj("Warning_calrobex");
-            startup.Logo_en.SetActive(false);
-        });
+        Scene("Startup", () => (startup = Wire(Add<GameStartup>())).Logo_en.SetActive(false));
         Frames(1);
         Assert.Contains("showPolicy()", AndroidActivity.calls);
         Assert.DoesNotContain("initializeSDK()", AndroidActivity.calls);
@@ -267,7 +243,7 @@ public class ShellAnswerTests : ShopHost
         int builds = 0;
         MenuButtons menu = null;
         OnScene("HomeScene", () => builds++);
-        Scene("HomeScene", () => menu = Wired(Obj("Menu", typeof(RectTransform)).AddComponent<MenuButtons>()));
+        Scene("HomeScene", () => menu = Wire(Obj("Menu", typeof(RectTransform)).AddComponent<MenuButtons>()));
         Frames(1);
         Assert.True(menu.MoreButton.gameObject.activeSelf);
         Assert.False(menu.ExitButton.gameObject.activeSelf);

@@ -9,13 +9,7 @@ public class StartTests : Host
     [Fact]
     public void StartupSceneMakesTheGlobalObjectThenTheExpiryCheckQuits()
     {
-        GameStartup startup = null;
-        Scene("Startup", () =>
-        {
-            startup = Add<GameStartup>();
-            startup.Logo_cn = Obj("Logo_cn"); startup.Logo_en = Obj("Logo_en");
-            startup.Warning = Obj("Warning"); startup.Warning_calrobex = Obj("Warning_calrobex");
-        });
+        Scene("Startup", () => Wire(Add<GameStartup>()));
         Engine.Step();
 
         var global = GameObject.Find("GlobalObject").GetComponent<GlobalObject>();

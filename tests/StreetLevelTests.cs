@@ -4,44 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class StreetLevelTests : Host
 {
-    /// <summary>The level object as its scene holds it (its parts, then the script) with the HUD canvas; one frame run.</summary>
-    static MonoBehaviour Level(string scene, Type script, Action<MonoBehaviour> fields, params Type[] parts)
-    {
-        MonoBehaviour level = null;
-        Scene(scene, () =>
-        {
-            var go = Obj(scene, parts);
-            var difficulty = go.GetComponent<Difficulty>();
-            if (difficulty) difficulty.key = scene;
-            level = (MonoBehaviour)go.AddComponent(script);
-            var hud = Add<GameButtons>("Canvas");
-            hud.tapText = Add<Text>("TapText");
-            hud.progress = Obj("Progress", typeof(Image)); hud.whiteScreen = Obj("WhiteScreen", typeof(Image));
-            hud.PauseButton = Add<Button>(); hud.ResumeButton = Add<Button>(); hud.HomeButton = Add<Button>();
-            Set(level, "_canvas", hud.gameObject);
-            fields(level);
-        });
-        Frames(1);
-        return level;
-    }
-
-    static T Level<T>(string scene, Action<T> fields, params Type[] parts) where T : MonoBehaviour
-    {
-        return (T)Level(scene, typeof(T), l => fields((T)l), parts);
-    }
-
     static readonly Type[] Timed = { typeof(SceneFadeInOut), typeof(Difficulty) };
-    static float Stored(string scene) { return (float)Math.Round(PlayerPrefs.GetFloat(scene), 3); }
-    static bool Flag(Component level, string name) { return level.GetComponent<Animator>().GetBool(name); }
-    static bool Ending(Component level) { return level.GetComponent<SceneFadeInOut>().sceneEnding; }
-    static string Taps { get { return UnityEngine.Object.FindObjectOfType<GameButtons>().tapText.text; } }
-    /// <summary>A finger put down at a world point: the Began frame only, so the fade has not yet acted on sceneEnding.</summary>
-    static void Press(Vector3 at) { Engine.Touch(ScreenPoint(at), TouchPhase.Began); }
     /// <summary>Scene templates (walkers, passengers) off screen, each moving right when cloned.</summary>
     static List<GameObject> Templates(string name, Type collider)
     {
@@ -61,7 +28,7 @@ public class StreetLevelTests : Host
     [InlineData(typeof(DrawClothing), "DrawClothing", 5, 4)]
     public void DrawLevels_ShowTheirDrawingAndKeepItForLaterLoads(Type script, string scene, int slot, int variants)
     {
-        var level = Level(scene, script, l => { }, typeof(Animator));
+        var level = Level(script, scene, null, typeof(Animator));
         int drawn = Global.drawState[slot];
 
         Assert.InRange(drawn, 0, variants - 1);
@@ -108,7 +75,7 @@ public class StreetLevelTests : Host
         Seconds(2.1f);
         while (Mathf.Abs(head.transform.position.x % 2) != carriagePastGate % 2) Frames(1);
         for (int i = 0; i < 7; i++) Tap(touchArea);
-        for (int i = 0; i < 120 && !done(); i++) Frames(1);
+        Until(done, 120);
     }
 
     [Fact]
@@ -215,7 +182,7 @@ public class StreetLevelTests : Host
             for (int i = 0; i < 600 && !bird; i++, Frames(1))
                 bird = birds.Find(b => b.GetComponent<SpriteRenderer>().enabled && Mathf.Abs(b.transform.position.y) < 4
                     && birds.TrueForAll(o => o == b || Vector3.Distance(o.transform.position, b.transform.position) > 1));
-            Press(bird.transform.position);
+            Press(bird);
             Assert.False(bird.GetComponent<SpriteRenderer>().enabled);
             hidden++;
         }
@@ -237,7 +204,7 @@ public class StreetLevelTests : Host
         }, Timed);
     }
 
-    void HitGirl(int times) { for (int i = 0; i < times; i++) Press(girl.transform.position); }
+    void HitGirl(int times) { for (int i = 0; i < times; i++) Press(girl); }
 
     [Fact]
     public void Passenger_TwelveHitsInARowReachTheGirl()

@@ -1,38 +1,11 @@
 // Levels L2: the drawing and touch levels played through taps on their scene objects.
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class TouchLevelTests : Host
 {
-    /// <summary>The level object as its scene holds it (its parts, then the script) with the HUD canvas; one frame run.</summary>
-    static T Level<T>(string scene, Action<T> fields, params Type[] parts) where T : MonoBehaviour
-    {
-        T level = null;
-        Scene(scene, () =>
-        {
-            var go = Obj(scene, parts.Length > 0 ? parts : new[] { typeof(Difficulty), typeof(Animator) });
-            var difficulty = go.GetComponent<Difficulty>();
-            if (difficulty) difficulty.key = scene;
-            level = go.AddComponent<T>();
-            var hud = Add<GameButtons>("Canvas");
-            hud.tapText = Add<Text>("TapText");
-            hud.progress = Obj("Progress", typeof(Image)); hud.whiteScreen = Obj("WhiteScreen", typeof(Image));
-            hud.PauseButton = Add<Button>(); hud.ResumeButton = Add<Button>(); hud.HomeButton = Add<Button>();
-            Set(level, "_canvas", hud.gameObject);
-            fields(level);
-        });
-        Frames(1);
-        return level;
-    }
-
     static GameObject Label(string name) { return Obj(name, typeof(Text)); }
-    static float Stored(string scene) { return (float)Math.Round(PlayerPrefs.GetFloat(scene), 3); }
-    static bool Flag(Component level, string name) { return level.GetComponent<Animator>().GetBool(name); }
-    static string Taps { get { return UnityEngine.Object.FindObjectOfType<GameButtons>().tapText.text; } }
-    /// <summary>A finger put down on the object: the Began frame only, so the fade has not yet acted on sceneEnding.</summary>
-    static void Press(GameObject go) { Engine.Touch(ScreenPoint(go.transform.position), TouchPhase.Began); }
 
     [Fact]
     public void DrawDrag_ChoosesTheDrawingOnceAndShowsItWithTheTutorial()
@@ -248,7 +221,7 @@ public class TouchLevelTests : Host
     /// <summary>Waits for the sun to blink up where it now stands, then puts a finger on it.</summary>
     void HitSun()
     {
-        for (int i = 0; i < 600 && sun.transform.localScale.x < 1f; i++) Frames(1);
+        Until(() => sun.transform.localScale.x >= 1f, 600);
         Press(sun);
     }
 
