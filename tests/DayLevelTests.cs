@@ -8,7 +8,6 @@ using Xunit;
 public class DayLevelTests : Host
 {
     /// <summary>A tap on nothing, then the time its shake takes (the shake not asserted, unlike Host's).</summary>
-    static new void Miss(float x, float y) { Tap(x, y); Seconds(1); }
     /// <summary>Expects the level lost after a wrong pick: its difficulty down from 0.5, a life lost once its fade ends.</summary>
     static void LostThroughTheFade(string scene, int hp)
     {
