@@ -95,17 +95,7 @@ public class DayLevelTests : Host
     [Fact]
     public void DrawHands_ChoosesTheClapOnceAndTapsOnlyCount()
     {
-        var level = Level<DrawHands>("DrawHands", null, typeof(Animator));
-        int drawn = Global.drawState[6];
-        Assert.Contains(drawn, new[] { 0, 1 });
-        Assert.Equal(drawn, level.GetComponent<Animator>().GetInteger("DrawId"));
-        Tap(0, 0);
-        Assert.Equal("Tap : 1", Taps);
-
-        Engine.Load("DrawHands");
-        Frames(1);
-        Assert.Equal(drawn, Global.drawState[6]);
-        Assert.Equal(drawn, UnityEngine.Object.FindObjectOfType<DrawHands>().GetComponent<Animator>().GetInteger("DrawId"));
+        DrawingShownAndKept(typeof(DrawHands), "DrawHands", 6, 2);
     }
 
     GameObject hands;

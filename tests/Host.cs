@@ -169,6 +169,22 @@ public abstract class Host : IDisposable
     protected static Vector2 ScreenPoint(Vector3 world) { return UnityEngine.Camera.main.WorldToScreenPoint(world); }
     protected static void Tap(GameObject go) { Engine.Tap(ScreenPoint(go.transform.position)); }
     protected static void Tap(float x, float y) { Engine.Tap(ScreenPoint(new Vector3(x, y, 0))); }
+    /// <summary>A drawing level: it picks one of its variants into its drawState slot, shows it, counts a tap and keeps it on a reload.</summary>
+    protected static void DrawingShownAndKept(Type script, string scene, int slot, int variants)
+    {
+        var level = Level(script, scene, null, typeof(Animator));
+        int drawn = Global.drawState[slot];
+        Assert.InRange(drawn, 0, variants - 1);
+        Assert.Equal(drawn, level.GetComponent<Animator>().GetInteger("DrawId"));
+        Tap(0, 0);
+        Assert.Equal("Tap : 1", Taps);
+
+        Engine.Load(scene);
+        Frames(1);
+        Assert.Equal(drawn, Global.drawState[slot]);
+        Assert.Equal(drawn, ((Component)UnityEngine.Object.FindObjectOfType(script)).GetComponent<Animator>().GetInteger("DrawId"));
+    }
+
     /// <summary>A tap on nothing: the level shakes; then the time its shake takes.</summary>
     protected static void Miss(float x, float y) { Tap(x, y); Assert.True(Global.isShaking); Seconds(1); }
     /// <summary>The animator enters a state: the engine calls the state's behaviour.</summary>

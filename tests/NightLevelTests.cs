@@ -113,17 +113,7 @@ public class NightLevelTests : Host
     [Fact]
     public void DrawTunnel_ChoosesTheDrawingOnceAndKeepsItOnReplay()
     {
-        var draw = Level<DrawTunnel>("DrawTunnel", null, typeof(Animator));
-        int drawn = Global.drawState[2];
-        Assert.Contains(drawn, new[] { 0, 1, 2 });
-        Assert.Equal(drawn, draw.GetComponent<Animator>().GetInteger("DrawId"));
-        Tap(0, 0);
-        Assert.Equal("Tap : 1", Taps);
-
-        Engine.Load("DrawTunnel");
-        Frames(1);
-        Assert.Equal(drawn, Global.drawState[2]);
-        Assert.Equal(drawn, UnityEngine.Object.FindObjectOfType<DrawTunnel>().GetComponent<Animator>().GetInteger("DrawId"));
+        DrawingShownAndKept(typeof(DrawTunnel), "DrawTunnel", 2, 3);
     }
 
     [Fact]

@@ -28,18 +28,7 @@ public class StreetLevelTests : Host
     [InlineData(typeof(DrawClothing), "DrawClothing", 5, 4)]
     public void DrawLevels_ShowTheirDrawingAndKeepItForLaterLoads(Type script, string scene, int slot, int variants)
     {
-        var level = Level(script, scene, null, typeof(Animator));
-        int drawn = Global.drawState[slot];
-
-        Assert.InRange(drawn, 0, variants - 1);
-        Assert.Equal(drawn, level.GetComponent<Animator>().GetInteger("DrawId"));
-        Tap(0, 0);
-        Assert.Equal("Tap : 1", Taps);
-
-        Engine.Load(scene);
-        Frames(1);
-        Assert.Equal(drawn, Global.drawState[slot]);
-        Assert.Equal(drawn, UnityEngine.Object.FindObjectOfType<Animator>().GetInteger("DrawId"));
+        DrawingShownAndKept(script, scene, slot, variants);
     }
 
     GameObject head, touchArea;
