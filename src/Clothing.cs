@@ -43,6 +43,7 @@ public class Clothing : MonoBehaviour
         // Update game restTime
         _timeElapsed += Time.deltaTime;
         float timeElapsed = _timeElapsed;
+        _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
 
         // Fraction of time used; at or past 1 the progress bar and score are pinned to zero so
         // neither goes negative.

@@ -60,7 +60,7 @@ public class Run : MonoBehaviour
         if (_canvas.GetComponent<GameButtons>().isTimeOut())
         {
             gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(2);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         Vector3 mousePos = new Vector3(0, 0, 0);

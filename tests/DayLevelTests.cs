@@ -7,7 +7,6 @@ using Xunit;
 
 public class DayLevelTests : Host
 {
-    /// <summary>A tap on nothing, then the time its shake takes (the shake not asserted, unlike Host's).</summary>
     /// <summary>Expects the level lost after a wrong pick: its difficulty down from 0.5, a life lost once its fade ends.</summary>
     static void LostThroughTheFade(string scene, int hp)
     {
@@ -62,6 +61,20 @@ public class DayLevelTests : Host
         Tap(pieces[count - 1]);
         Assert.False(Ending(level));
         LostThroughTheFade(script.Name, hp);
+    }
+
+    [Fact]
+    public void Clothing_TimesOutAsALostLife()
+    {
+        PlayerPrefs.SetFloat("Clothing", 0.5f);
+        int hp = Global.hp;
+        var level = (Clothing)PickLevel(typeof(Clothing), 4);
+        Seconds(level.gameDuration + 1);
+
+        Assert.Equal(0.4f, Stored("Clothing"));
+        Assert.Equal(hp - 1, Global.hp);
+        Assert.Equal(0, Global.gameOverType);
+        Assert.Equal("GameOver", ActiveScene);
     }
 
     [Fact]

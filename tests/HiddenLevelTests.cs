@@ -264,4 +264,18 @@ public class HiddenLevelTests : Host
         Frames(2);
         Won("Run", AchievementType.ACH_RUNNING);
     }
+
+    [Fact]
+    public void RunTimesOutAsALostLifeWithTheContinue()
+    {
+        PlayerPrefs.SetFloat("Run", 0.5f);
+        int hp = Global.hp;
+        var level = Level<Run>("Run", l => Set(l, "_girl", Thing("Girl", 1, -2, 1.5f, typeof(Rigidbody))), Fading);
+        Seconds(level.gameDuration + 1);
+
+        Assert.Equal(0.4f, Stored("Run"), 4);
+        Assert.Equal(hp - 1, Global.hp);
+        Assert.Equal(0, Global.gameOverType);
+        Assert.Equal("GameOver", ActiveScene);
+    }
 }
