@@ -240,6 +240,7 @@ public class ComputeScore : MonoBehaviour {
 		else{
 
 			tTap.gameObject.SetActive(false);
+			tScore.text = LanguageManager.Instance.GetTextValue("Score") + " : " + targetTotalScore.ToString();
 			ReportScore(targetTotalScore);
 			gameObject.GetComponent<Animator>().SetBool("Share", true);
 			SendMessage("OnScoreComputed");
@@ -390,6 +391,7 @@ public class ComputeScore : MonoBehaviour {
 		}
 		// Reporting follows the Share flag's prerequisites so the leaderboard and achievements
 		// always get the final displayed total.
+		tScore.text = LanguageManager.Instance.GetTextValue("Score") + " : " + targetTotalScore.ToString();
 		ReportScore(targetTotalScore);
 		gameObject.GetComponent<Animator>().SetBool("Share", true);
 		SendMessage("OnScoreComputed");

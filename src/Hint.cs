@@ -112,6 +112,14 @@ public class Hint : MonoBehaviour {
         {
             SceneManager.LoadScene("HintHands");
         }
+        else if (currentLevelName == "Callendar")
+        {
+            SceneManager.LoadScene("HintCallendar");
+        }
+        else if (currentLevelName == "Crane")
+        {
+            SceneManager.LoadScene("HintCrane");
+        }
         else
         {
             // Levels with no hint scene go straight to the game-over screen.

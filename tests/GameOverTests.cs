@@ -191,7 +191,7 @@ public class GameOverTests : Host
     [Fact]
     public void HintRoutesByLevel()
     {
-        foreach (var (level, next) in new[] { ("BeforeEnd", "HintGameOver"), ("Kitchen", "GameOver"), ("Picture", "HintWork0 HintLetter HintTube") })
+        foreach (var (level, next) in new[] { ("BeforeEnd", "HintGameOver"), ("Kitchen", "GameOver"), ("Picture", "HintWork0 HintLetter HintTube"), ("Callendar", "HintCallendar"), ("Crane", "HintCrane") })
         {
             Global.currentLevelID = Level(level);
             Engine.Load("Hint");
@@ -256,6 +256,7 @@ public class GameOverTests : Host
         Assert.Equal("X 10", o.GetComponent<ComputeScore>().tHp.text);
         Seconds(2.1f);
         Assert.Contains("reportScore(1200)", AndroidActivity.calls);
+        Assert.Equal("Score : 1200", o.GetComponent<ComputeScore>().tScore.text);
         Assert.True(Anim(o).GetBool("Share") && o.btnScreenHome.gameObject.activeSelf);
         Assert.Equal(new[] { 5000, percent, percent, 40, 17 }, new[] { "Best", "BestProgress", "ACH_THESTORYENDING", "ACH_ORIENTATION", "ACH_THECREAMOFTHECROP" }.Select(PlayerPrefs.GetInt));
     }
@@ -288,6 +289,7 @@ public class GameOverTests : Host
         // 2 lives over 3: 600, +6500, -10 per tap: 3100, +5 per second under 450 s: 5050
         Assert.All(Shown(() => score.tScore.text, () => !end.screenButton.gameObject.activeSelf), l => Assert.StartsWith("Score : ", l));
         Assert.Contains("reportScore(5050)", AndroidActivity.calls);
+        Assert.Equal("Score : 5050", score.tScore.text);
         Assert.Equal(5050, PlayerPrefs.GetInt("Best"));
         Assert.Equal(3, score.starList.Count(s => s.activeSelf));
         Assert.Equal(new[] { 100, 100, 50, 75 }, new[] { "BestProgress", "ACH_NOHINT", "ACH_INGOING", "ACH_SWIFTHANDED" }.Select(PlayerPrefs.GetInt));
