@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Security.Cryptography;
 using UnityEngine.SceneManagement;
 using UnityStandardAssets.ImageEffects;
@@ -337,7 +338,7 @@ public class GlobalObject : MonoBehaviour {
 
 		jc.GetStatic<AndroidJavaObject>("currentActivity").Call("initPay", GetChannelId());
 
-		DateTime compareDate = DateTime.Parse("May 1, 2023");
+		DateTime compareDate = DateTime.Parse("May 1, 2023", CultureInfo.InvariantCulture);
 		if (DateTime.Today > compareDate.Date)
 		{
 			PlayerPrefs.SetString("NoAds", "no");

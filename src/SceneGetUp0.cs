@@ -67,7 +67,7 @@ public class SceneGetUp0 : MonoBehaviour {
 				string lang = GlobalObject.Instance.getCurrentLanguage ();
 				// The intro credits only play for the two Chinese language codes, and only with
 				// music on.
-				if (lang.CompareTo ("zh-CHT") == 0 || lang.CompareTo ("zh-CN") == 0) {
+				if (lang.CompareTo ("zh-TW") == 0 || lang.CompareTo ("zh-CN") == 0) {
 					StartCoroutine (coShowIntro ());
 				}
 			}

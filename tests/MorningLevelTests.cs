@@ -143,6 +143,17 @@ public class MorningLevelTests : Host
         Assert.Equal(3, Global.tap);
     }
 
+    [Theory]
+    [InlineData("zh-TW", true)]
+    [InlineData("en-US", false)]
+    public void GetUp0_TheCreditsPlayOnChineseWithMusicOnAndNoTutorial(string culture, bool credits)
+    {
+        SceneGetUp0 level = null;
+        InCulture(culture, () => { Global.tutorialOn = false; level = GetUp0(out _, out _, out _); });
+        Seconds(1.5f);
+        Assert.Equal(credits, !string.IsNullOrEmpty(level.textIntroduce.text));
+    }
+
     [Fact]
     public void GetUp1_TappingTheCurtainDrawsIt()
     {

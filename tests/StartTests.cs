@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -6,9 +7,13 @@ using Xunit;
 
 public class StartTests : Host
 {
-    [Fact]
-    public void StartupSceneMakesTheGlobalObjectThenTheExpiryCheckQuits()
+    [Theory]
+    [InlineData("en-US")]
+    [InlineData("fa-IR")] // reads "May 1, 2023" in its own calendar unless the date is parsed invariantly
+    [InlineData("ar-SA")] // cannot parse it at all
+    public void StartupSceneMakesTheGlobalObjectThenTheExpiryCheckQuits(string culture)
     {
+        CultureInfo.CurrentCulture = new CultureInfo(culture);
         Scene("Startup", () => Wire(Add<GameStartup>()));
         Engine.Step();
 
