@@ -7,16 +7,6 @@ using Xunit;
 
 public class DayLevelTests : Host
 {
-    /// <summary>Expects the level lost after a wrong pick: its difficulty down from 0.5, a life lost once its fade ends.</summary>
-    static void LostThroughTheFade(string scene, int hp)
-    {
-        Assert.Equal(0.4f, Stored(scene));
-        Assert.Equal(0f, Time.timeScale);
-        Seconds(2.2f);
-        Assert.Equal(hp - 1, Global.hp);
-        Assert.Equal("GameOver", ActiveScene);
-    }
-
     List<GameObject> pieces;
 
     /// <summary>Wash or Clothing: the pieces in the order of the drawing scene's variants and the fade to the lost picture.</summary>

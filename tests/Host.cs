@@ -185,6 +185,17 @@ public abstract class Host : IDisposable
         Assert.Equal(drawn, ((Component)UnityEngine.Object.FindObjectOfType(script)).GetComponent<Animator>().GetInteger("DrawId"));
     }
 
+    /// <summary>Expects the level lost after a wrong pick: its difficulty down from 0.5, time stopped, then a life lost and
+    /// time running again once its fade ends.</summary>
+    protected static void LostThroughTheFade(string scene, int hp)
+    {
+        Assert.Equal(0.4f, Stored(scene));
+        Assert.Equal(0f, Time.timeScale);
+        Seconds(2.2f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(hp - 1, Global.hp);
+        Assert.Equal("GameOver", ActiveScene);
+    }
     /// <summary>A tap on nothing: the level shakes; then the time its shake takes.</summary>
     protected static void Miss(float x, float y) { Tap(x, y); Assert.True(Global.isShaking); Seconds(1); }
     /// <summary>The animator enters a state: the engine calls the state's behaviour.</summary>

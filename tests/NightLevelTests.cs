@@ -48,14 +48,8 @@ public class NightLevelTests : Host
         var rain = RainLevel();
 
         Tap(boy);
-        Assert.Equal(0.4f, Stored("Rain"));
         Assert.False(Flag(rain, "NextLevel"));
-        Assert.Equal(0f, Time.timeScale);
-        Seconds(2.2f);
-
-        Assert.Equal(1f, Time.timeScale);
-        Assert.Equal(hp - 1, Global.hp);
-        Assert.Equal("GameOver", ActiveScene);
+        LostThroughTheFade("Rain", hp);
     }
 
     [Fact]

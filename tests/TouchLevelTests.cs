@@ -83,14 +83,8 @@ public class TouchLevelTests : Host
         fts.OnFadeOutEnd.AddListener(_ => level.OnFadeOutEnd()); // as wired in the scene
 
         Tap(boy);
-        Assert.Equal(0.4f, Stored("SceneDrag0"));
-        Assert.Equal(0f, Time.timeScale);
         Assert.False(Flag(level, "Choose"));
-        Seconds(2.2f);
-
-        Assert.Equal(1f, Time.timeScale);
-        Assert.Equal(hp - 1, Global.hp);
-        Assert.Equal("GameOver", ActiveScene);
+        LostThroughTheFade("SceneDrag0", hp);
     }
 
     [Fact]
