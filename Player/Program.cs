@@ -9,7 +9,6 @@ static class Program
 {
     static void Main()
     {
-        Engine.SceneNameOfIndex = i => (string)GlobalObject.Instance.levels[i][0];
         SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Startup") BuildStartup(); };
         Engine.Load("Startup");
         while (true)

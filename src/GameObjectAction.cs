@@ -444,10 +444,10 @@ public class GameObjectAction : MonoBehaviour
     }
 
     /// <summary>
-    /// intVar is the 1-based step to jump back to. OnActionFinished increments actionId, so
-    /// intVar-1 lands on that step. For example, intVar 2 resumes at index 1. A negative intVar1
-    /// repeats forever; otherwise the chain repeats intVar1 times in total, then continues past the
-    /// loop.
+    /// intVar is the index of the step to jump back to: actionId is set to intVar-1 and
+    /// OnActionFinished increments it, so intVar 2 resumes at index 2. A negative intVar1 repeats
+    /// forever; otherwise the chain repeats intVar1 times in total, then continues past the loop
+    /// with the count cleared for the next loop.
     /// </summary>
     IEnumerator coLoop(IntervalAction a)
     {
@@ -462,6 +462,10 @@ public class GameObjectAction : MonoBehaviour
             {
                 _loopCount++;
                 actionId = a.intVar-1;
+            }
+            else
+            {
+                _loopCount = 0;
             }
         }
 

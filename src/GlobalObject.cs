@@ -907,7 +907,7 @@ public class GlobalObject : MonoBehaviour {
 		{
 			float m = timeElapsed / duration;
 
-			obj.transform.localScale = Vector3.Lerp(new Vector3(1.01f, 1.01f, 1.01f), Vector3.one, m);
+			obj.transform.localScale = Vector3.Lerp(new Vector3(1.01f, 1.05f, 1.01f), Vector3.one, m);
 			Camera.main.GetComponent<BlurOptimized>().blurSize = blurSize * (1.0f - m) + m * originSize;
 			timeElapsed += Time.deltaTime;
 			yield return null;
@@ -1062,8 +1062,10 @@ public class GlobalObject : MonoBehaviour {
     {
 		if (PlayerPrefs.GetString("NoAds").CompareTo("no") == 0)
 		{
-			AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			jc.GetStatic<AndroidJavaObject>("currentActivity").Call("ShowInterstialAd", type);
+			using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+			using (AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
+				activity.Call("ShowInterstialAd", type);
+			}
 		}
     }
 

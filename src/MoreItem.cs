@@ -44,8 +44,8 @@ public class MoreItem : MonoBehaviour {
             if (Input.GetMouseButtonDown(0))
             {
                 touchPos = Input.mousePosition;
-                OnTouchBegan(touchPos);
                 isTouched = true;
+                OnTouchBegan(touchPos);
             }
             else if (Input.GetMouseButton(0))
             {
@@ -59,9 +59,12 @@ public class MoreItem : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// A press counts for this entry only where it raycasts onto this object itself.
+    /// </summary>
     public void OnTouchBegan(Vector3 touchPos) {
-        isTouched = true;
-
+        RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(touchPos), Vector2.zero);
+        isTouched = hit.collider != null && this.gameObject == hit.collider.gameObject;
     }
 
     /// <summary>

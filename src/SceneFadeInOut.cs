@@ -37,8 +37,10 @@ public class SceneFadeInOut : MonoBehaviour {
 
     void Update()
     {
-        
-        _timeElapsed += Time.deltaTime;
+        // The clock runs only during a fade, so a fade-out begun long after the start fade still
+        // starts from zero.
+        if (sceneStarting || sceneEnding)
+            _timeElapsed += Time.deltaTime;
         if (sceneStarting && _hasStarted == false)
         {
             StartScene();

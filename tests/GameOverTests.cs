@@ -266,7 +266,7 @@ public class GameOverTests : Host
     {
         Global.currentLevelID = Level("BeforeEnd");
         Scene("BeforeEnd", () => Obj("BeforeEnd", typeof(BeforeEnd), typeof(SceneFadeInOut)));
-        Seconds(2.1f);
+        Seconds(2.6f); // the music's 2 s fade-out, then the scene's fade
     }
 
     [Fact]

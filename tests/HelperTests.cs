@@ -68,6 +68,15 @@ public class MoreScreenTests : Host
     }
 
     [Fact]
+    public void APressBegunOffTheItemOpensNothingWhereItEnds()
+    {
+        Open();
+        Engine.Touch(new Vector2(960, 0), TouchPhase.Began); // below the strip
+        Engine.Touch(ScreenPoint(more.itemArray[4].transform.position), TouchPhase.Ended);
+        Assert.Empty(Engine.OpenedUrls);
+    }
+
+    [Fact]
     public void StoredListAWaitingGameTheLastGameAndPushStoppingWhenAllWereSeen()
     {
         var games = new[] { "Donkey", "Wind", "Grow", "Jump", "Stars", "Rain", "Cloak" };
@@ -152,6 +161,27 @@ public class ActionSequencerTests : Host
         action.gameObject.SetActive(false); // a disabled sequencer ignores runs
         action.RunAction(0);
         Assert.Equal((3, 3), (began, stopped));
+    }
+
+    [Fact]
+    public void EachBoundedLoopRepeatsItsOwnCount()
+    {
+        int first = 0, second = 0;
+        var steps = new[]
+        {
+            Step(P.Trigger), new IntervalAction { type = P.Loop, intVar = 0, intVar1 = 2 },
+            Step(P.Trigger), new IntervalAction { type = P.Loop, intVar = 2, intVar1 = 3 },
+        };
+        steps[0].OnTriggerEvent1.AddListener(a => first++);
+        steps[2].OnTriggerEvent1.AddListener(a => second++);
+        Scene("Action", () =>
+        {
+            var action = Add<GameObjectAction>();
+            action.playOnAwake = true;
+            action.actionList.AddRange(steps);
+        });
+        Seconds(2);
+        Assert.Equal((2, 3), (first, second));
     }
 }
 

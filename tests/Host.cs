@@ -22,7 +22,6 @@ public abstract class Host : IDisposable
         Engine.Reset();
         PlayerPrefs.DeleteAll();
         Engine.ThrowExceptions = true;
-        Engine.SceneNameOfIndex = i => (string)GlobalObject.Instance.levels[i][0];
         Screen.width = 1920; Screen.height = 1080;
         // Every scene file of the game holds a camera and an event system.
         SceneManager.sceneLoaded += (s, m) => { if (m == LoadSceneMode.Single) Camera(); };
