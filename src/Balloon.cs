@@ -80,7 +80,7 @@ public class Balloon : MonoBehaviour
         }
         
         // Taps on UI elements or during a shake are ignored and not counted.
-        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && isMouseDown) {
+        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && isMouseDown) {
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
             if (_gameover) {
                 GlobalObject.Instance.shake(gameObject);

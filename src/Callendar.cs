@@ -91,7 +91,7 @@ public class Callendar : MonoBehaviour {
             }
             
             // Taps on UI elements or during a shake are ignored and not counted.
-            if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && isMouseDown) {
+            if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && isMouseDown) {
                 _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
                 // Called on every counted tap, before the handlers and even after the win.
                 _prefabUnlock.GetComponent<Unlock>().showOnce();

@@ -94,7 +94,7 @@ public class Clothing : MonoBehaviour
             }
         }
 
-        if (EventSystem.current.IsPointerOverGameObject() == false && GlobalObject.Instance.isShaking == false && isTouch == true)
+        if (EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) == false && GlobalObject.Instance.isShaking == false && isTouch == true)
         {
             // The tap counter rises before the overlay handlers run, so taps on monologue, HP
             // bonus or secret items count too.

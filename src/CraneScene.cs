@@ -127,7 +127,7 @@ public class CraneScene : MonoBehaviour
 
         // Update has no _gameover early return here, so the timer and score keep running after a
         // win.
-        if (EventSystem.current.IsPointerOverGameObject() == false && GlobalObject.Instance.isShaking == false && isTouch == true)
+        if (EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) == false && GlobalObject.Instance.isShaking == false && isTouch == true)
         {
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
 

@@ -44,7 +44,7 @@ public class DrawClothing : MonoBehaviour {
             }
         }
 
-        if (!EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && isTap == true)
+        if (!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && isTap == true)
         { // 如果按下的是画面上的 UIs，則先不處理遊戲邏輯
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
             // Order matters: the HP bonus gets the tap first, then the monolog. A tap that neither

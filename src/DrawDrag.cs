@@ -64,7 +64,7 @@ public class DrawDrag : MonoBehaviour
         
         // Each tap counts toward the tap total before any handler runs, even a tap that only
         // shakes the picture.
-        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && isMouseDown) {
+        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(UnityEngine.Input.touchCount > 0 ? UnityEngine.Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && isMouseDown) {
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
             // A tap taken by a secret item skips the shake.
             if (SecretItem.checkAndApply(gameObject, mousePos))

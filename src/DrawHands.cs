@@ -37,7 +37,7 @@ public class DrawHands : MonoBehaviour
         }
         
         // Taps on UI elements or during a shake are ignored and not counted.
-        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && isMouseDown) {
+        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(UnityEngine.Input.touchCount > 0 ? UnityEngine.Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && isMouseDown) {
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
 
             // Only a tap not taken by the HP bonus shakes the picture.

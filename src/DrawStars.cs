@@ -40,7 +40,7 @@ public class DrawStars : MonoBehaviour {
         }
         
         // Taps on UI elements or during a shake are ignored and not counted.
-        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && isMouseDown) {
+        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(UnityEngine.Input.touchCount > 0 ? UnityEngine.Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && isMouseDown) {
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
             // Here the monolog is checked before the HP bonus, so where both overlap the monolog
             // takes the tap.

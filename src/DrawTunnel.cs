@@ -43,7 +43,7 @@ public class DrawTunnel : MonoBehaviour
         }
         
         // Taps on UI elements or during a shake are ignored and not counted.
-        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && isMouseDown) {
+        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(UnityEngine.Input.touchCount > 0 ? UnityEngine.Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && isMouseDown) {
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
 
             // Order sets priority where targets overlap: HP bonus, then secret item, then monolog.

@@ -37,7 +37,7 @@ public class DrawWash : MonoBehaviour
         }
         
         // Taps on UI elements or during a shake are ignored and not counted.
-        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && isMouseDown) {
+        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(UnityEngine.Input.touchCount > 0 ? UnityEngine.Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && isMouseDown) {
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
             // First handler to take the tap wins: monolog, then HP bonus, then secret item.
             if (GlobalObject.Instance.HandleMonologClick(gameObject, mousePos))

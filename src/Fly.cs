@@ -121,7 +121,7 @@ using UnityEngine.UI;                 // Need namespace for button script.
         float scale = GlobalObject.p2s(_bird.transform.position.z, Camera.main.transform.position.z, 0.2f, 1.0f, 20.0f);
         _bird.transform.localScale = new Vector3(scale, scale, scale);
 
-        if ((!EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking) && fTouch == true)
+        if ((!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking) && fTouch == true)
         {
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
             if (_gameover == true)

@@ -90,7 +90,7 @@ public class GetUp2 : MonoBehaviour {
     void ProcessTouch(bool clicked, Vector3 position)
     {            
         // Taps over UI or during a shake are ignored. Only fresh taps reach the count below.
-        if (!(UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() || GlobalObject.Instance.isShaking) && clicked)
+        if (!(UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) || GlobalObject.Instance.isShaking) && clicked)
         {
 			_canvas.GetComponent<GameButtons> ().UpdateTap (++GlobalObject.Instance.tap);
 

@@ -79,7 +79,7 @@ public class Grasp : MonoBehaviour {
     void ProcessTouch(bool clicked, Vector3 position)
     {
         // Only fresh taps outside UI and outside a shake are counted.
-        if (!(UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() || GlobalObject.Instance.isShaking) && clicked)
+        if (!(UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) || GlobalObject.Instance.isShaking) && clicked)
         {
 			_canvas.GetComponent<GameButtons> ().UpdateTap (++GlobalObject.Instance.tap);
 

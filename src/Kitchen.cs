@@ -81,7 +81,7 @@ public class Kitchen : MonoBehaviour {
 
         // Touches over UI or during a shake are ignored; every other tap counts toward the tap
         // total before any hit test.
-        if (!EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && isTouched)
+        if (!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && isTouched)
         {
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
 

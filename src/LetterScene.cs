@@ -138,7 +138,7 @@ public class LetterScene : MonoBehaviour
             }
         }
 
-        if (EventSystem.current.IsPointerOverGameObject() == false && GlobalObject.Instance.isShaking == false && isTouch == true)
+        if (EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) == false && GlobalObject.Instance.isShaking == false && isTouch == true)
         {
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
 

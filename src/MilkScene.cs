@@ -103,7 +103,7 @@ public class MilkScene : MonoBehaviour
             }
         }
 
-        if ((!EventSystem.current.IsPointerOverGameObject()
+        if ((!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1)
             && !GlobalObject.Instance.isShaking)
             && fTouch == true)
         {

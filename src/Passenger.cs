@@ -123,7 +123,7 @@ public class Passenger : MonoBehaviour
                 touched = true;
             }
         }
-        if (!EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && touched) 
+        if (!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && touched) 
         {
             // Every accepted tap is counted before the special handlers, so taps that they consume
             // still add to the tally.

@@ -117,7 +117,7 @@ public class Picture : MonoBehaviour
             }
         }
 
-        if ((!EventSystem.current.IsPointerOverGameObject() 
+        if ((!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) 
             && !GlobalObject.Instance.isShaking)
             && fTouch == true)
         {

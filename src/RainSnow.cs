@@ -91,7 +91,7 @@ public class RainSnow : MonoBehaviour
                 touched = true;
             }
         }
-        if (!EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && touched)
+        if (!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && touched)
         {
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
 

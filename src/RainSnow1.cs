@@ -101,7 +101,7 @@ public class RainSnow1 : MonoBehaviour
         }
         // Taps over UI widgets or during a shake are ignored and do not count toward the tap
         // total.
-        if ((!EventSystem.current.IsPointerOverGameObject() && GlobalObject.Instance.isShaking == false) && validMouse)
+        if ((!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) && GlobalObject.Instance.isShaking == false) && validMouse)
         {
             // The tap counter is bumped before the game-over check, so taps after winning are
             // still counted.

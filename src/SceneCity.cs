@@ -95,7 +95,7 @@ public class SceneCity : MonoBehaviour
             }
         }
 
-        if (!EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && isTap == true)
+        if (!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && isTap == true)
         { // 如果按下的是画面上的 UIs，則先不處理遊戲邏輯
             // The tap counter rises for every accepted tap, including taps a secret item consumes
             // below.

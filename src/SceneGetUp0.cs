@@ -135,7 +135,7 @@ public class SceneGetUp0 : MonoBehaviour {
 			return;
 		}
         // Taps over UI elements or during a shake are ignored and not counted.
-        if (!(UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() || GlobalObject.Instance.isShaking) && clicked)
+        if (!(UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) || GlobalObject.Instance.isShaking) && clicked)
         {
 			// Every accepted tap is counted before the handlers run, including taps that a
 			// monolog, bonus or secret item then consumes.

@@ -89,7 +89,7 @@ public class SceneGetUp1 : MonoBehaviour {
     void ProcessTouch(bool clicked, Vector3 position)
     {            
         // Taps over UI or during a shake are dropped before they are counted.
-        if (!(UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() || GlobalObject.Instance.isShaking) && clicked)
+        if (!(UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) || GlobalObject.Instance.isShaking) && clicked)
         {
 			// The tap count goes up even when a later handler consumes the tap.
 			_canvas.GetComponent<GameButtons> ().UpdateTap (++GlobalObject.Instance.tap);

@@ -96,7 +96,7 @@ public class Hands : MonoBehaviour {
 
     void ProcessTouch(bool clicked, Vector3 position)
     {
-        if (!(UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() || GlobalObject.Instance.isShaking) && clicked)
+        if (!(UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) || GlobalObject.Instance.isShaking) && clicked)
         {
 			_canvas.GetComponent<GameButtons> ().UpdateTap (++GlobalObject.Instance.tap);
 

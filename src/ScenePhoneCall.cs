@@ -119,7 +119,7 @@ public class ScenePhoneCall : MonoBehaviour
                 touched = true;
             }
         }
-        if (!EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && touched)
+        if (!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && touched)
         {
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
 

@@ -82,7 +82,7 @@ public class SceneSleep : MonoBehaviour
                 bCheckScreen = true;
             }
         }
-        if ((!EventSystem.current.IsPointerOverGameObject() && GlobalObject.Instance.isShaking == false) && bCheckScreen)
+        if ((!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) && GlobalObject.Instance.isShaking == false) && bCheckScreen)
         {
             GameButtons gb = _canvas.GetComponent<GameButtons>();
             gb.UpdateTap(++GlobalObject.Instance.tap);

@@ -104,7 +104,7 @@ public class SceneSpin : MonoBehaviour
                 validMouse = true;
             }
         }
-        if ((!EventSystem.current.IsPointerOverGameObject() && GlobalObject.Instance.isShaking == false) && validMouse)
+        if ((!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) && GlobalObject.Instance.isShaking == false) && validMouse)
         {
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);
             if (_gameover)

@@ -132,7 +132,7 @@ public class SceneText : MonoBehaviour
 
         // Taps on UI elements and taps made while the screen is still shaking are ignored and do
         // not count.
-        if (!EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && hasInput)
+        if (!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && hasInput)
         {
             GameButtons btn = _canvas.GetComponent<GameButtons>();
             btn.UpdateTap(++GlobalObject.Instance.tap);

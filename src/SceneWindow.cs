@@ -86,7 +86,7 @@ public class SceneWindow : MonoBehaviour
             hasInput = true;
         }
 
-        if (!EventSystem.current.IsPointerOverGameObject() && !GlobalObject.Instance.isShaking && hasInput)
+        if (!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1) && !GlobalObject.Instance.isShaking && hasInput)
         {
             GameButtons btn = _canvas.GetComponent<GameButtons>();
             btn.UpdateTap(++GlobalObject.Instance.tap);

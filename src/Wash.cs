@@ -80,7 +80,7 @@ public class Wash : MonoBehaviour
             }
         }
 
-        if ((!EventSystem.current.IsPointerOverGameObject()
+        if ((!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1)
             && !GlobalObject.Instance.isShaking)
             && fTouch == true)
         {

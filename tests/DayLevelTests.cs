@@ -96,6 +96,22 @@ public class DayLevelTests : Host
     }
 
     [Fact]
+    public void Picture_ATapOnAButtonOverAPaperPicksNothing()
+    {
+        var level = Level<Picture>("Picture", l =>
+        {
+            Set(l, "_paperList", Enumerable.Range(0, 4).Select(i => Thing("Paper" + i, 3 * i - 4.5f, 0, 2, typeof(SpriteRenderer))).ToList());
+            Set(l, "_picList", Enumerable.Range(0, 4).Select(i => Obj("imgPic_" + i, typeof(SpriteRenderer))).ToList());
+        }, Fading);
+        Engine.Tap(ScreenPoint(new Vector3(-4.5f, 0, 0)), onUI: true);
+        Engine.Tap(ScreenPoint(new Vector3(0, 3, 0)), onUI: true);
+
+        Assert.Equal(-1, Get<int>(level, "_paperID"));
+        Assert.False(Global.isShaking);
+        Assert.Equal("Tap : 0", Taps);
+    }
+
+    [Fact]
     public void DrawHands_ChoosesTheClapOnceAndTapsOnlyCount()
     {
         DrawingShownAndKept(typeof(DrawHands), "DrawHands", 6, 2);

@@ -208,6 +208,16 @@ public class StreetLevelTests : Host
     }
 
     [Fact]
+    public void Passenger_ATapOnAButtonIsNoGameTap()
+    {
+        PassengerLevel();
+        Engine.Tap(ScreenPoint(new Vector3(7, 4, 0)), onUI: true);
+
+        Assert.False(Global.isShaking);
+        Assert.Equal("Tap : 0", Taps);
+    }
+
+    [Fact]
     public void Passenger_AMissSendsTheGirlBackToTheFarEnd()
     {
         var level = PassengerLevel();
