@@ -39,7 +39,8 @@ public class EmptyScene : MonoBehaviour
             }
         }
 
-        if (!GlobalObject.Instance.isShaking
+        if (!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1)
+            && !GlobalObject.Instance.isShaking
             && fTouch == true)
         {
             _canvas.GetComponent<GameButtons>().UpdateTap(++GlobalObject.Instance.tap);

@@ -276,7 +276,7 @@ public class HelperTests : Host
     }
 
     [Fact]
-    public void EmptySceneCountsTapsUnlessShaking()
+    public void EmptySceneCountsTapsUnlessOnAButtonOrShaking()
     {
         GameButtons hud = null;
         Scene("Empty", () =>
@@ -288,6 +288,8 @@ public class HelperTests : Host
         Tap(0, 0); Seconds(1);
         Tap(0, 0); Seconds(1);
         Assert.Equal((2, "Tap : 2"), (Global.tap, hud.tapText.text));
+        Engine.Tap(ScreenPoint(Vector3.zero), onUI: true);
+        Assert.Equal((2, false), (Global.tap, Global.isShaking));
         Global.isShaking = true;
         Tap(0, 0);
         Assert.Equal(2, Global.tap);
