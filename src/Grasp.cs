@@ -27,7 +27,7 @@ public class Grasp : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {		
-		// The timer keeps running after a win, so the time-out check can still fire later.
+		// The timer keeps running after a win; the _gameover guard keeps its time-out from failing the level.
 		_timeElapsed += Time.deltaTime;
 		float timeElapsed = _timeElapsed;
 		float tl = timeElapsed / gameDuration;
@@ -41,7 +41,8 @@ public class Grasp : MonoBehaviour {
 			_canvas.GetComponent<GameButtons> ().UpdateProgress (0);
 			GlobalObject.Instance.updateScore (0);
 		}
-		if (_canvas.GetComponent<GameButtons> ().isTimeOut ()) {
+		if (!_gameover && _canvas.GetComponent<GameButtons> ().isTimeOut ()) {
+			_gameover = true;
 			gameObject.GetComponent<Difficulty> ().Failed ();
 			GlobalObject.Instance.GameOverWithType (0);
 		}

@@ -78,8 +78,9 @@ public class SceneSpin : MonoBehaviour
             GlobalObject.Instance.updateScore(0);
         }
 
-        if (_canvas.GetComponent<GameButtons>().isTimeOut())
+        if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut())
         {
+            _gameover = true;
             gameObject.GetComponent<Difficulty>().Failed();
             GlobalObject.Instance.GameOverWithType(0);
         }

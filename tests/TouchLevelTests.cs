@@ -199,6 +199,25 @@ public class TouchLevelTests : Host
         Assert.Equal(0f, Stored("Cry2"));
     }
 
+    // The level is won a second before its time ends (one tap, or Cry2's quick taps); then the time runs out.
+    [Theory]
+    [InlineData("SceneDrag1", "Drag", 2f, -1f)]
+    [InlineData("SceneSnuggle", "DragFinish", 0f, -2f)]
+    [InlineData("Grasp", "Grasp", 2f, 0f)]
+    [InlineData("Cry2", "Done", 0f, 0f)]
+    public void AWinJustBeforeTheTimeEndsStands(string scene, string won, float x, float y)
+    {
+        Component level = scene == "SceneDrag1" ? Level<Drag1>(scene, l => Set(l, "_btnDrag", Thing("DragButton", x, y)))
+            : scene == "SceneSnuggle" ? Level<Snuggle>(scene, l => Set(l, "_touchArea", Thing("TouchArea", x, y, 3)))
+            : scene == "Grasp" ? GraspLevel() : (Component)Cry2Level();
+        if (scene == "Grasp") hand.GetComponent<PolygonCollider2D>().enabled = true; // the clip's part
+        Seconds(Global.gameDuration - 1f);
+        for (int i = 0; i < 20 && !Flag(level, won); i++) Tap(x, y);
+
+        Assert.True(Flag(level, won));
+        WinOutlastsTheTime(scene, 1f);
+    }
+
     GameObject sun;
 
     SceneSpin SpinLevel(int levelId)
