@@ -40,11 +40,11 @@ public class GameScene : MonoBehaviour {
     void Update() {
         Vector3 pos3d = Vector3.zero;
         bool isclick = false;
-        // On Android and iOS a held touch counts on every frame, while elsewhere only the frame
-        // the mouse goes down counts.
+        // On Android and iOS only the frame the touch begins counts, elsewhere only the frame the
+        // mouse goes down.
         if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            if (Input.touchCount > 0)
+            if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
             {
                 pos3d = Camera.main.ScreenToWorldPoint(Input.touches[0].position);
                 isclick = true;

@@ -56,7 +56,8 @@ public class Kitchen : MonoBehaviour {
 
         // Time-out is judged by GameButtons, not by progress here, so failure follows whatever
         // rest time it was last given.
-        if (_canvas.GetComponent<GameButtons>().isTimeOut()) {
+        if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut()) {
+            _gameover = true;
             this.gameObject.GetComponent<Difficulty>().Failed();
             GlobalObject.Instance.GameOverWithType(0);
         }

@@ -59,8 +59,9 @@ public class RainSnow : MonoBehaviour
             _canvas.GetComponent<GameButtons>().UpdateProgress(0.0f);
         }
 
-        if (_canvas.GetComponent<GameButtons>().isTimeOut())
+        if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut())
         {
+            _gameover = true;
             this.gameObject.GetComponent<Difficulty>().Failed();
             GlobalObject.Instance.GameOverWithType(0);
         }

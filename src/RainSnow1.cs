@@ -68,10 +68,9 @@ public class RainSnow1 : MonoBehaviour
             _canvas.GetComponent<GameButtons>().UpdateProgress(0.0f);
         }
 
-        // Nothing here stops Update after time-out, so this branch runs again on every later frame
-        // while isTimeOut stays true.
-        if (_canvas.GetComponent<GameButtons>().isTimeOut())
+        if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut())
         {
+            _gameover = true;
             gameObject.GetComponent<Difficulty>().Failed();
             GlobalObject.Instance.GameOverWithType(0);
         }

@@ -53,16 +53,15 @@ public class SceneDrink : MonoBehaviour
             GlobalObject.Instance.updateScore(0);
         }
 
-        // This check runs every frame with no _gameover guard, so time-out still reports failure
-        // after a win.
-        if (_canvas.GetComponent<GameButtons>().isTimeOut()) {
+        if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut()) {
+            _gameover = true;
             gameObject.GetComponent<Difficulty>().Failed();
             GlobalObject.Instance.GameOverWithType(0);
         }
 
         Vector3 mousePos = Vector3.zero;
         bool isMouseDown = false;
-        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsPlayer) {
+        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
             if (Input.touchCount > 0) {
                 if (Input.GetTouch(0).phase == TouchPhase.Began) {
                     mousePos = Input.touches[0].position;

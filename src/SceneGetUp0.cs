@@ -99,9 +99,9 @@ public class SceneGetUp0 : MonoBehaviour {
 			_canvas.GetComponent<GameButtons> ().UpdateProgress (0);
 			GlobalObject.Instance.updateScore (0);
 		}
-		// Time-out is decided by GameButtons, not by tl, and is checked every frame, so
-		// GameOverWithType may be called on more than one frame.
-		if (_canvas.GetComponent<GameButtons> ().isTimeOut ()) {
+		// Time-out is decided by GameButtons, not by tl.
+		if (!_gameover && _canvas.GetComponent<GameButtons> ().isTimeOut ()) {
+			_gameover = true;
 			gameObject.GetComponent<Difficulty> ().Failed ();
 			GlobalObject.Instance.GameOverWithType (0);
 		}
@@ -171,6 +171,7 @@ public class SceneGetUp0 : MonoBehaviour {
                     _tutorialHPBonus.SetActive(false);
 					_hpTutorial.SetActive(true);
                     gameObject.GetComponent<Animator>().SetBool("ShowTutorial", true);
+                    return;
                 }
                 else
                 {

@@ -189,11 +189,11 @@ public class DayLevelTests : Host
         Assert.Equal("GameOver", ActiveScene);
     }
 
-    [Fact]
-    public void RainSnow1_TheRainDropBringsTheBoyAndTappingHimWins()
+    GameObject drop, boy, unlock;
+
+    RainSnow1 RainLevel()
     {
-        GameObject drop = null, boy = null, unlock = null;
-        var level = Level<RainSnow1>("RainSnow1", l =>
+        return Level<RainSnow1>("RainSnow1", l =>
         {
             Set(l, "_rainDrop", drop = Thing("RainDrop", -3, 1));
             Set(l, "_boy", boy = Thing("Boy", 3, 0, 2));
@@ -201,6 +201,12 @@ public class DayLevelTests : Host
             Set(l, "_prefabUnlock", unlock = Obj("Unlock", typeof(SpriteRenderer), typeof(Unlock)));
             unlock.GetComponent<Unlock>().startOnAwake = false;
         }, typeof(Difficulty), typeof(Animator));
+    }
+
+    [Fact]
+    public void RainSnow1_TheRainDropBringsTheBoyAndTappingHimWins()
+    {
+        var level = RainLevel();
         Miss(3, 0);
         Tap(drop);
         Assert.True(Flag(level, "SwitchToBoy"));
@@ -213,6 +219,17 @@ public class DayLevelTests : Host
         Seconds(1.1f);
         Assert.True(Flag(level, "GotoNextLevel"));
         Assert.True(unlock.activeSelf && unlock.GetComponent<SpriteRenderer>().color.a > 0);
+    }
+
+    [Fact]
+    public void RainSnow1_AWinJustBeforeTheTimeEndsStands()
+    {
+        var level = RainLevel();
+        Seconds(level.gameDuration - 0.3f);
+        Tap(drop);
+        drop.SetActive(false); boy.SetActive(true); // the switch animation
+        Tap(boy);
+        WinOutlastsTheTime("RainSnow1", 1f);
     }
 
     static Sprite Square(float units) { return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, units * 100, units * 100), Vector2.one); }

@@ -220,6 +220,21 @@ public class MorningLevelTests : Host
         Won(level, "Drink", "Water");
     }
 
+    // The last tap before the time ends wins, and the time then running out leaves the win standing.
+    [Theory]
+    [InlineData("Drink")]
+    [InlineData("SceneGetUp0")]
+    public void AWinJustBeforeTheTimeEndsStands(string scene)
+    {
+        Global.tutorialOn = false;
+        GameObject glass = null, clock = null, lamp = null;
+        Component level = scene == "Drink" ? Drink(out glass) : (Component)GetUp0(out clock, out lamp, out _);
+        Seconds(Global.gameDuration - 0.3f);
+        if (glass) { level.GetComponent<Animator>().Play("animStart"); Tap(glass); }
+        else { Tap(clock); Tap(lamp); }
+        WinOutlastsTheTime(scene, 1f);
+    }
+
     [Fact]
     public void Work0_OneTapOnTheWorkLeavesForTheNextLevelAndMarksThePicture()
     {
