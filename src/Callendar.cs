@@ -68,15 +68,15 @@ public class Callendar : MonoBehaviour {
                 GlobalObject.Instance.updateScore(0);
             }
 
-            // Time-out is checked every frame without a _gameover guard.
-            if (_canvas.GetComponent<GameButtons>().isTimeOut()) {
+            if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut()) {
+                _gameover = true;
                 gameObject.GetComponent<Difficulty>().Failed();
                 GlobalObject.Instance.GameOverWithType(0);
             }
 
             Vector3 mousePos = Vector3.zero;
             bool isMouseDown = false;
-            if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsPlayer) {
+            if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
                 if (Input.touchCount > 0) {
                     if (Input.GetTouch(0).phase == TouchPhase.Began) {
                         mousePos = Input.touches[0].position;
@@ -138,6 +138,7 @@ public class Callendar : MonoBehaviour {
                         } else {
                             // A wrong hit resets and shakes, but the loop goes on, so overlapping
                             // wrong days can shake more than once.
+                            hitOneDay = true;
                             ResetDays();
                             GlobalObject.Instance.shake(gameObject);
                         }

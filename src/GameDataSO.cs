@@ -75,6 +75,7 @@ public class GameDataSO : ScriptableObject
     /// </summary>
     public void ResetData()
     {
+        secretIdList = new List<int>();
         for (var i = 0; i < 4; i++)
         {
             secretIdList.Add(i);

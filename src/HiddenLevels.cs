@@ -31,8 +31,8 @@ public class HiddenLevels : MonoBehaviour {
     }
 
     /// <summary>
-    /// Marks every item as found and sets the first 9 monolog entries to 0. It does not touch the
-    /// entries ShowSecret reads at indices 12 to 24.
+    /// Marks every item as found and sets the first entry of each of the 9 monolog groups, the one
+    /// ShowSecret reads, to 0.
     /// </summary>
     public void TestHiddenLevel()
     {
@@ -81,7 +81,7 @@ public class HiddenLevels : MonoBehaviour {
 
         for(int i=0;i<9;i++)
         {
-            GlobalObject.Instance.monologState[i] = 0;
+            GlobalObject.Instance.monologState[i*3] = 0;
         }
     }
 

@@ -57,8 +57,9 @@ public class Run : MonoBehaviour
             GlobalObject.Instance.updateScore(0);
         }
 
-        if (_canvas.GetComponent<GameButtons>().isTimeOut())
+        if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut())
         {
+            _gameover = true;
             gameObject.GetComponent<Difficulty>().Failed();
             GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
@@ -102,9 +103,9 @@ public class Run : MonoBehaviour
             if (_girl.activeSelf && GlobalObject.Object3DHitByTouch(_girl, mousePos))
             {
                 Vector3 vel = _girl.GetComponent<Rigidbody>().velocity;
-                // Subtracting the current velocity flips the push each hit: from rest it gives
-                // 1.25, while already moving at 1.25 it gives 0.
-                _girl.GetComponent<Rigidbody>().velocity = new Vector3(1.25f, 0, 0) - vel;
+                // Each hit adds its push to the current velocity: from rest it gives 1.25, while
+                // already moving at 1.25 it gives 2.5.
+                _girl.GetComponent<Rigidbody>().velocity = new Vector3(1.25f, 0, 0) + vel;
             }
             else
             {

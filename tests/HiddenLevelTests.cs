@@ -21,6 +21,10 @@ public class HiddenLevelTests : Host
     static void Until(Func<bool> done) { Until(done, 600); Assert.True(done()); }
     // After a tap that may shake, the shake is waited out (taps during it are not read), unless the level is won.
     static void ShakeOver(string scene) { Until(() => !Global.isShaking || Stored(scene) > 0); }
+    // Frames until fewer than n frames of a level's time are left (the level counts the engine's time from its first frame).
+    static void UntilFramesLeft(float duration, int n) { Seconds(duration - 1); Until(() => duration - Time.time < n / 60f); }
+    // The level is the current one of the game, so its win's fade goes on to the next level.
+    static void Current(string scene) { Global.currentLevelID = Global.levels.FindIndex(l => (string)l[0] == scene); }
 
     static void Won(string scene, AchievementType achievement)
     {
@@ -46,6 +50,25 @@ public class HiddenLevelTests : Host
         Assert.All(balloons.Except(kept), b => Assert.True(b.transform.position.y >= 2));
         Assert.True(Ending(level));
         Won("Balloon", AchievementType.ACH_BALLOON);
+    }
+
+    [Fact]
+    public void BalloonWonOnTheLastFrameOfTheTimeStands()
+    {
+        var balloons = new List<GameObject>();
+        var level = Level<Balloon>("Balloon", l =>
+        {
+            for (int i = 0; i < 5; i++) balloons.Add(Poly("Balloon" + i, 3 * i - 6, -2));
+            Set(l, "_BalloonList", balloons);
+        }, Fading);
+        var free = balloons.Where((b, i) => i != Get<int>(level, "_bollon0") && i != Get<int>(level, "_bollon1")).ToList();
+        Current("Balloon");
+        Tap(free[0]); Tap(free[1]);
+        // The last balloon's flight takes 27 frames: it is gone on the last frame before the time ends.
+        UntilFramesLeft(level.gameDuration, 29);
+        Tap(free[2]);
+        Until(() => Stored("Balloon") > 0);
+        WinOutlastsTheTime("Balloon", 1f);
     }
 
     [Fact]
@@ -127,6 +150,16 @@ public class HiddenLevelTests : Host
         Assert.All(days.Take(target), d => Assert.True(d.GetComponent<SpriteRenderer>().enabled));
         Assert.True(callendar.GetComponent<Animator>().GetBool("End"));
         Won("Callendar", AchievementType.ACH_CELLANDAR);
+    }
+
+    [Fact]
+    public void CallendarWonJustBeforeTheTimeEndsStands()
+    {
+        CallendarScene();
+        int target = days.FindIndex(d => d.transform.position.Equals(targetDay.transform.position));
+        Seconds(callendar.gameDuration - 0.5f);
+        for (int i = 0; i < target; i++) Tap(days[i]);
+        WinOutlastsTheTime("Callendar", 1f);
     }
 
     [Fact]
@@ -251,7 +284,7 @@ public class HiddenLevelTests : Host
             Set(l, "_girl", girl);
         }, Fading);
         var body = girl.GetComponent<Rigidbody>();
-        // Each push carries her a while; the next tap waits until she stands, as a tap while she runs stops her.
+        // Each push carries her a while; the next tap waits until she stands.
         for (int i = 0; i < 8 && Stored("Run") == 0; i++)
         {
             Tap(girl);
@@ -263,6 +296,38 @@ public class HiddenLevelTests : Host
         Assert.True(Ending(level));
         Frames(2);
         Won("Run", AchievementType.ACH_RUNNING);
+    }
+
+    GameObject girl;
+
+    Run RunScene(float x)
+    {
+        return Level<Run>("Run", l =>
+        {
+            girl = Thing("Girl", x, -2, 1.5f, typeof(Rigidbody));
+            girl.GetComponent<Rigidbody>().useGravity = false;
+            Set(l, "_girl", girl);
+        }, Fading);
+    }
+
+    [Fact]
+    public void RunGirlTappedWhileRunningIsPushedFaster()
+    {
+        RunScene(1);
+        Tap(girl); Tap(girl);
+        Assert.Equal(new Vector3(2.5f, 0, 0), girl.GetComponent<Rigidbody>().velocity);
+    }
+
+    [Fact]
+    public void RunWonOnTheLastFrameOfTheTimeStands()
+    {
+        var level = RunScene(3.99f);
+        Current("Run");
+        // The push carries her past the mark on the tap's second frame, the last before the time ends.
+        UntilFramesLeft(level.gameDuration, 3);
+        Tap(girl);
+        Assert.True(Stored("Run") > 0);
+        WinOutlastsTheTime("Run", 1f);
     }
 
     [Fact]
