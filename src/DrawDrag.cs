@@ -46,9 +46,9 @@ public class DrawDrag : MonoBehaviour
     {
         Vector3 mousePos = Vector3.zero;
         bool isMouseDown = false;
-        // WindowsPlayer is read through touches like Android; other platforms, including the
+        // iPhonePlayer is read through touches like Android; other platforms, including the
         // editor, read the left mouse button.
-        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsPlayer) {
+        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
             if (UnityEngine.Input.touchCount > 0) {
                 if (UnityEngine.Input.GetTouch(0).phase == TouchPhase.Began) {
                     mousePos = UnityEngine.Input.touches[0].position;

@@ -25,7 +25,7 @@ public class DrawStars : MonoBehaviour {
 	void Update () {
         Vector3 mousePos = Vector3.zero;
         bool isMouseDown = false;
-        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsPlayer) {
+        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
             if (UnityEngine.Input.touchCount > 0) {
                 if (UnityEngine.Input.GetTouch(0).phase == TouchPhase.Began) {
                     mousePos = UnityEngine.Input.touches[0].position;

@@ -22,7 +22,7 @@ public class DrawWash : MonoBehaviour
     {
         Vector3 mousePos = Vector3.zero;
         bool isMouseDown = false;
-        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsPlayer) {
+        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
             if (UnityEngine.Input.touchCount > 0) {
                 if (UnityEngine.Input.GetTouch(0).phase == TouchPhase.Began) {
                     mousePos = UnityEngine.Input.touches[0].position;

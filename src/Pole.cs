@@ -57,8 +57,9 @@ public class Pole : MonoBehaviour
             GlobalObject.Instance.updateScore(0f);
         }
 
-        if (_canvas.GetComponent<GameButtons>().isTimeOut())
+        if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut())
         {
+            _gameover = true;
             this.gameObject.GetComponent<Difficulty>().Failed();
             GlobalObject.Instance.GameOverWithType(0);
         }

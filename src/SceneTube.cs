@@ -88,10 +88,9 @@ public class SceneTube : MonoBehaviour
             GlobalObject.Instance.updateScore(0);
         }
 
-        // The timeout check runs every frame, so game over with type 0 may be called on many
-        // frames after it first fires.
-        if (_canvas.GetComponent<GameButtons>().isTimeOut())
+        if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut())
         {
+            _gameover = true;
             this.gameObject.GetComponent<Difficulty>().Failed();
             GlobalObject.Instance.GameOverWithType(0);
         }
@@ -100,7 +99,7 @@ public class SceneTube : MonoBehaviour
         Vector3 posTail = _tail.transform.localPosition;
         Vector3 scaleHead = _head.transform.localScale;
 
-        if (_gameover = false)
+        if (_gameover && false)
         {
             _gameover = true;
             GlobalObject.Instance.GameOverWithType(0);

@@ -81,6 +81,16 @@ public class StreetLevelTests : Host
     }
 
     [Fact]
+    public void Tube_AWinJustBeforeTheTimeEndsStands()
+    {
+        Global.currentLevelID = Global.levels.FindIndex(l => (string)l[0] == "Tube"); // the win goes on to the next level
+        var tube = TubeLevel();
+        Brake(2, () => Ending(tube));
+        Set(tube, "_timeElapsed", tube.gameDuration - 0.01f); // the win came in the last frame of the time
+        WinOutlastsTheTime("Tube", 1f);
+    }
+
+    [Fact]
     public void Tube_StoppingBetweenDoorsLosesALife()
     {
         PlayerPrefs.SetFloat("Tube", 0.5f);
@@ -159,18 +169,27 @@ public class StreetLevelTests : Host
         Assert.True(Flag(vendor, "Ready"));
     }
 
+    Pole PoleLevel() { return Level<Pole>("ScenePole", l => Set(l, "_prefabBird", Thing("Bird", 50, 0, 0.5f, typeof(SpriteRenderer))), Timed); }
+
+    /// <summary>Frames until a shown bird is on screen, clear of the others.</summary>
+    static GameObject NextBird(Pole pole)
+    {
+        var birds = Get<List<GameObject>>(pole, "_birdList");
+        GameObject bird = null;
+        for (int i = 0; i < 600 && !bird; i++, Frames(1))
+            bird = birds.Find(b => b.GetComponent<SpriteRenderer>().enabled && Mathf.Abs(b.transform.position.y) < 4
+                && birds.TrueForAll(o => o == b || Vector3.Distance(o.transform.position, b.transform.position) > 1));
+        return bird;
+    }
+
     [Fact]
     public void Pole_HidingTheBirdsItAsksForWins()
     {
-        var pole = Level<Pole>("ScenePole", l => Set(l, "_prefabBird", Thing("Bird", 50, 0, 0.5f, typeof(SpriteRenderer))), Timed);
-        var birds = Get<List<GameObject>>(pole, "_birdList");
+        var pole = PoleLevel();
         int hidden = 0;
         while (!Ending(pole) && hidden < 8)
         {
-            GameObject bird = null;
-            for (int i = 0; i < 600 && !bird; i++, Frames(1))
-                bird = birds.Find(b => b.GetComponent<SpriteRenderer>().enabled && Mathf.Abs(b.transform.position.y) < 4
-                    && birds.TrueForAll(o => o == b || Vector3.Distance(o.transform.position, b.transform.position) > 1));
+            var bird = NextBird(pole);
             Press(bird);
             Assert.False(bird.GetComponent<SpriteRenderer>().enabled);
             hidden++;
@@ -179,6 +198,20 @@ public class StreetLevelTests : Host
         Assert.True(Ending(pole));
         Assert.InRange(hidden, 3, 7);
         Assert.Equal(0.2f, Stored("ScenePole"));
+    }
+
+    [Fact]
+    public void Pole_AWinJustBeforeTheTimeEndsStands()
+    {
+        Global.currentLevelID = Global.levels.FindIndex(l => (string)l[0] == "ScenePole"); // the win goes on to the next level
+        var pole = PoleLevel();
+        for (int left = Get<int>(pole, "_birdNum"); left > 1; left--) Press(NextBird(pole));
+        var last = NextBird(pole);
+        Set(pole, "_timeElapsed", pole.gameDuration - 0.02f); // played on until the last frame but one
+        Press(last);
+
+        Assert.True(Ending(pole));
+        WinOutlastsTheTime("ScenePole", 1f);
     }
 
     GameObject girl;
