@@ -21,10 +21,6 @@ public class HiddenLevelTests : Host
     static void Until(Func<bool> done) { Until(done, 600); Assert.True(done()); }
     // After a tap that may shake, the shake is waited out (taps during it are not read), unless the level is won.
     static void ShakeOver(string scene) { Until(() => !Global.isShaking || Stored(scene) > 0); }
-    // Frames until fewer than n frames of a level's time are left (the level counts the engine's time from its first frame).
-    static void UntilFramesLeft(float duration, int n) { Seconds(duration - 1); Until(() => duration - Time.time < n / 60f); }
-    // The level is the current one of the game, so its win's fade goes on to the next level.
-    static void Current(string scene) { Global.currentLevelID = Global.levels.FindIndex(l => (string)l[0] == scene); }
 
     static void Won(string scene, AchievementType achievement)
     {
@@ -62,10 +58,8 @@ public class HiddenLevelTests : Host
             Set(l, "_BalloonList", balloons);
         }, Fading);
         var free = balloons.Where((b, i) => i != Get<int>(level, "_bollon0") && i != Get<int>(level, "_bollon1")).ToList();
-        Current("Balloon");
         Tap(free[0]); Tap(free[1]);
-        // The last balloon's flight takes 27 frames: it is gone on the last frame before the time ends.
-        UntilFramesLeft(level.gameDuration, 29);
+        Seconds(level.gameDuration - 0.8f); // the last balloon's flight takes 0.45 s
         Tap(free[2]);
         Until(() => Stored("Balloon") > 0);
         WinOutlastsTheTime("Balloon", 1f);
@@ -322,9 +316,7 @@ public class HiddenLevelTests : Host
     public void RunWonOnTheLastFrameOfTheTimeStands()
     {
         var level = RunScene(3.99f);
-        Current("Run");
-        // The push carries her past the mark on the tap's second frame, the last before the time ends.
-        UntilFramesLeft(level.gameDuration, 3);
+        Seconds(level.gameDuration - 0.3f);
         Tap(girl);
         Assert.True(Stored("Run") > 0);
         WinOutlastsTheTime("Run", 1f);

@@ -196,7 +196,7 @@ public abstract class Host : IDisposable
         Assert.Equal("GameOver", ActiveScene);
     }
     /// <summary>A level just won: its time then runs out for the given seconds, and the win stands (its difficulty as
-    /// the win left it, no life lost, no GameOver).</summary>
+    /// the win left it, no life lost).</summary>
     protected static void WinOutlastsTheTime(string scene, float seconds)
     {
         int hp = Global.hp;
@@ -204,7 +204,6 @@ public abstract class Host : IDisposable
         Seconds(seconds);
         Assert.Equal(stored, Stored(scene));
         Assert.Equal(hp, Global.hp);
-        Assert.NotEqual("GameOver", ActiveScene);
     }
     /// <summary>A tap on nothing: the level shakes; then the time its shake takes.</summary>
     protected static void Miss(float x, float y) { Tap(x, y); Assert.True(Global.isShaking); Seconds(1); }

@@ -83,7 +83,6 @@ public class StreetLevelTests : Host
     [Fact]
     public void Tube_AWinJustBeforeTheTimeEndsStands()
     {
-        Global.currentLevelID = Global.levels.FindIndex(l => (string)l[0] == "Tube"); // the win goes on to the next level
         var tube = TubeLevel();
         Brake(2, () => Ending(tube));
         Set(tube, "_timeElapsed", tube.gameDuration - 0.01f); // the win came in the last frame of the time
@@ -203,7 +202,6 @@ public class StreetLevelTests : Host
     [Fact]
     public void Pole_AWinJustBeforeTheTimeEndsStands()
     {
-        Global.currentLevelID = Global.levels.FindIndex(l => (string)l[0] == "ScenePole"); // the win goes on to the next level
         var pole = PoleLevel();
         for (int left = Get<int>(pole, "_birdNum"); left > 1; left--) Press(NextBird(pole));
         var last = NextBird(pole);
