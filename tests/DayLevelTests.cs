@@ -193,6 +193,16 @@ public class DayLevelTests : Host
     }
 
     [Fact]
+    public void RainSnow_AWinJustBeforeTheTimeEndsStands()
+    {
+        var level = SnowLevel();
+        Tap(0, 0);
+        Until(() => Ending(level), 300);
+        Set(level, "_timeElapsed", level.gameDuration - 0.1f); // the snow was caught just before the time's end
+        WinOutlastsTheTime("RainSnow", 1f);
+    }
+
+    [Fact]
     public void RainSnow_SnowLeftToFallLosesALife()
     {
         PlayerPrefs.SetFloat("RainSnow", 0.5f);

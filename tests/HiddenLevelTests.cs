@@ -49,7 +49,7 @@ public class HiddenLevelTests : Host
     }
 
     [Fact]
-    public void BalloonWonOnTheLastFrameOfTheTimeStands()
+    public void BalloonWonJustBeforeTheTimeEndsStands()
     {
         var balloons = new List<GameObject>();
         var level = Level<Balloon>("Balloon", l =>
@@ -313,7 +313,7 @@ public class HiddenLevelTests : Host
     }
 
     [Fact]
-    public void RunWonOnTheLastFrameOfTheTimeStands()
+    public void RunWonJustBeforeTheTimeEndsStands()
     {
         var level = RunScene(3.99f);
         Seconds(level.gameDuration - 0.3f);

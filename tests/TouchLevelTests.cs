@@ -257,6 +257,15 @@ public class TouchLevelTests : Host
     }
 
     [Fact]
+    public void SceneSpin_AWinJustBeforeTheTimeEndsStands()
+    {
+        var level = SpinLevel(22);
+        HitSun();
+        Set(level, "_timeElapsed", level.gameDuration - 0.1f); // the sun was hit just before the time's end
+        WinOutlastsTheTime("SceneSpin", 1f);
+    }
+
+    [Fact]
     public void SceneSpin_TapsBesideTheSunScoreNothing()
     {
         var fade = SpinLevel(22).GetComponent<SceneFadeInOut>();
