@@ -60,8 +60,7 @@ public class Clothing : MonoBehaviour
             GlobalObject.Instance.updateScore(0.0f);
         }
 
-        // No _gameover check guards this, so the timeout path still runs after a win or a wrong
-        // pick if isTimeOut reports true.
+        // Update returns early once _gameover is set, so a time-out only ends a round still in play.
         if (_canvas.GetComponent<GameButtons>().isTimeOut() == true)
         {            
 			gameObject.GetComponent<Difficulty>().Failed();

@@ -62,7 +62,8 @@ public class GetUp2 : MonoBehaviour {
 			_canvas.GetComponent<GameButtons> ().UpdateProgress (0);
 			GlobalObject.Instance.updateScore (0);
 		}
-		if (_canvas.GetComponent<GameButtons> ().isTimeOut ()) {
+		if (!_gameover && _canvas.GetComponent<GameButtons> ().isTimeOut ()) {
+			_gameover = true;
 			gameObject.GetComponent<Difficulty> ().Failed ();
 			GlobalObject.Instance.GameOverWithType (0);
 		}

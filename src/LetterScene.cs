@@ -106,8 +106,9 @@ public class LetterScene : MonoBehaviour
             GlobalObject.Instance.updateScore(0.0f);
         }
         
-        if (_canvas.GetComponent<GameButtons>().isTimeOut() == true)
+        if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut() == true)
         {            
+			_gameover = true;
 			gameObject.GetComponent<Difficulty>().Failed();
 			
 			GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);

@@ -73,8 +73,9 @@ public class MilkScene : MonoBehaviour
             GlobalObject.Instance.updateScore(0.0f);
         }
 
-        if (_canvas.GetComponent<GameButtons>().isTimeOut() == true)
+        if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut() == true)
         {
+            _gameover = true;
             GetComponent<Difficulty>().Failed();
             GlobalObject.Instance.GameOverWithType((int)GlobalObject.GameOverType.GAMEOVER_FAIL);
         }

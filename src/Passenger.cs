@@ -95,8 +95,9 @@ public class Passenger : MonoBehaviour
             GlobalObject.Instance.updateScore(0f);
         }
 
-        if (_canvas.GetComponent<GameButtons>().isTimeOut())
+        if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut())
         {
+            _gameover = true;
             this.gameObject.GetComponent<Difficulty>().Failed();
             // Time-out is checked before input, so a tap on the frame the clock runs out is still
             // read after failure has been reported.

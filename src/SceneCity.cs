@@ -67,8 +67,9 @@ public class SceneCity : MonoBehaviour
         }
 
         // GAMEOVER-ed!
-        if (_canvas.GetComponent<GameButtons>().isTimeOut())
+        if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut())
         {
+            _gameover = true;
             gameObject.GetComponent<Difficulty>().Failed();
             GlobalObject.Instance.GameOverWithType(0);
         }

@@ -67,15 +67,20 @@ public class DayLevelTests : Host
         Assert.Equal("GameOver", ActiveScene);
     }
 
-    [Fact]
-    public void Picture_SwappingThePapersIntoTheSecretOrderWins()
+    static Picture PictureLevel()
     {
-        Global.secretIdList = new List<int> { 2, 0, 3, 1 }; // as a new game ordered the secrets
-        var level = Level<Picture>("Picture", l =>
+        return Level<Picture>("Picture", l =>
         {
             Set(l, "_paperList", Enumerable.Range(0, 4).Select(i => Thing("Paper" + i, 3 * i - 4.5f, 0, 2, typeof(SpriteRenderer))).ToList());
             Set(l, "_picList", Enumerable.Range(0, 4).Select(i => Obj("imgPic_" + i, typeof(SpriteRenderer))).ToList());
         }, Fading);
+    }
+
+    [Fact]
+    public void Picture_SwappingThePapersIntoTheSecretOrderWins()
+    {
+        Global.secretIdList = new List<int> { 2, 0, 3, 1 }; // as a new game ordered the secrets
+        var level = PictureLevel();
         Miss(0, 3);
         int swaps = 0;
         for (int i = 0; i < 4; i++)
@@ -93,16 +98,13 @@ public class DayLevelTests : Host
         Assert.Equal(240f - 5 * swaps, level.gameDuration);
         Assert.Equal(0.2f, Stored("Picture"));
         Assert.Equal(100, PlayerPrefs.GetInt("ACH_PICTURE"));
+        WinOutlastsTheTime(level, "Picture");
     }
 
     [Fact]
     public void Picture_ATapOnAButtonOverAPaperPicksNothing()
     {
-        var level = Level<Picture>("Picture", l =>
-        {
-            Set(l, "_paperList", Enumerable.Range(0, 4).Select(i => Thing("Paper" + i, 3 * i - 4.5f, 0, 2, typeof(SpriteRenderer))).ToList());
-            Set(l, "_picList", Enumerable.Range(0, 4).Select(i => Obj("imgPic_" + i, typeof(SpriteRenderer))).ToList());
-        }, Fading);
+        var level = PictureLevel();
         Engine.Tap(ScreenPoint(new Vector3(-4.5f, 0, 0)), onUI: true);
         Engine.Tap(ScreenPoint(new Vector3(0, 3, 0)), onUI: true);
 
@@ -190,16 +192,7 @@ public class DayLevelTests : Host
         Assert.True(Ending(level));
         Assert.True(snow.transform.position.y > 0);
         Assert.Equal(0.2f, Stored("RainSnow"));
-    }
-
-    [Fact]
-    public void RainSnow_AWinJustBeforeTheTimeEndsStands()
-    {
-        var level = SnowLevel();
-        Tap(0, 0);
-        Until(() => Ending(level), 300);
-        Set(level, "_timeElapsed", level.gameDuration - 0.1f); // the snow was caught just before the time's end
-        WinOutlastsTheTime("RainSnow", 1f);
+        WinOutlastsTheTime(level, "RainSnow");
     }
 
     [Fact]
@@ -215,11 +208,11 @@ public class DayLevelTests : Host
         Assert.Equal("GameOver", ActiveScene);
     }
 
-    GameObject drop, boy, unlock;
-
-    RainSnow1 RainLevel()
+    [Fact]
+    public void RainSnow1_TheRainDropBringsTheBoyAndTappingHimWins()
     {
-        return Level<RainSnow1>("RainSnow1", l =>
+        GameObject drop = null, boy = null, unlock = null;
+        var level = Level<RainSnow1>("RainSnow1", l =>
         {
             Set(l, "_rainDrop", drop = Thing("RainDrop", -3, 1));
             Set(l, "_boy", boy = Thing("Boy", 3, 0, 2));
@@ -227,12 +220,6 @@ public class DayLevelTests : Host
             Set(l, "_prefabUnlock", unlock = Obj("Unlock", typeof(SpriteRenderer), typeof(Unlock)));
             unlock.GetComponent<Unlock>().startOnAwake = false;
         }, typeof(Difficulty), typeof(Animator));
-    }
-
-    [Fact]
-    public void RainSnow1_TheRainDropBringsTheBoyAndTappingHimWins()
-    {
-        var level = RainLevel();
         Miss(3, 0);
         Tap(drop);
         Assert.True(Flag(level, "SwitchToBoy"));
@@ -245,17 +232,7 @@ public class DayLevelTests : Host
         Seconds(1.1f);
         Assert.True(Flag(level, "GotoNextLevel"));
         Assert.True(unlock.activeSelf && unlock.GetComponent<SpriteRenderer>().color.a > 0);
-    }
-
-    [Fact]
-    public void RainSnow1_AWinJustBeforeTheTimeEndsStands()
-    {
-        var level = RainLevel();
-        Seconds(level.gameDuration - 0.3f);
-        Tap(drop);
-        drop.SetActive(false); boy.SetActive(true); // the switch animation
-        Tap(boy);
-        WinOutlastsTheTime("RainSnow1", 1f);
+        WinOutlastsTheTime(level, "RainSnow1");
     }
 
     static Sprite Square(float units) { return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, units * 100, units * 100), Vector2.one); }

@@ -46,23 +46,7 @@ public class HiddenLevelTests : Host
         Assert.All(balloons.Except(kept), b => Assert.True(b.transform.position.y >= 2));
         Assert.True(Ending(level));
         Won("Balloon", AchievementType.ACH_BALLOON);
-    }
-
-    [Fact]
-    public void BalloonWonJustBeforeTheTimeEndsStands()
-    {
-        var balloons = new List<GameObject>();
-        var level = Level<Balloon>("Balloon", l =>
-        {
-            for (int i = 0; i < 5; i++) balloons.Add(Poly("Balloon" + i, 3 * i - 6, -2));
-            Set(l, "_BalloonList", balloons);
-        }, Fading);
-        var free = balloons.Where((b, i) => i != Get<int>(level, "_bollon0") && i != Get<int>(level, "_bollon1")).ToList();
-        Tap(free[0]); Tap(free[1]);
-        Seconds(level.gameDuration - 0.8f); // the last balloon's flight takes 0.45 s
-        Tap(free[2]);
-        Until(() => Stored("Balloon") > 0);
-        WinOutlastsTheTime("Balloon", 1f);
+        WinOutlastsTheTime(level, "Balloon");
     }
 
     [Fact]
@@ -116,6 +100,7 @@ public class HiddenLevelTests : Host
         Won("Milk", AchievementType.ACH_MILK);
         Until(() => Ending(level));
         Assert.True(suns[k].transform.localScale.y > 1.4f);
+        WinOutlastsTheTime(level, "Milk");
     }
 
     Callendar callendar;
@@ -144,16 +129,7 @@ public class HiddenLevelTests : Host
         Assert.All(days.Take(target), d => Assert.True(d.GetComponent<SpriteRenderer>().enabled));
         Assert.True(callendar.GetComponent<Animator>().GetBool("End"));
         Won("Callendar", AchievementType.ACH_CELLANDAR);
-    }
-
-    [Fact]
-    public void CallendarWonJustBeforeTheTimeEndsStands()
-    {
-        CallendarScene();
-        int target = days.FindIndex(d => d.transform.position.Equals(targetDay.transform.position));
-        Seconds(callendar.gameDuration - 0.5f);
-        for (int i = 0; i < target; i++) Tap(days[i]);
-        WinOutlastsTheTime("Callendar", 1f);
+        WinOutlastsTheTime(callendar, "Callendar");
     }
 
     [Fact]
@@ -250,6 +226,7 @@ public class HiddenLevelTests : Host
         Assert.False(hpBonus.activeSelf);
         Won("Letter", AchievementType.ACH_LETTER);
         Until(() => Ending(letter));
+        WinOutlastsTheTime(letter, "Letter");
     }
 
     [Fact]
@@ -267,16 +244,22 @@ public class HiddenLevelTests : Host
         Assert.Equal(1, desk.transform.childCount);
     }
 
-    [Fact]
-    public void RunIsWonOnceWhenTheGirlIsPushedPastTheMark()
+    GameObject girl;
+
+    Run RunScene()
     {
-        GameObject girl = null;
-        var level = Level<Run>("Run", l =>
+        return Level<Run>("Run", l =>
         {
             girl = Thing("Girl", 1, -2, 1.5f, typeof(Rigidbody));
             girl.GetComponent<Rigidbody>().useGravity = false;
             Set(l, "_girl", girl);
         }, Fading);
+    }
+
+    [Fact]
+    public void RunIsWonOnceWhenTheGirlIsPushedPastTheMark()
+    {
+        var level = RunScene();
         var body = girl.GetComponent<Rigidbody>();
         // Each push carries her a while; the next tap waits until she stands.
         for (int i = 0; i < 8 && Stored("Run") == 0; i++)
@@ -290,36 +273,15 @@ public class HiddenLevelTests : Host
         Assert.True(Ending(level));
         Frames(2);
         Won("Run", AchievementType.ACH_RUNNING);
-    }
-
-    GameObject girl;
-
-    Run RunScene(float x)
-    {
-        return Level<Run>("Run", l =>
-        {
-            girl = Thing("Girl", x, -2, 1.5f, typeof(Rigidbody));
-            girl.GetComponent<Rigidbody>().useGravity = false;
-            Set(l, "_girl", girl);
-        }, Fading);
+        WinOutlastsTheTime(level, "Run");
     }
 
     [Fact]
     public void RunGirlTappedWhileRunningIsPushedFaster()
     {
-        RunScene(1);
+        RunScene();
         Tap(girl); Tap(girl);
         Assert.Equal(new Vector3(2.5f, 0, 0), girl.GetComponent<Rigidbody>().velocity);
-    }
-
-    [Fact]
-    public void RunWonJustBeforeTheTimeEndsStands()
-    {
-        var level = RunScene(3.99f);
-        Seconds(level.gameDuration - 0.3f);
-        Tap(girl);
-        Assert.True(Stored("Run") > 0);
-        WinOutlastsTheTime("Run", 1f);
     }
 
     [Fact]
@@ -327,7 +289,7 @@ public class HiddenLevelTests : Host
     {
         PlayerPrefs.SetFloat("Run", 0.5f);
         int hp = Global.hp;
-        var level = Level<Run>("Run", l => Set(l, "_girl", Thing("Girl", 1, -2, 1.5f, typeof(Rigidbody))), Fading);
+        var level = RunScene();
         Seconds(level.gameDuration + 1);
 
         Assert.Equal(0.4f, Stored("Run"), 4);

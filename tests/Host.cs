@@ -195,13 +195,14 @@ public abstract class Host : IDisposable
         Assert.Equal(hp - 1, Global.hp);
         Assert.Equal("GameOver", ActiveScene);
     }
-    /// <summary>A level just won: its time then runs out for the given seconds, and the win stands (its difficulty as
-    /// the win left it, no life lost).</summary>
-    protected static void WinOutlastsTheTime(string scene, float seconds)
+    /// <summary>A level just won whose clock is then set to its last frames: the win stands when the time ends (its
+    /// difficulty as the win left it, no life lost).</summary>
+    protected static void WinOutlastsTheTime(Component level, string scene)
     {
         int hp = Global.hp;
         float stored = Stored(scene);
-        Seconds(seconds);
+        Set(level, "_timeElapsed", Get<float>(level, "gameDuration") - 0.05f);
+        Seconds(1);
         Assert.Equal(stored, Stored(scene));
         Assert.Equal(hp, Global.hp);
     }

@@ -141,6 +141,7 @@ public class MorningLevelTests : Host
         Tap(lamp);
         Won(level, "SceneGetUp0", "TurnOnLight");
         Assert.Equal(3, Global.tap);
+        WinOutlastsTheTime(level, "SceneGetUp0");
     }
 
     [Theory]
@@ -163,6 +164,7 @@ public class MorningLevelTests : Host
         Assert.False(level._hpBonus.activeSelf);
         Tap(curtain);
         Won(level, "SceneGetUp1", "DragCurtain");
+        WinOutlastsTheTime(level, "SceneGetUp1");
     }
 
     [Fact]
@@ -175,6 +177,7 @@ public class MorningLevelTests : Host
         Won(level, "SceneGetUp2", "DragCurtain");
         level.SendMessage("OnDragCurtain"); // the curtain clip's event
         Assert.True(level.GetComponent<AudioSource>().isPlaying);
+        WinOutlastsTheTime(level, "SceneGetUp2");
     }
 
     [Fact]
@@ -197,6 +200,7 @@ public class MorningLevelTests : Host
         }
         Assert.True(level.GetComponent<SceneFadeInOut>().sceneEnding);
         Assert.Equal(0.2f, Difficulty("SceneCity"), 4);
+        WinOutlastsTheTime(level, "SceneCity");
     }
 
     [Fact]
@@ -218,21 +222,7 @@ public class MorningLevelTests : Host
         level.GetComponent<Animator>().Play("animStart"); // the controller enters the glass's moment
         Tap(glass);
         Won(level, "Drink", "Water");
-    }
-
-    // The last tap before the time ends wins, and the time then running out leaves the win standing.
-    [Theory]
-    [InlineData("Drink")]
-    [InlineData("SceneGetUp0")]
-    public void AWinJustBeforeTheTimeEndsStands(string scene)
-    {
-        Global.tutorialOn = false;
-        GameObject glass = null, clock = null, lamp = null;
-        Component level = scene == "Drink" ? Drink(out glass) : (Component)GetUp0(out clock, out lamp, out _);
-        Seconds(Global.gameDuration - 0.3f);
-        if (glass) { level.GetComponent<Animator>().Play("animStart"); Tap(glass); }
-        else { Tap(clock); Tap(lamp); }
-        WinOutlastsTheTime(scene, 1f);
+        WinOutlastsTheTime(level, "Drink");
     }
 
     [Fact]
@@ -243,6 +233,7 @@ public class MorningLevelTests : Host
         Assert.True(Global.pictureState[0]);
         Tap(work);
         Won(level, "Work0", "GotoNextLevel");
+        WinOutlastsTheTime(level, "Work0");
     }
 
     // A wrong tap (on empty ground, the kettle before the light is off, the glass before its moment) is counted and

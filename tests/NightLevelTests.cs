@@ -170,6 +170,7 @@ public class NightLevelTests : Host
         Assert.False(girl.activeSelf);
         Assert.True(Alpha(man) >= 1f);
         Assert.Equal(0.2f, Stored("Window"));
+        WinOutlastsTheTime(fade.GetComponent<SceneWindow>(), "Window");
     }
 
     [Fact]

@@ -78,15 +78,7 @@ public class StreetLevelTests : Host
         Assert.Equal(0.2f, Stored("Tube"));
         Assert.True(Global.pictureState[3]);
         Assert.True(tube.GetComponent<AudioSource>().volume < 0.01f);
-    }
-
-    [Fact]
-    public void Tube_AWinJustBeforeTheTimeEndsStands()
-    {
-        var tube = TubeLevel();
-        Brake(2, () => Ending(tube));
-        Set(tube, "_timeElapsed", tube.gameDuration - 0.01f); // the win came in the last frame of the time
-        WinOutlastsTheTime("Tube", 1f);
+        WinOutlastsTheTime(tube, "Tube");
     }
 
     [Fact]
@@ -134,6 +126,7 @@ public class StreetLevelTests : Host
         Assert.True(Flag(vendor, "Get"));
         Assert.Equal(0.2f, Stored("Vendor"));
         Assert.Equal(100, PlayerPrefs.GetInt("ACH_VENDOR"));
+        WinOutlastsTheTime(vendor, "Vendor");
     }
 
     [Fact]
@@ -168,27 +161,18 @@ public class StreetLevelTests : Host
         Assert.True(Flag(vendor, "Ready"));
     }
 
-    Pole PoleLevel() { return Level<Pole>("ScenePole", l => Set(l, "_prefabBird", Thing("Bird", 50, 0, 0.5f, typeof(SpriteRenderer))), Timed); }
-
-    /// <summary>Frames until a shown bird is on screen, clear of the others.</summary>
-    static GameObject NextBird(Pole pole)
-    {
-        var birds = Get<List<GameObject>>(pole, "_birdList");
-        GameObject bird = null;
-        for (int i = 0; i < 600 && !bird; i++, Frames(1))
-            bird = birds.Find(b => b.GetComponent<SpriteRenderer>().enabled && Mathf.Abs(b.transform.position.y) < 4
-                && birds.TrueForAll(o => o == b || Vector3.Distance(o.transform.position, b.transform.position) > 1));
-        return bird;
-    }
-
     [Fact]
     public void Pole_HidingTheBirdsItAsksForWins()
     {
-        var pole = PoleLevel();
+        var pole = Level<Pole>("ScenePole", l => Set(l, "_prefabBird", Thing("Bird", 50, 0, 0.5f, typeof(SpriteRenderer))), Timed);
+        var birds = Get<List<GameObject>>(pole, "_birdList");
         int hidden = 0;
         while (!Ending(pole) && hidden < 8)
         {
-            var bird = NextBird(pole);
+            GameObject bird = null;
+            for (int i = 0; i < 600 && !bird; i++, Frames(1))
+                bird = birds.Find(b => b.GetComponent<SpriteRenderer>().enabled && Mathf.Abs(b.transform.position.y) < 4
+                    && birds.TrueForAll(o => o == b || Vector3.Distance(o.transform.position, b.transform.position) > 1));
             Press(bird);
             Assert.False(bird.GetComponent<SpriteRenderer>().enabled);
             hidden++;
@@ -197,19 +181,7 @@ public class StreetLevelTests : Host
         Assert.True(Ending(pole));
         Assert.InRange(hidden, 3, 7);
         Assert.Equal(0.2f, Stored("ScenePole"));
-    }
-
-    [Fact]
-    public void Pole_AWinJustBeforeTheTimeEndsStands()
-    {
-        var pole = PoleLevel();
-        for (int left = Get<int>(pole, "_birdNum"); left > 1; left--) Press(NextBird(pole));
-        var last = NextBird(pole);
-        Set(pole, "_timeElapsed", pole.gameDuration - 0.02f); // played on until the last frame but one
-        Press(last);
-
-        Assert.True(Ending(pole));
-        WinOutlastsTheTime("ScenePole", 1f);
+        WinOutlastsTheTime(pole, "ScenePole");
     }
 
     GameObject girl;
@@ -236,6 +208,7 @@ public class StreetLevelTests : Host
 
         Assert.True(Ending(level));
         Assert.Equal(0.2f, Stored("ScenePassenger"));
+        WinOutlastsTheTime(level, "ScenePassenger");
     }
 
     [Fact]

@@ -97,6 +97,7 @@ public class TouchLevelTests : Host
         Tap(target);
         Assert.True(Flag(drag, "Drag"));
         Assert.Equal(0.2f, Stored("SceneDrag1"));
+        WinOutlastsTheTime(drag, "SceneDrag1");
     }
 
     [Fact]
@@ -109,6 +110,7 @@ public class TouchLevelTests : Host
         Tap(target);
         Assert.True(Flag(snuggle, "DragFinish"));
         Assert.Equal(0.2f, Stored("SceneSnuggle"));
+        WinOutlastsTheTime(snuggle, "SceneSnuggle");
     }
 
     GameObject hand;
@@ -133,6 +135,7 @@ public class TouchLevelTests : Host
         Tap(2, 0);
         Assert.True(Flag(level, "Grasp"));
         Assert.Equal(0.2f, Stored("Grasp"));
+        WinOutlastsTheTime(level, "Grasp");
     }
 
     [Fact]
@@ -186,6 +189,7 @@ public class TouchLevelTests : Host
         Assert.True(level.GetComponent<Animator>().speed > 5f);
         Assert.True(level.GetComponent<AudioSource>().isPlaying);
         Assert.Equal(0.2f, Stored("Cry2"));
+        WinOutlastsTheTime(level, "Cry2");
     }
 
     [Fact]
@@ -197,25 +201,6 @@ public class TouchLevelTests : Host
         Assert.False(Flag(level, "Done"));
         Assert.Equal(0f, level.GetComponent<Animator>().speed);
         Assert.Equal(0f, Stored("Cry2"));
-    }
-
-    // The level is won a second before its time ends (one tap, or Cry2's quick taps); then the time runs out.
-    [Theory]
-    [InlineData("SceneDrag1", "Drag", 2f, -1f)]
-    [InlineData("SceneSnuggle", "DragFinish", 0f, -2f)]
-    [InlineData("Grasp", "Grasp", 2f, 0f)]
-    [InlineData("Cry2", "Done", 0f, 0f)]
-    public void AWinJustBeforeTheTimeEndsStands(string scene, string won, float x, float y)
-    {
-        Component level = scene == "SceneDrag1" ? Level<Drag1>(scene, l => Set(l, "_btnDrag", Thing("DragButton", x, y)))
-            : scene == "SceneSnuggle" ? Level<Snuggle>(scene, l => Set(l, "_touchArea", Thing("TouchArea", x, y, 3)))
-            : scene == "Grasp" ? GraspLevel() : (Component)Cry2Level();
-        if (scene == "Grasp") hand.GetComponent<PolygonCollider2D>().enabled = true; // the clip's part
-        Seconds(Global.gameDuration - 1f);
-        for (int i = 0; i < 20 && !Flag(level, won); i++) Tap(x, y);
-
-        Assert.True(Flag(level, won));
-        WinOutlastsTheTime(scene, 1f);
     }
 
     GameObject sun;
@@ -254,15 +239,7 @@ public class TouchLevelTests : Host
 
         Assert.True(fade.sceneEnding);
         Assert.Equal(0.2f, Stored("SceneSpin"));
-    }
-
-    [Fact]
-    public void SceneSpin_AWinJustBeforeTheTimeEndsStands()
-    {
-        var level = SpinLevel(22);
-        HitSun();
-        Set(level, "_timeElapsed", level.gameDuration - 0.1f); // the sun was hit just before the time's end
-        WinOutlastsTheTime("SceneSpin", 1f);
+        WinOutlastsTheTime(fade.GetComponent<SceneSpin>(), "SceneSpin");
     }
 
     [Fact]
