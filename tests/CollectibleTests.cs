@@ -225,6 +225,7 @@ public class CollectibleTests : Host
     {
         var data = ScriptableObject.CreateInstance<GameDataSO>();
         data.ResetData();
+        data.ResetData(); // a new run resets the same asset again
         Assert.Equal(new[] { 0, 1, 2, 3 }, data.secretIdList);
         Assert.Equal(Enumerable.Repeat(-1, 27), data.monologState);
         Assert.Equal(Enumerable.Repeat(-1, 7), data.drawState);
