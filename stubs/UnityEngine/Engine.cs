@@ -26,8 +26,6 @@ namespace UnityEngine
         internal static void Later(Action a) { later.Add(a); }
 
 
-        /// <summary>Scene name of a build index (the build settings' list); the host sets it.</summary>
-        public static Func<int, string> SceneNameOfIndex = i => i.ToString();
         /// <summary>When true, an exception thrown by a script is rethrown instead of only logged.</summary>
         public static bool ThrowExceptions;
         /// <summary>URLs asked of the platform by Application.OpenURL.</summary>

@@ -19,7 +19,6 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return new Scene(Engine.activeScene); }
         public static void LoadScene(string sceneName) { Engine.QueueLoad(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(Engine.SceneNameOfIndex(sceneBuildIndex)); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Engine.QueueLoad(sceneName, mode); }
     }
