@@ -1,5 +1,5 @@
-// Issue 7: secret items, life bonuses, monologues, achievements, the secrets overview, the unlock badge and GameDataSO
-// (jobs F1-F7), collected by taps in a level (Work0, level 9, chapter 1) after the home screen rolled the layout.
+// Secret items, life bonuses, monologues, achievements, the secrets overview, the unlock badge and GameDataSO,
+// collected by taps in a level (Work0, level 9, chapter 1) after the home screen rolled the layout.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -65,7 +65,6 @@ public class CollectibleTests : Host
         return text;
     }
 
-    // F1
     [Fact]
     public void ASecretItemPlacedPerTheLayoutIsCollectedByATapAndOpensItsHiddenLevel()
     {
@@ -96,7 +95,6 @@ public class CollectibleTests : Host
         Assert.Equal(("Rose", 17), (ActiveScene, Global.currentLevelID));
     }
 
-    // F2
     [Fact]
     public void ALifeBonusTappedAddsALifeTheIconsShow()
     {
@@ -124,7 +122,6 @@ public class CollectibleTests : Host
         Assert.Equal(4, Global.hp);
     }
 
-    // F3
     [Fact]
     public void AMonologueTappedMakesItsChapterTextShow()
     {
@@ -142,7 +139,6 @@ public class CollectibleTests : Host
         Assert.Equal("I drew a picture of you", Get<GameObject>(text, "_poetry").GetComponent<TextMesh>().text);
     }
 
-    // F4
     [Fact]
     public void AnAchievementSetInPlayIsOnTheAchievementsScreenAfterTheGameRestarts()
     {
@@ -164,7 +160,6 @@ public class CollectibleTests : Host
         Assert.Equal(100, Global.GetComponent<AchievementManager>().GetAchievement((int)AchievementType.ACH_MONOLOGUE2).progress);
     }
 
-    // F5
     [Fact]
     public void TheSecretsOverviewShowsFoundAndMissingSecrets()
     {
@@ -185,7 +180,6 @@ public class CollectibleTests : Host
         Assert.Equal(new[] { false, false, true, true, true }, on(missingView));
     }
 
-    // F6
     [Fact]
     public void TheUnlockBadgeShowsOnceOnTheFirstTapOfTheCalendar()
     {
@@ -219,7 +213,6 @@ public class CollectibleTests : Host
         Assert.False(badge.activeSelf);
     }
 
-    // F7
     [Fact]
     public void GameDataResetSizesTheListsAndEachNewGameRollsALayoutByTheBestScore()
     {

@@ -1,4 +1,4 @@
-// Levels L6: washing, clothes, the picture, hands, rain and snow, the bird, played by taps on their scene objects.
+// The levels of the day: washing, clothes, the picture, hands, rain and snow, the bird, played by taps on their scene objects.
 using System;
 using System.Collections.Generic;
 using System.Linq;

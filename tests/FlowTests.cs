@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-// Level flow (issue 3): the HUD, timer, shake, next level, GameState, difficulty, save and continue, music.
+// Level flow: the HUD, timer, shake, next level, GameState, difficulty, save and continue, music.
 public class FlowTests : Host
 {
     GameButtons hud;
@@ -226,7 +226,7 @@ public class FlowTests : Host
         Assert.Equal(0.3f, shot.Value);
     }
 
-    // ---- the rules the jobs rest on ----
+    // ---- the rules the levels rest on ----
 
     [Theory]
     [InlineData(16, "ballonState", 19)]

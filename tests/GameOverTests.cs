@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 5: game over, continue, hints, score, ending, chapter texts and message boxes (jobs D1-D7).
+// Game over, continue, hints, score, ending, chapter texts and message boxes.
 public class GameOverTests : Host
 {
     GameOverScene over;
@@ -50,7 +50,6 @@ public class GameOverTests : Host
 
     static void AssertShareView(GameOverScene o) { Assert.True(Anim(o).GetInteger("GameOverId") == 1 && Anim(o).GetBool("Share")); }
 
-    // D1
     [Fact]
     public void ContinueWithLivesRetriesTheLevelThroughItsDrawingScene()
     {
@@ -102,7 +101,6 @@ public class GameOverTests : Host
         AssertShareView(o);
     }
 
-    // D2
     [Fact]
     public void NoLivesOffersARewardVideoAndGivingUpOrAFailedVideoLeadsToTheShareView()
     {
@@ -162,7 +160,6 @@ public class GameOverTests : Host
         Assert.False(o.btnHint.activeSelf);
     }
 
-    // D3
     [Fact]
     public void HintShowsTheTextsThenItsHintSceneWhichReturnsToGameOver()
     {
@@ -243,7 +240,6 @@ public class GameOverTests : Host
         Assert.Equal(("GameOver", 1), (ActiveScene, Global.gameOverType));
     }
 
-    // D4
     [Fact]
     public void EndingGameOverCountsTheLifeBonusIntoBestScoreAndAchievements()
     {
@@ -261,7 +257,6 @@ public class GameOverTests : Host
         Assert.Equal(new[] { 5000, percent, percent, 40, 17 }, new[] { "Best", "BestProgress", "ACH_THESTORYENDING", "ACH_ORIENTATION", "ACH_THECREAMOFTHECROP" }.Select(PlayerPrefs.GetInt));
     }
 
-    // D5
     void BeforeEnd()
     {
         Global.currentLevelID = Level("BeforeEnd");
@@ -309,7 +304,6 @@ public class GameOverTests : Host
         Assert.True(over.gameOverType1.activeSelf);
     }
 
-    // D6
     [Fact]
     public void ChapterTextShowsACollectedMonologueAndIsSkippedOtherwise()
     {
@@ -336,7 +330,6 @@ public class GameOverTests : Host
         Assert.Equal("Text", ActiveScene);
     }
 
-    // D7
     [Fact]
     public void MessageBoxOkAndCancelCallBackAndClose()
     {

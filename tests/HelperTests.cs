@@ -1,4 +1,4 @@
-// Issue 9: the More games screen, the action sequencer, fades and small helpers, the debug panel.
+// The More games screen, the action sequencer, fades and small helpers, the debug panel.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Playables;

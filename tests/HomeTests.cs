@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The home screen and the first screens around it (issue 4: jobs C1 to C8).</summary>
+/// <summary>The home screen and the first screens around it.</summary>
 public class HomeTests : Host
 {
     /// <summary>The menu of the HomeScene loaded last (Host.Home builds it again at each load).</summary>

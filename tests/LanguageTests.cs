@@ -1,4 +1,4 @@
-// Issue 8: the game's texts follow the device language (job G1).
+// The game's texts follow the device language.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

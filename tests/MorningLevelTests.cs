@@ -1,4 +1,4 @@
-// The levels of the morning (job L1): each built as its scene holds it, played by taps, judged by what its code computes.
+// The levels of the morning: each built as its scene holds it, played by taps, judged by what its code computes.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Levels L4: rain and the city at night, played through taps on their scene objects.
+// The levels of rain and the city at night, played through taps on their scene objects.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Levels L5: the stars, the tube and the street (DrawStars, Tube, Vendor, DrawWash, DrawClothing, ScenePole,
+// The levels of the stars, the tube and the street (DrawStars, Tube, Vendor, DrawWash, DrawClothing, ScenePole,
 // ScenePassenger) played through taps on their scene objects.
 using System;
 using System.Collections.Generic;

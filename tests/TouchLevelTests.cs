@@ -1,4 +1,4 @@
-// Levels L2: the drawing and touch levels played through taps on their scene objects.
+// The drawing and touch levels played through taps on their scene objects.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
