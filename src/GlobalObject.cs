@@ -954,7 +954,7 @@ public class GlobalObject : MonoBehaviour {
 			}
 		}
 
-		return (float)(score/((float)totalLevels));
+		return score/((float)totalLevels);
 	}
 
 
