@@ -1077,37 +1077,37 @@ public class GlobalObject : MonoBehaviour {
     public bool IsRewardBasedVideoReady()
     {
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        return (bool)jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("IsRewardBasedVideoReady");
+        return jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("IsRewardBasedVideoReady");
     }
 
     public bool AskForShowRewardBasedVideo()
     {
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        return (bool)jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("AskForShowRewardBasedVideo");
+        return jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("AskForShowRewardBasedVideo");
     }
 
 	public bool IsHintVideoReady()
     {
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        return (bool)jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("IsHintVideoReady");
+        return jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("IsHintVideoReady");
     }
 
 	public bool AskForShowHintVideo()
     {
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        return (bool)jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("AskForShowHintVideo");
+        return jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("AskForShowHintVideo");
     }
 
 	public bool AskForShowKeyVideo()
 	{
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        return (bool)jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("AskForShowKeyVideo");
+        return jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("AskForShowKeyVideo");
 	}
 
 	public bool IsKeyVideoReady()
 	{
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        return (bool)jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("IsKeyVideoReady");
+        return jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("IsKeyVideoReady");
 	}
 
      public bool IsNoAdsVersion()
@@ -1119,7 +1119,7 @@ public class GlobalObject : MonoBehaviour {
 	public int GetChannelId()
 	{
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		return (int)jc.GetStatic<AndroidJavaObject>("currentActivity").Call<int>("getChannelId");
+		return jc.GetStatic<AndroidJavaObject>("currentActivity").Call<int>("getChannelId");
 	}
 
     public void ReviewClicked()
@@ -1296,13 +1296,13 @@ public class GlobalObject : MonoBehaviour {
 	public bool isSimpleChinese()
     {
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		return (bool)jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("isSimpleChinese");
+		return jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("isSimpleChinese");
     }
 
     public bool IsInternetReachable()
     {
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		return (bool)jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("hasInternetConnection");
+		return jc.GetStatic<AndroidJavaObject>("currentActivity").Call<bool>("hasInternetConnection");
     }
 
 	/// <summary>
