@@ -17,7 +17,7 @@ public class Achievement : MonoBehaviour {
         {
             Achievement_t achieve = GlobalObject.Instance.GetComponent<AchievementManager>().GetAchievement(i);
 
-            GameObject go = GameObject.Instantiate(prefabItem, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject go = GameObject.Instantiate(prefabItem, Vector3.zero, Quaternion.identity);
             go.transform.parent = content.transform;
             go.SetActive(true);
             go.GetComponent<RectTransform>().localPosition = new Vector3(0, -i * 100, 0);
