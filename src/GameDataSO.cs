@@ -239,7 +239,7 @@ public class GameDataSO : ScriptableObject
             hpBonusState[i] = false;
         }
 
-        // get a m_indexlist for random bonus generator
+        // get an indexList for random bonus generator
         var indexList = new List<int>();
         for (var i = 0; i < hpBonusState.Count; i++)
         {
