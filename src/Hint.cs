@@ -47,13 +47,13 @@ public class Hint : MonoBehaviour {
             // The last part stays on screen while the next scene loads.
             if (i != _textArray.Length - 1)
             {
-                float duration = 0;
-                float timeElapsed = 0.25f;
-                while (duration < timeElapsed)
+                float timeElapsed = 0;
+                float duration = 0.25f;
+                while (timeElapsed < duration)
                 {
-                    float tl = duration / timeElapsed;
+                    float tl = timeElapsed / duration;
                     _text.GetComponent<TextMesh>().color = Color.Lerp(Color.black, Color.clear, tl);
-                    duration += Time.deltaTime;
+                    timeElapsed += Time.deltaTime;
                     yield return false;
                 }
             }
