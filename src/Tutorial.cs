@@ -52,15 +52,13 @@ public class Tutorial : MonoBehaviour
 
             if (i != _textArray.Length - 1)
             {
-                // The names are swapped here: timeElapsed is the 1 s length and duration is the
-                // clock.
-                float timeElapsed = 1.0f, duration = 0;
-                while (duration < timeElapsed)
+                float timeElapsed = 0, duration = 1.0f;
+                while (timeElapsed < duration)
                 {
-                    float fraction = (float)duration / timeElapsed;
+                    float fraction = (float)timeElapsed / duration;
                     _centerText.GetComponent<TextMesh>().color = Color.Lerp(Color.black, Color.clear, fraction);
 
-                    duration += Time.deltaTime;
+                    timeElapsed += Time.deltaTime;
                     yield return false;
                 }
             }
