@@ -41,7 +41,7 @@ public class Tutorial : MonoBehaviour
                 float timeElapsed = 0, duration = 1.0f;
                 while (timeElapsed < duration)
                 {
-                    float fraction = (float)timeElapsed / duration;
+                    float fraction = timeElapsed / duration;
                     _centerText.GetComponent<TextMesh>().color = Color.Lerp(Color.clear, Color.black, fraction);
 
                     timeElapsed += Time.deltaTime;
@@ -55,7 +55,7 @@ public class Tutorial : MonoBehaviour
                 float timeElapsed = 0, duration = 1.0f;
                 while (timeElapsed < duration)
                 {
-                    float fraction = (float)timeElapsed / duration;
+                    float fraction = timeElapsed / duration;
                     _centerText.GetComponent<TextMesh>().color = Color.Lerp(Color.black, Color.clear, fraction);
 
                     timeElapsed += Time.deltaTime;
