@@ -96,7 +96,7 @@ public class MoreScene : MonoBehaviour {
             if (name.CompareTo (THIS_APP) != 0) {
                 int index = i;
                 string sName = data.more [index].name;
-                GameObject item = (GameObject)Instantiate (prefabItem, Vector3.zero, Quaternion.identity);
+                GameObject item = Instantiate (prefabItem, Vector3.zero, Quaternion.identity);
                 item.transform.parent = itemsNode.transform;
                 item.GetComponent<MoreItem> ().status = data.more [index].status;
                 item.GetComponent<MoreItem> ().sName = sName;
