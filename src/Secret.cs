@@ -18,7 +18,7 @@ public class Secret : MonoBehaviour {
         // currentSecretId must be a valid index into the global list, and the id found there must
         // index prefabSecretList.
         int secretId = GlobalObject.Instance.secretIdList[currentSecretId];
-        GameObject secret = (GameObject)Instantiate(prefabSecretList[secretId], Vector3.zero, Quaternion.identity);
+        GameObject secret = Instantiate(prefabSecretList[secretId], Vector3.zero, Quaternion.identity);
         // Local values are reset after parenting so the item sits exactly on this object at unit
         // scale.
         secret.transform.parent = gameObject.transform;
