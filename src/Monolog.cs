@@ -90,10 +90,10 @@ public class Monolog : MonoBehaviour
         {
             // Maps to the first index of the group, for example Id 7 gives 6, so all three slots
             // for this spot are set to -1.
-            var Id = getTextId(this.Id);
-            GlobalObject.Instance.monologState[Id + 0] = -1;
-            GlobalObject.Instance.monologState[Id + 1] = -1;
-            GlobalObject.Instance.monologState[Id + 2] = -1;
+            var textId = getTextId(this.Id);
+            GlobalObject.Instance.monologState[textId + 0] = -1;
+            GlobalObject.Instance.monologState[textId + 1] = -1;
+            GlobalObject.Instance.monologState[textId + 2] = -1;
             GlobalObject.Instance.PlayEffect("Bonus", 0.5f);
 
             this.gameObject.GetComponent<BoxCollider>().enabled = false;
