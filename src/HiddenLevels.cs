@@ -146,16 +146,16 @@ public class HiddenLevels : MonoBehaviour {
             sUmbrella.SetActive(!showFound);
         }
 
-        bool pocket = true;
+        bool coin = true;
         for (int i = 0; i < GlobalObject.Instance.coinState.Count; i++)
         {
             if (GlobalObject.Instance.coinState[i] == true)
             {
-                pocket = false;
+                coin = false;
                 break;
             }
         }
-        if (pocket == true)
+        if (coin == true)
         {
             sCoin.SetActive(showFound);
         }
