@@ -123,7 +123,7 @@ public class Hint : MonoBehaviour {
         else
         {
             // Levels with no hint scene go straight to the game-over screen.
-            GlobalObject.Instance.LoadGameOverSceneWithType(0);
+            GlobalObject.Instance.LoadGameOverSceneWithType(GameOverType.LOSE_TIMEOUT);
         }
     }
 }

@@ -12,6 +12,6 @@ public class HintCallendar : MonoBehaviour {
     {
         // After four seconds of scaled time the game-over scene loads with type 0.
         yield return new WaitForSeconds(4);
-        GlobalObject.Instance.LoadGameOverSceneWithType(0);
+        GlobalObject.Instance.LoadGameOverSceneWithType(GameOverType.LOSE_TIMEOUT);
     }
 }

@@ -21,6 +21,6 @@ public class HintLetter : MonoBehaviour {
         // WaitForSeconds runs on scaled time, so a time scale of 0 would keep this scene from ever
         // ending.
         yield return new WaitForSeconds(2);
-        GlobalObject.Instance.LoadGameOverSceneWithType(0);
+        GlobalObject.Instance.LoadGameOverSceneWithType(GameOverType.LOSE_TIMEOUT);
     }
 }

@@ -18,6 +18,6 @@ public class HintTube : MonoBehaviour {
     IEnumerator DelayShow()
     {
         yield return new WaitForSeconds(2);
-        GlobalObject.Instance.LoadGameOverSceneWithType(0);
+        GlobalObject.Instance.LoadGameOverSceneWithType(GameOverType.LOSE_TIMEOUT);
     }
 }

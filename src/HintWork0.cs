@@ -19,6 +19,6 @@ public class HintWork0 : MonoBehaviour {
     IEnumerator DelayShow()
     {
         yield return new WaitForSeconds(2);
-        GlobalObject.Instance.LoadGameOverSceneWithType(0);
+        GlobalObject.Instance.LoadGameOverSceneWithType(GameOverType.LOSE_TIMEOUT);
     }
 }
