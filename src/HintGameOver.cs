@@ -29,6 +29,6 @@ public class HintGameOver : MonoBehaviour
     {
         // Returns to the game-over screen as type 1, which is the ending/share flow, not a
         // continue.
-        GlobalObject.Instance.LoadGameOverSceneWithType(1);
+        GlobalObject.Instance.LoadGameOverSceneWithType((int)GlobalObject.GameOverType.GAMEOVER_FAIL_END);
     }
 }
