@@ -59,9 +59,9 @@ public class Hint : MonoBehaviour {
             }
         }
         GlobalObject.Instance.hintHasShown = true;
-        // The level name comes from element 0 of the current level entry and decides the follow-up
+        // The level name comes from the Name slot of the current level entry and decides the follow-up
         // hint scene.
-        string currentLevelName = (string)(GlobalObject.Instance.levels[GlobalObject.Instance.currentLevelID][0]);
+        string currentLevelName = (string)(GlobalObject.Instance.levels[GlobalObject.Instance.currentLevelID][(int)GlobalObject.eLevelProperty.Name]);
         if (currentLevelName == "BeforeEnd")
         {
             SceneManager.LoadScene("HintGameOver");
