@@ -141,21 +141,21 @@ public class AutoTest : MonoBehaviour {
 
     public void Next() {
         int index = GlobalObject.Instance.levels.FindIndex(delegate (ArrayList data) {
-            return ((string)data[0]).CompareTo(SceneManager.GetActiveScene().name) == 0;
+            return ((string)data[(int)GlobalObject.eLevelProperty.Name]).CompareTo(SceneManager.GetActiveScene().name) == 0;
         });
 
         // Next and Previous assume the active scene is listed in levels; if it is not, FindIndex
         // returns -1, so Next loads entry 0 and Previous indexes -2 and throws. Next on the last
         // level, or Previous on the first, also runs past the list.
-        SceneManager.LoadScene((string)GlobalObject.Instance.levels[index + 1][0]);
+        SceneManager.LoadScene((string)GlobalObject.Instance.levels[index + 1][(int)GlobalObject.eLevelProperty.Name]);
     }
 
     public void Previous() {
         int index = GlobalObject.Instance.levels.FindIndex(delegate (ArrayList data) {
-            return ((string)data[0]).CompareTo(SceneManager.GetActiveScene().name) == 0;
+            return ((string)data[(int)GlobalObject.eLevelProperty.Name]).CompareTo(SceneManager.GetActiveScene().name) == 0;
         });
 
-        SceneManager.LoadScene((string)GlobalObject.Instance.levels[index - 1][0]);
+        SceneManager.LoadScene((string)GlobalObject.Instance.levels[index - 1][(int)GlobalObject.eLevelProperty.Name]);
     }
 
     /// <summary>
