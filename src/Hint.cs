@@ -47,21 +47,21 @@ public class Hint : MonoBehaviour {
             // The last part stays on screen while the next scene loads.
             if (i != _textArray.Length - 1)
             {
-                float duration = 0;
-                float timeElapsed = 0.25f;
-                while (duration < timeElapsed)
+                float timeElapsed = 0;
+                float duration = 0.25f;
+                while (timeElapsed < duration)
                 {
-                    float tl = duration / timeElapsed;
+                    float tl = timeElapsed / duration;
                     _text.GetComponent<TextMesh>().color = Color.Lerp(Color.black, Color.clear, tl);
-                    duration += Time.deltaTime;
+                    timeElapsed += Time.deltaTime;
                     yield return false;
                 }
             }
         }
         GlobalObject.Instance.hintHasShown = true;
-        // The level name comes from element 0 of the current level entry and decides the follow-up
+        // The level name comes from the Name slot of the current level entry and decides the follow-up
         // hint scene.
-        string currentLevelName = (string)(GlobalObject.Instance.levels[GlobalObject.Instance.currentLevelID][0]);
+        string currentLevelName = (string)(GlobalObject.Instance.levels[GlobalObject.Instance.currentLevelID][(int)GlobalObject.eLevelProperty.Name]);
         if (currentLevelName == "BeforeEnd")
         {
             SceneManager.LoadScene("HintGameOver");
@@ -123,7 +123,7 @@ public class Hint : MonoBehaviour {
         else
         {
             // Levels with no hint scene go straight to the game-over screen.
-            GlobalObject.Instance.LoadGameOverSceneWithType(0);
+            GlobalObject.Instance.LoadGameOverSceneWithType(GameOverType.LOSE_TIMEOUT);
         }
     }
 }

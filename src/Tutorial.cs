@@ -41,7 +41,7 @@ public class Tutorial : MonoBehaviour
                 float timeElapsed = 0, duration = 1.0f;
                 while (timeElapsed < duration)
                 {
-                    float fraction = (float)timeElapsed / duration;
+                    float fraction = timeElapsed / duration;
                     _centerText.GetComponent<TextMesh>().color = Color.Lerp(Color.clear, Color.black, fraction);
 
                     timeElapsed += Time.deltaTime;
@@ -52,15 +52,13 @@ public class Tutorial : MonoBehaviour
 
             if (i != _textArray.Length - 1)
             {
-                // The names are swapped here: timeElapsed is the 1 s length and duration is the
-                // clock.
-                float timeElapsed = 1.0f, duration = 0;
-                while (duration < timeElapsed)
+                float timeElapsed = 0, duration = 1.0f;
+                while (timeElapsed < duration)
                 {
-                    float fraction = (float)duration / timeElapsed;
+                    float fraction = timeElapsed / duration;
                     _centerText.GetComponent<TextMesh>().color = Color.Lerp(Color.black, Color.clear, fraction);
 
-                    duration += Time.deltaTime;
+                    timeElapsed += Time.deltaTime;
                     yield return false;
                 }
             }
