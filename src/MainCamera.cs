@@ -5,17 +5,17 @@ public class MainCamera : MonoBehaviour
 {
     public void configBloom()
     {
-        var gl = gameObject.GetComponent<BloomOptimized>();
-        if (gl!=null) {
+        var bloomOptimized = gameObject.GetComponent<BloomOptimized>();
+        if (bloomOptimized!=null) {
             // Bloom follows this component's enabled state, and the plain Bloom is always turned
             // off so only one bloom effect runs.
-            gl.enabled = this.enabled;
+            bloomOptimized.enabled = this.enabled;
         }
         
 
-        var gl1 = gameObject.GetComponent<Bloom>();
-        if (gl1!=null) {
-            gl1.enabled = false;
+        var bloom = gameObject.GetComponent<Bloom>();
+        if (bloom!=null) {
+            bloom.enabled = false;
         }
     }
 
@@ -25,15 +25,15 @@ public class MainCamera : MonoBehaviour
 
     public void configBlur()
     {
-        var gl = gameObject.GetComponent<BlurOptimized>();
-        if (gl!=null) {
-            gl.enabled = true;
+        var blurOptimized = gameObject.GetComponent<BlurOptimized>();
+        if (blurOptimized!=null) {
+            blurOptimized.enabled = true;
         }
         
 
-        var gl1 = gameObject.GetComponent<Blur>();
-        if (gl1!=null) {
-            gl1.enabled = false;
+        var blur = gameObject.GetComponent<Blur>();
+        if (blur!=null) {
+            blur.enabled = false;
         }
     }
 
