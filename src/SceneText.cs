@@ -160,7 +160,7 @@ public class SceneText : MonoBehaviour
                 {
                     // The fade runs over 0.25 s of frame time, and the last frame may stop just
                     // short of fully black.
-                    float fraction = (float)timeElapsed / duration;
+                    float fraction = timeElapsed / duration;
                     _poetry.GetComponent<TextMesh>().color = Color.Lerp(Color.clear, Color.black, fraction);
 
                     timeElapsed += Time.deltaTime;
@@ -176,7 +176,7 @@ public class SceneText : MonoBehaviour
                 float timeElapsed = 0.25f, duration = 0;
                 while (duration < timeElapsed)
                 {
-                    float fraction = (float)duration / timeElapsed;
+                    float fraction = duration / timeElapsed;
                     _poetry.GetComponent<TextMesh>().color = Color.Lerp(Color.black, Color.clear, fraction);
 
                     duration += Time.deltaTime;
