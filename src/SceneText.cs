@@ -171,15 +171,13 @@ public class SceneText : MonoBehaviour
 
             if (i != _textArray.Length - 1)
             {
-                // The names are swapped here: timeElapsed holds the 0.25 s length and duration is
-                // the running clock.
-                float timeElapsed = 0.25f, duration = 0;
-                while (duration < timeElapsed)
+                float duration = 0.25f, timeElapsed = 0;
+                while (timeElapsed < duration)
                 {
-                    float fraction = duration / timeElapsed;
+                    float fraction = timeElapsed / duration;
                     _poetry.GetComponent<TextMesh>().color = Color.Lerp(Color.black, Color.clear, fraction);
 
-                    duration += Time.deltaTime;
+                    timeElapsed += Time.deltaTime;
                     yield return false;
                 }
             }
