@@ -13,7 +13,7 @@ public class GameState : StateMachineBehaviour
         {
             // The fade flag is set just before LoadScene, which replaces this scene.
             animator.gameObject.GetComponent<SceneFadeInOut>().sceneStarting = true;
-            SceneManager.LoadScene(GlobalObject.Instance.levels[GlobalObject.Instance.currentLevelID][0].ToString());
+            SceneManager.LoadScene(GlobalObject.Instance.levels[GlobalObject.Instance.currentLevelID][(int)GlobalObject.eLevelProperty.Name].ToString());
         }
 
         if(stateInfo.IsName("GotoNextLevel"))

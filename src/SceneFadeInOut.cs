@@ -106,7 +106,7 @@ public class SceneFadeInOut : MonoBehaviour {
     {
         GlobalObject.Instance.currentLevelID += 1;
 
-        string type = GlobalObject.Instance.levels[GlobalObject.Instance.currentLevelID][0].ToString();
+        string type = GlobalObject.Instance.levels[GlobalObject.Instance.currentLevelID][(int)GlobalObject.eLevelProperty.Name].ToString();
         if( type == "Balloon" )
         {
         	bool valid = true;
