@@ -23,7 +23,7 @@ public class GameState : StateMachineBehaviour
 
         if (stateInfo.IsName("GameOver"))
         {
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType((int)GlobalObject.GameOverType.GAMEOVER_FAIL);
         }
 
         if (stateInfo.IsName("LoadGameOverSceneWithType0"))
