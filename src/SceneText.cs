@@ -160,7 +160,7 @@ public class SceneText : MonoBehaviour
                 {
                     // The fade runs over 0.25 s of frame time, and the last frame may stop just
                     // short of fully black.
-                    float fraction = (float)timeElapsed / duration;
+                    float fraction = timeElapsed / duration;
                     _poetry.GetComponent<TextMesh>().color = Color.Lerp(Color.clear, Color.black, fraction);
 
                     timeElapsed += Time.deltaTime;
@@ -171,15 +171,13 @@ public class SceneText : MonoBehaviour
 
             if (i != _textArray.Length - 1)
             {
-                // The names are swapped here: timeElapsed holds the 0.25 s length and duration is
-                // the running clock.
-                float timeElapsed = 0.25f, duration = 0;
-                while (duration < timeElapsed)
+                float duration = 0.25f, timeElapsed = 0;
+                while (timeElapsed < duration)
                 {
-                    float fraction = (float)duration / timeElapsed;
+                    float fraction = timeElapsed / duration;
                     _poetry.GetComponent<TextMesh>().color = Color.Lerp(Color.black, Color.clear, fraction);
 
-                    duration += Time.deltaTime;
+                    timeElapsed += Time.deltaTime;
                     yield return false;
                 }
             }
