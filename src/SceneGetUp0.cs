@@ -85,16 +85,15 @@ public class SceneGetUp0 : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         _timeElapsed += Time.deltaTime;
-		float timeElapsed = _timeElapsed;
 		// Fraction of the time used: 0 at start, 1 or more once time is up.
-		float tl = timeElapsed / gameDuration;
+		float tl = _timeElapsed / gameDuration;
 
 		_canvas.GetComponent<GameButtons> ().UpdateRestTime (gameDuration - _timeElapsed);
 
 		// Past the deadline, progress and score are held at 0 instead of going negative.
 		if (tl < 1.0f) {
 			_canvas.GetComponent<GameButtons> ().UpdateProgress (1 - tl);
-			GlobalObject.Instance.updateScore (gameDuration - timeElapsed);
+			GlobalObject.Instance.updateScore (gameDuration - _timeElapsed);
 		} else {
 			_canvas.GetComponent<GameButtons> ().UpdateProgress (0);
 			GlobalObject.Instance.updateScore (0);
