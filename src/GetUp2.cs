@@ -47,15 +47,14 @@ public class GetUp2 : MonoBehaviour {
     // Update is called once per frame
     void Update () {
 		_timeElapsed += Time.deltaTime;
-		float timeElapsed = _timeElapsed;
-		float tl = timeElapsed / gameDuration;
+		float tl = _timeElapsed / gameDuration;
 		
 		_canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
 
 		if (tl < 1.0f)
 		{
 			_canvas.GetComponent<GameButtons> ().UpdateProgress (1 - tl);
-			GlobalObject.Instance.updateScore (gameDuration - timeElapsed);
+			GlobalObject.Instance.updateScore (gameDuration - _timeElapsed);
 		}
 		else
 		{
