@@ -50,15 +50,14 @@ public class SceneCity : MonoBehaviour
     private void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float v = _timeElapsed;
-        float progress = v / gameDuration;
+        float progress = _timeElapsed / gameDuration;
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
 
         // Once progress reaches 1, the bar and the score are held at 0 instead of going negative.
         if (progress < 1)
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1 - progress);
-            GlobalObject.Instance.updateScore(gameDuration - v);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
