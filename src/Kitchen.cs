@@ -40,15 +40,14 @@ public class Kitchen : MonoBehaviour {
 	
 	void Update () {
         _timeElapsed += Time.deltaTime;
-        float timeElapsed = _timeElapsed;
         // Progress passes 1.0 once time runs out; the branch below clamps the bar and the score to
         // zero.
-        float progress = timeElapsed / gameDuration;
+        float progress = _timeElapsed / gameDuration;
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
 
         if (progress < 1.0f) {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1 - progress);
-            GlobalObject.Instance.updateScore(gameDuration - timeElapsed);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         } else {
             _canvas.GetComponent<GameButtons>().UpdateProgress(0.0f);
             GlobalObject.Instance.updateScore(0);
