@@ -44,7 +44,6 @@ public class Snuggle : MonoBehaviour
     {
 
         _timeElapsed += Time.deltaTime;
-        float passTime = _timeElapsed;
         float progress = _timeElapsed / gameDuration;
 
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
@@ -52,7 +51,7 @@ public class Snuggle : MonoBehaviour
         if (progress < 1.0f)
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1.0f - progress);
-            GlobalObject.Instance.updateScore(gameDuration - passTime);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
