@@ -53,15 +53,14 @@ public class MilkScene : MonoBehaviour
     void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float t = _timeElapsed;
-        float progressRatio = t / gameDuration;
+        float progressRatio = _timeElapsed / gameDuration;
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
 
         if (progressRatio < 1.0f)
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1.0f - progressRatio);
-            GlobalObject.Instance.updateScore(gameDuration - t);
-            if ((gameDuration - t) < 1.0f)
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
+            if ((gameDuration - _timeElapsed) < 1.0f)
             {
                 _river.SetActive(false);
 
