@@ -31,14 +31,13 @@ public class Work0 : MonoBehaviour
     private void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float _timeElapsedReal = _timeElapsed;
-        float timeElapsed = _timeElapsed / gameDuration;
+        float progress = _timeElapsed / gameDuration;
 
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
-        if (timeElapsed < 1)
+        if (progress < 1)
         {
-            _canvas.GetComponent<GameButtons>().UpdateProgress(1 - timeElapsed);
-            GlobalObject.Instance.updateScore(gameDuration - _timeElapsedReal);
+            _canvas.GetComponent<GameButtons>().UpdateProgress(1 - progress);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
