@@ -224,14 +224,12 @@ public class SceneGetUp0 : MonoBehaviour {
 				yield return false;
 			}
 			yield return new WaitForSeconds(2);
-			// The two locals are reused with swapped roles: duration counts up toward timeElapsed,
-			// which is 1 s.
-			duration = 0;
-			timeElapsed = 1.0f;
-			while (duration < timeElapsed) {
-				float tl = duration / timeElapsed;
+			timeElapsed = 0;
+			duration = 1.0f;
+			while (timeElapsed < duration) {
+				float tl = timeElapsed / duration;
 				textIntroduce.GetComponent<TextMesh> ().color = Color.Lerp (Color.white, Color.clear, tl);
-				duration += Time.deltaTime;
+				timeElapsed += Time.deltaTime;
 				yield return false;
 			}
 		}
