@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Curtain level: one tap on the curtain button wins. This script does not stop the BGM or reset
-/// the score.
+/// Curtain level: one tap on the curtain button wins. This script does not stop the BGM.
 /// </summary>
 public class SceneGetUp1 : MonoBehaviour {
     [SerializeField]
