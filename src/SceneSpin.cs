@@ -62,7 +62,6 @@ public class SceneSpin : MonoBehaviour
     void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float passTime = _timeElapsed;
         float progress = _timeElapsed / gameDuration;
 
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
@@ -70,7 +69,7 @@ public class SceneSpin : MonoBehaviour
         if (progress < 1.0f)
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1.0f - progress);
-            GlobalObject.Instance.updateScore(gameDuration - passTime);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
@@ -162,11 +161,9 @@ public class SceneSpin : MonoBehaviour
         yield return new WaitForSeconds(R1);
 
         float timeElapsed = 0;
-        float R2 = UnityEngine.Random.Range(1f, 3f);
-        float duration = R2;
+        float duration = UnityEngine.Random.Range(1f, 3f);
 
-        float R3 = UnityEngine.Random.Range(2f, 4f);
-        float maxScale = R3;
+        float maxScale = UnityEngine.Random.Range(2f, 4f);
         // Only half of the sine period runs: scale grows from half of maxScale to the peak and
         // back to half.
         while (timeElapsed < duration * 0.5f)
