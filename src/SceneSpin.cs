@@ -148,17 +148,17 @@ public class SceneSpin : MonoBehaviour
      IEnumerator blink()
     {
         Vector3 skyCenter = _sky.GetComponent<Transform>().position;
-        float X1 = UnityEngine.Random.value;
+        float radiusMix = UnityEngine.Random.value;
         // Radius between 1 and 2 around the sky centre on the x-z plane.
-        float skyRadius = X1 + (1f - X1) * 2f;
+        float skyRadius = radiusMix + (1f - radiusMix) * 2f;
         // The angle is drawn in degrees but Mathf.Cos and Mathf.Sin take radians, so it acts as an
         // arbitrary angle.
-        float A1 = UnityEngine.Random.Range(0f, 360f);
-        Vector3 newPos = new Vector3(skyCenter.x + skyRadius * Mathf.Cos(A1), skyCenter.y, skyCenter.z + skyRadius * Mathf.Sin(A1));
+        float angle = UnityEngine.Random.Range(0f, 360f);
+        Vector3 newPos = new Vector3(skyCenter.x + skyRadius * Mathf.Cos(angle), skyCenter.y, skyCenter.z + skyRadius * Mathf.Sin(angle));
         _sun.transform.position = newPos;
         _sun.transform.localScale = new Vector3(0, 0, 1);
-        float R1 = UnityEngine.Random.Range(0.25f, 1.0f);
-        yield return new WaitForSeconds(R1);
+        float delay = UnityEngine.Random.Range(0.25f, 1.0f);
+        yield return new WaitForSeconds(delay);
 
         float timeElapsed = 0;
         float duration = UnityEngine.Random.Range(1f, 3f);
@@ -168,8 +168,8 @@ public class SceneSpin : MonoBehaviour
         // back to half.
         while (timeElapsed < duration * 0.5f)
         {
-            float S1 = 0.5f + 0.5f * Mathf.Sin(2f * Mathf.PI * timeElapsed / duration);
-            float newScale = maxScale * S1;
+            float scaleFactor = 0.5f + 0.5f * Mathf.Sin(2f * Mathf.PI * timeElapsed / duration);
+            float newScale = maxScale * scaleFactor;
             _sun.transform.localScale = new Vector3(newScale, newScale, 1);
             timeElapsed += Time.deltaTime;
             yield return false;
