@@ -41,7 +41,6 @@ public class Run : MonoBehaviour
     void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float passTime = _timeElapsed;
         float progress = _timeElapsed / gameDuration;
 
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
@@ -49,7 +48,7 @@ public class Run : MonoBehaviour
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1.0f - progress);
             // Score is the remaining time, reaching 0 once the timer is out.
-            GlobalObject.Instance.updateScore(gameDuration - passTime);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
