@@ -95,9 +95,9 @@ public class Run : MonoBehaviour
                 return;
             }
 
-            float K1 = UnityEngine.Random.value;
+            float holdMix = UnityEngine.Random.value;
             // Each counted tap sets a new hold time between 1 and 2, even a missed tap.
-            _keepTime = K1 * 1f + (1f - K1) * 2f;
+            _keepTime = holdMix * 1f + (1f - holdMix) * 2f;
 
             if (_girl.activeSelf && GlobalObject.Object3DHitByTouch(_girl, mousePos))
             {
