@@ -90,15 +90,14 @@ public class LetterScene : MonoBehaviour
 	{
         // Update game restTime
         _timeElapsed += Time.deltaTime;
-        float timeElapsed = _timeElapsed;
         
-        float rate = timeElapsed / gameDuration;
+        float rate = _timeElapsed / gameDuration;
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
 
         if (rate < 1.0f)
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1.0f - rate);
-            GlobalObject.Instance.updateScore(gameDuration - timeElapsed);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
