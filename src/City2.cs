@@ -42,14 +42,13 @@ public class City2 : MonoBehaviour {
     // Update is called once per frame
     void Update() {
         _timeElapsed += Time.deltaTime;
-        float v = _timeElapsed;
-        float progress = v / gameDuration;
+        float progress = _timeElapsed / gameDuration;
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
 
         if (progress < 1)
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1.0f - progress);
-            GlobalObject.Instance.updateScore(gameDuration - v);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
