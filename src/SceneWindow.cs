@@ -49,12 +49,12 @@ public class SceneWindow : MonoBehaviour
     private void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float timeElapsed = _timeElapsed / gameDuration;
+        float progress = _timeElapsed / gameDuration;
 
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
-        if (timeElapsed < 1)
+        if (progress < 1)
         {
-            _canvas.GetComponent<GameButtons>().UpdateProgress(1 - timeElapsed);
+            _canvas.GetComponent<GameButtons>().UpdateProgress(1 - progress);
             GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
