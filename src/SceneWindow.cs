@@ -154,7 +154,7 @@ public class SceneWindow : MonoBehaviour
         Color colorGirl = _girl.GetComponent<SpriteRenderer>().color;
         while (timeElapsed < duration)
         {
-            float fraction = (float)timeElapsed / duration;
+            float fraction = timeElapsed / duration;
 
             float alphaBoy = fraction * 0.25f;
             _boy.GetComponent<SpriteRenderer>().color = new Color(colorBoy.r, colorBoy.g, colorBoy.b, alphaBoy);
