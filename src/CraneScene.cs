@@ -143,7 +143,7 @@ public class CraneScene : MonoBehaviour
             }
 
             int index = 0;
-            bool isTouchMatchedShape = false;
+            bool isTouchMatchedCrane = false;
 			foreach (GameObject c in _rankCraneList)
 			{
 				if (GlobalObject.Object3DHitByTouch(c, inputPos))
@@ -173,7 +173,7 @@ public class CraneScene : MonoBehaviour
 
 						_touchID++;
 
-                        isTouchMatchedShape = true;
+                        isTouchMatchedCrane = true;
                         // Break ensures one tap advances the order by at most one crane even if
                         // colliders overlap.
                         break;
@@ -188,7 +188,7 @@ public class CraneScene : MonoBehaviour
 			}
 			
 			// A miss, or a tap on an out-of-order crane, both land here and restart the sequence.
-			if (isTouchMatchedShape == false)
+			if (isTouchMatchedCrane == false)
 			{
 				GlobalObject.Instance.shake(gameObject);
 				ResetCrane();
