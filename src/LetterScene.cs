@@ -164,23 +164,23 @@ public class LetterScene : MonoBehaviour
             bool isHit = false;
 			
 			// Only the last entry in the list, the top of the stack, is tested for a hit.
-			GameObject insideLetter = _rankLetterList[_rankLetterList.Count -1];
+			GameObject topLetter = _rankLetterList[_rankLetterList.Count -1];
 			{
-				if (GlobalObject.Object3DHitByTouch(insideLetter, inputPos))
+				if (GlobalObject.Object3DHitByTouch(topLetter, inputPos))
 				{					
 					_hpBonus.SetActive(false);
 
 					// Place to desk
-					insideLetter.transform.parent = _target.transform;
-					insideLetter.transform.localPosition = Vector3.zero;
-					insideLetter.transform.rotation = _target.transform.rotation;
+					topLetter.transform.parent = _target.transform;
+					topLetter.transform.localPosition = Vector3.zero;
+					topLetter.transform.rotation = _target.transform.rotation;
 					// _newLayer also starts at 5, so moved letters stack upward on the desk in the
 					// order they were placed.
-					insideLetter.GetComponent<SpriteRenderer>().sortingOrder = _newLayer++;
-					insideLetter.GetComponent<BoxCollider>().enabled = false;
+					topLetter.GetComponent<SpriteRenderer>().sortingOrder = _newLayer++;
+					topLetter.GetComponent<BoxCollider>().enabled = false;
 
 					// Removing the top exposes the next letter, whose collider is enabled below.
-					_rankLetterList.Remove(insideLetter);
+					_rankLetterList.Remove(topLetter);
 					
 					if (_rankLetterList.Count > 0)
 					{
