@@ -77,15 +77,14 @@ public class CraneScene : MonoBehaviour
 	{
         // Update game restTime
         _timeElapsed += Time.deltaTime;
-        float timeElapsed = _timeElapsed;
         
-        float rate = timeElapsed / gameDuration;
+        float rate = _timeElapsed / gameDuration;
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
 
         if (rate < 1.0f)
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1.0f - rate);
-            GlobalObject.Instance.updateScore(gameDuration - timeElapsed);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
@@ -144,7 +143,7 @@ public class CraneScene : MonoBehaviour
             }
 
             int index = 0;
-            bool isTouchMatchedShape = false;
+            bool isTouchMatchedCrane = false;
 			foreach (GameObject c in _rankCraneList)
 			{
 				if (GlobalObject.Object3DHitByTouch(c, inputPos))
@@ -174,7 +173,7 @@ public class CraneScene : MonoBehaviour
 
 						_touchID++;
 
-                        isTouchMatchedShape = true;
+                        isTouchMatchedCrane = true;
                         // Break ensures one tap advances the order by at most one crane even if
                         // colliders overlap.
                         break;
@@ -189,7 +188,7 @@ public class CraneScene : MonoBehaviour
 			}
 			
 			// A miss, or a tap on an out-of-order crane, both land here and restart the sequence.
-			if (isTouchMatchedShape == false)
+			if (isTouchMatchedCrane == false)
 			{
 				GlobalObject.Instance.shake(gameObject);
 				ResetCrane();

@@ -41,7 +41,6 @@ public class Run : MonoBehaviour
     void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float passTime = _timeElapsed;
         float progress = _timeElapsed / gameDuration;
 
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
@@ -49,7 +48,7 @@ public class Run : MonoBehaviour
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1.0f - progress);
             // Score is the remaining time, reaching 0 once the timer is out.
-            GlobalObject.Instance.updateScore(gameDuration - passTime);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
@@ -96,9 +95,9 @@ public class Run : MonoBehaviour
                 return;
             }
 
-            float K1 = UnityEngine.Random.value;
+            float holdMix = UnityEngine.Random.value;
             // Each counted tap sets a new hold time between 1 and 2, even a missed tap.
-            _keepTime = K1 * 1f + (1f - K1) * 2f;
+            _keepTime = holdMix * 1f + (1f - holdMix) * 2f;
 
             if (_girl.activeSelf && GlobalObject.Object3DHitByTouch(_girl, mousePos))
             {

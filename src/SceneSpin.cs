@@ -62,7 +62,6 @@ public class SceneSpin : MonoBehaviour
     void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float passTime = _timeElapsed;
         float progress = _timeElapsed / gameDuration;
 
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
@@ -70,7 +69,7 @@ public class SceneSpin : MonoBehaviour
         if (progress < 1.0f)
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1.0f - progress);
-            GlobalObject.Instance.updateScore(gameDuration - passTime);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
@@ -149,30 +148,28 @@ public class SceneSpin : MonoBehaviour
      IEnumerator blink()
     {
         Vector3 skyCenter = _sky.GetComponent<Transform>().position;
-        float X1 = UnityEngine.Random.value;
+        float radiusMix = UnityEngine.Random.value;
         // Radius between 1 and 2 around the sky centre on the x-z plane.
-        float skyRadius = X1 + (1f - X1) * 2f;
+        float skyRadius = radiusMix + (1f - radiusMix) * 2f;
         // The angle is drawn in degrees but Mathf.Cos and Mathf.Sin take radians, so it acts as an
         // arbitrary angle.
-        float A1 = UnityEngine.Random.Range(0f, 360f);
-        Vector3 newPos = new Vector3(skyCenter.x + skyRadius * Mathf.Cos(A1), skyCenter.y, skyCenter.z + skyRadius * Mathf.Sin(A1));
+        float angle = UnityEngine.Random.Range(0f, 360f);
+        Vector3 newPos = new Vector3(skyCenter.x + skyRadius * Mathf.Cos(angle), skyCenter.y, skyCenter.z + skyRadius * Mathf.Sin(angle));
         _sun.transform.position = newPos;
         _sun.transform.localScale = new Vector3(0, 0, 1);
-        float R1 = UnityEngine.Random.Range(0.25f, 1.0f);
-        yield return new WaitForSeconds(R1);
+        float delay = UnityEngine.Random.Range(0.25f, 1.0f);
+        yield return new WaitForSeconds(delay);
 
         float timeElapsed = 0;
-        float R2 = UnityEngine.Random.Range(1f, 3f);
-        float duration = R2;
+        float duration = UnityEngine.Random.Range(1f, 3f);
 
-        float R3 = UnityEngine.Random.Range(2f, 4f);
-        float maxScale = R3;
+        float maxScale = UnityEngine.Random.Range(2f, 4f);
         // Only half of the sine period runs: scale grows from half of maxScale to the peak and
         // back to half.
         while (timeElapsed < duration * 0.5f)
         {
-            float S1 = 0.5f + 0.5f * Mathf.Sin(2f * Mathf.PI * timeElapsed / duration);
-            float newScale = maxScale * S1;
+            float scaleFactor = 0.5f + 0.5f * Mathf.Sin(2f * Mathf.PI * timeElapsed / duration);
+            float newScale = maxScale * scaleFactor;
             _sun.transform.localScale = new Vector3(newScale, newScale, 1);
             timeElapsed += Time.deltaTime;
             yield return false;

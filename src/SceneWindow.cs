@@ -49,14 +49,13 @@ public class SceneWindow : MonoBehaviour
     private void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float _timeElapsedReal = _timeElapsed;
-        float timeElapsed = _timeElapsed / gameDuration;
+        float progress = _timeElapsed / gameDuration;
 
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
-        if (timeElapsed < 1)
+        if (progress < 1)
         {
-            _canvas.GetComponent<GameButtons>().UpdateProgress(1 - timeElapsed);
-            GlobalObject.Instance.updateScore(gameDuration - _timeElapsedReal);
+            _canvas.GetComponent<GameButtons>().UpdateProgress(1 - progress);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
@@ -155,7 +154,7 @@ public class SceneWindow : MonoBehaviour
         Color colorGirl = _girl.GetComponent<SpriteRenderer>().color;
         while (timeElapsed < duration)
         {
-            float fraction = (float)timeElapsed / duration;
+            float fraction = timeElapsed / duration;
 
             float alphaBoy = fraction * 0.25f;
             _boy.GetComponent<SpriteRenderer>().color = new Color(colorBoy.r, colorBoy.g, colorBoy.b, alphaBoy);
