@@ -71,7 +71,6 @@ public class SceneTube : MonoBehaviour
     private void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float _timeElapsedReal = _timeElapsed;
         float timeElapsed = _timeElapsed / gameDuration;
 
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
@@ -79,7 +78,7 @@ public class SceneTube : MonoBehaviour
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1 - timeElapsed);
             // The score is the remaining seconds and drops to 0 once time runs out.
-            GlobalObject.Instance.updateScore(gameDuration - _timeElapsedReal);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
