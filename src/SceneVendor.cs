@@ -35,14 +35,13 @@ public class SceneVendor : MonoBehaviour
     private void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float _timeElapsedReal = _timeElapsed;
         float timeElapsed = _timeElapsed / gameDuration;
 
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
         if (timeElapsed < 1)
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1 - timeElapsed);
-            GlobalObject.Instance.updateScore(gameDuration - _timeElapsedReal);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
