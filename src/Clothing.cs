@@ -42,17 +42,16 @@ public class Clothing : MonoBehaviour
 
         // Update game restTime
         _timeElapsed += Time.deltaTime;
-        float timeElapsed = _timeElapsed;
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
 
         // Fraction of time used; at or past 1 the progress bar and score are pinned to zero so
         // neither goes negative.
-        float rate = timeElapsed / gameDuration;
+        float rate = _timeElapsed / gameDuration;
 
         if (rate < 1.0f)
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1.0f - rate);
-            GlobalObject.Instance.updateScore(gameDuration - timeElapsed);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
