@@ -71,14 +71,13 @@ using UnityEngine.UI;                 // Need namespace for button script.
     void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float t = _timeElapsed;
-        float progressRatio = t / gameDuration;
+        float progressRatio = _timeElapsed / gameDuration;
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
 
         if (progressRatio < 1.0f)
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1.0f - progressRatio);
-            GlobalObject.Instance.updateScore(gameDuration - t);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
