@@ -79,15 +79,14 @@ public class Passenger : MonoBehaviour
         }
 
         _timeElapsed += Time.deltaTime;
-        float timeElapsed = _timeElapsed;
-        float factor = timeElapsed / gameDuration;
+        float factor = _timeElapsed / gameDuration;
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
         if (factor < 1.0f)
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1.0f - factor);
             // Score is the time still left, so a faster finish scores higher; once time is up it
             // is held at 0.
-            GlobalObject.Instance.updateScore(gameDuration - timeElapsed);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         } 
         else 
         {
