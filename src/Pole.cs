@@ -43,13 +43,12 @@ public class Pole : MonoBehaviour
     void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float timeElapsed = _timeElapsed;
-        float factor = timeElapsed / gameDuration;
+        float factor = _timeElapsed / gameDuration;
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
         if (factor < 1.0f)
         {
             _canvas.GetComponent<GameButtons>().UpdateProgress(1.0f - factor);
-            GlobalObject.Instance.updateScore(gameDuration - timeElapsed);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
