@@ -47,13 +47,12 @@ public class Hands : MonoBehaviour {
             return;
         }
 		_timeElapsed += Time.deltaTime;
-		float timeElapsed = _timeElapsed;
-		float tl = timeElapsed / gameDuration;
+		float tl = _timeElapsed / gameDuration;
 		_canvas.GetComponent<GameButtons> ().UpdateRestTime (gameDuration - _timeElapsed);
 
 		if (tl < 1.0f) {
 			_canvas.GetComponent<GameButtons> ().UpdateProgress (1 - tl);
-			GlobalObject.Instance.updateScore (gameDuration - timeElapsed);
+			GlobalObject.Instance.updateScore (gameDuration - _timeElapsed);
 		} else {
 			_canvas.GetComponent<GameButtons> ().UpdateProgress (0);
 			GlobalObject.Instance.updateScore (0);
