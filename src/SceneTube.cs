@@ -71,12 +71,12 @@ public class SceneTube : MonoBehaviour
     private void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float timeElapsed = _timeElapsed / gameDuration;
+        float factor = _timeElapsed / gameDuration;
 
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
-        if (timeElapsed < 1)
+        if (factor < 1)
         {
-            _canvas.GetComponent<GameButtons>().UpdateProgress(1 - timeElapsed);
+            _canvas.GetComponent<GameButtons>().UpdateProgress(1 - factor);
             // The score is the remaining seconds and drops to 0 once time runs out.
             GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }

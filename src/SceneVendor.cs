@@ -35,12 +35,12 @@ public class SceneVendor : MonoBehaviour
     private void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float timeElapsed = _timeElapsed / gameDuration;
+        float factor = _timeElapsed / gameDuration;
 
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
-        if (timeElapsed < 1)
+        if (factor < 1)
         {
-            _canvas.GetComponent<GameButtons>().UpdateProgress(1 - timeElapsed);
+            _canvas.GetComponent<GameButtons>().UpdateProgress(1 - factor);
             GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
