@@ -214,7 +214,7 @@ public class SceneTube : MonoBehaviour
         float timeElapsed = 0, duration = 1.0f;
         while (timeElapsed < duration)
         {
-            float fraction = (float)timeElapsed / duration;
+            float fraction = timeElapsed / duration;
             _gateLeft.GetComponent<SpriteRenderer>().color = Color.Lerp(Color.clear, Color.white, fraction);
             _gateRight.GetComponent<SpriteRenderer>().color = Color.Lerp(Color.clear, Color.white, fraction);
 
@@ -281,7 +281,7 @@ public class SceneTube : MonoBehaviour
         float timeElapsed = 0, duration = Random.Range(0.25f, 0.5f);
         while (timeElapsed < duration)
         {
-            float f = (float)timeElapsed / duration;
+            float f = timeElapsed / duration;
 
             clonePeople.transform.position = Vector3.Lerp(positionStart, positionEnd, f);
 
