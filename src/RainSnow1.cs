@@ -163,7 +163,7 @@ public class RainSnow1 : MonoBehaviour
         Vector3 dstPos = new Vector3(_boy.transform.position.x - X2 * 5f + (1 - X2) * 5f, _boy.transform.position.y + 3f, _boy.transform.position.z + 100f);
         Vector3 dir = dstPos - srcPos;
         dir.Normalize();
-        GameObject umbrellaClone = Instantiate(_prefabUmbrella, srcPos, Quaternion.identity) as GameObject;
+        GameObject umbrellaClone = Instantiate(_prefabUmbrella, srcPos, Quaternion.identity);
 
         float A1 = UnityEngine.Random.value;
         // Tilt ranges from -60 degrees at A1 = 0 to -90 degrees at A1 = 1.
