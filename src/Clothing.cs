@@ -120,9 +120,9 @@ public class Clothing : MonoBehaviour
             }
 			
 			bool targetIsHit = false;
-			// drawState[5] is cast to an index into _objList; the matching piece is the correct
+			// drawState[5] is an index into _objList; the matching piece is the correct
 			// answer.
-			int clickActualId = (int)GlobalObject.Instance.drawState[5];
+			int clickActualId = GlobalObject.Instance.drawState[5];
 			int index = 0;
 			foreach (GameObject obj in _objList)
 			{
