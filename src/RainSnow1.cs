@@ -155,29 +155,29 @@ public class RainSnow1 : MonoBehaviour
 
     IEnumerator coUmbrella()
     {
-        float X1 = UnityEngine.Random.value;
-        // X1 in [0,1] places the start between x+50 and x-50 around the boy, 100 units in front on
+        float startMix = UnityEngine.Random.value;
+        // startMix in [0,1] places the start between x+50 and x-50 around the boy, 100 units in front on
         // z.
-        Vector3 srcPos = new Vector3(_boy.transform.position.x - X1 * 50f + (1 - X1) * 50f, _boy.transform.position.y + 3f, _boy.transform.position.z - 100f);
-        float X2 = UnityEngine.Random.value;
-        Vector3 dstPos = new Vector3(_boy.transform.position.x - X2 * 5f + (1 - X2) * 5f, _boy.transform.position.y + 3f, _boy.transform.position.z + 100f);
+        Vector3 srcPos = new Vector3(_boy.transform.position.x - startMix * 50f + (1 - startMix) * 50f, _boy.transform.position.y + 3f, _boy.transform.position.z - 100f);
+        float endMix = UnityEngine.Random.value;
+        Vector3 dstPos = new Vector3(_boy.transform.position.x - endMix * 5f + (1 - endMix) * 5f, _boy.transform.position.y + 3f, _boy.transform.position.z + 100f);
         Vector3 dir = dstPos - srcPos;
         dir.Normalize();
         GameObject umbrellaClone = Instantiate(_prefabUmbrella, srcPos, Quaternion.identity);
 
-        float A1 = UnityEngine.Random.value;
-        // Tilt ranges from -60 degrees at A1 = 0 to -90 degrees at A1 = 1.
-        float roateAngle = -90f * A1 - 60f * (1 - A1);
+        float tiltMix = UnityEngine.Random.value;
+        // Tilt ranges from -60 degrees at tiltMix = 0 to -90 degrees at tiltMix = 1.
+        float roateAngle = -90f * tiltMix - 60f * (1 - tiltMix);
         umbrellaClone.transform.RotateAround(umbrellaClone.transform.position, Vector3.left, roateAngle);
 
-        float A2 = UnityEngine.Random.value;
+        float greyMix = UnityEngine.Random.value;
         // Grey level stays between 0.1 and 0.35, keeping umbrellas dark against the scene.
-        float lum = A2 * 0.25f + 0.1f;
+        float lum = greyMix * 0.25f + 0.1f;
         umbrellaClone.GetComponent<SpriteRenderer>().color = new Color(lum, lum, lum);
 
-        float A3 = UnityEngine.Random.value;
-        // Speed runs from 100 at A3 = 0 down to 25 at A3 = 1.
-        float speed = A3 * 25f + (1f - A3) * 100f;
+        float speedMix = UnityEngine.Random.value;
+        // Speed runs from 100 at speedMix = 0 down to 25 at speedMix = 1.
+        float speed = speedMix * 25f + (1f - speedMix) * 100f;
         // Velocity is reapplied every frame until the umbrella is 200 units past the boy on z,
         // then it is destroyed.
         while (umbrellaClone.transform.position.z < _boy.transform.position.z + 200f)
