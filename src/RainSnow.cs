@@ -33,9 +33,9 @@ public class RainSnow : MonoBehaviour
         // Integer Range gives radius 5 to 9 and angle 0 to 359 degrees, which are converted to
         // radians to place the snow on a ring round the origin.
         float radius = Random.Range(5, 10);
-        float radian = Random.Range(0, 360);
-        float x = radius * Mathf.Cos(radian * Mathf.PI / 180);
-        float z = radius * Mathf.Sin(radian * Mathf.PI / 180);
+        float degrees = Random.Range(0, 360);
+        float x = radius * Mathf.Cos(degrees * Mathf.PI / 180);
+        float z = radius * Mathf.Sin(degrees * Mathf.PI / 180);
         _snow.transform.position = new Vector3(x, _snow.transform.position.y, z);
     }
 
