@@ -104,10 +104,10 @@ public class RainSnow : MonoBehaviour
 
             // Only horizontal steering: y is zeroed so a tap pushes the snow toward the hands at
             // speed 5 while keeping its vertical velocity.
-            Vector3 up = _hands.transform.position - _snow.transform.position;
-            up.y = 0;
-            up.Normalize();
-            _snow.GetComponent<Rigidbody>().velocity = new Vector3(5 * up.x, _snow.GetComponent<Rigidbody>().velocity.y, 5 * up.z);
+            Vector3 toHands = _hands.transform.position - _snow.transform.position;
+            toHands.y = 0;
+            toHands.Normalize();
+            _snow.GetComponent<Rigidbody>().velocity = new Vector3(5 * toHands.x, _snow.GetComponent<Rigidbody>().velocity.y, 5 * toHands.z);
         }
 
         // Success is checked before the ground test, so catching it on the same frame it drops
