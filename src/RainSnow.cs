@@ -33,9 +33,9 @@ public class RainSnow : MonoBehaviour
         // Integer Range gives radius 5 to 9 and angle 0 to 359 degrees, which are converted to
         // radians to place the snow on a ring round the origin.
         float radius = Random.Range(5, 10);
-        float radian = Random.Range(0, 360);
-        float x = radius * Mathf.Cos(radian * Mathf.PI / 180);
-        float z = radius * Mathf.Sin(radian * Mathf.PI / 180);
+        float degrees = Random.Range(0, 360);
+        float x = radius * Mathf.Cos(degrees * Mathf.PI / 180);
+        float z = radius * Mathf.Sin(degrees * Mathf.PI / 180);
         _snow.transform.position = new Vector3(x, _snow.transform.position.y, z);
     }
 
@@ -104,10 +104,10 @@ public class RainSnow : MonoBehaviour
 
             // Only horizontal steering: y is zeroed so a tap pushes the snow toward the hands at
             // speed 5 while keeping its vertical velocity.
-            Vector3 up = _hands.transform.position - _snow.transform.position;
-            up.y = 0;
-            up.Normalize();
-            _snow.GetComponent<Rigidbody>().velocity = new Vector3(5 * up.x, _snow.GetComponent<Rigidbody>().velocity.y, 5 * up.z);
+            Vector3 toHands = _hands.transform.position - _snow.transform.position;
+            toHands.y = 0;
+            toHands.Normalize();
+            _snow.GetComponent<Rigidbody>().velocity = new Vector3(5 * toHands.x, _snow.GetComponent<Rigidbody>().velocity.y, 5 * toHands.z);
         }
 
         // Success is checked before the ground test, so catching it on the same frame it drops

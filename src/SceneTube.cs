@@ -71,15 +71,14 @@ public class SceneTube : MonoBehaviour
     private void Update()
     {
         _timeElapsed += Time.deltaTime;
-        float _timeElapsedReal = _timeElapsed;
-        float timeElapsed = _timeElapsed / gameDuration;
+        float factor = _timeElapsed / gameDuration;
 
         _canvas.GetComponent<GameButtons>().UpdateRestTime(gameDuration - _timeElapsed);
-        if (timeElapsed < 1)
+        if (factor < 1)
         {
-            _canvas.GetComponent<GameButtons>().UpdateProgress(1 - timeElapsed);
+            _canvas.GetComponent<GameButtons>().UpdateProgress(1 - factor);
             // The score is the remaining seconds and drops to 0 once time runs out.
-            GlobalObject.Instance.updateScore(gameDuration - _timeElapsedReal);
+            GlobalObject.Instance.updateScore(gameDuration - _timeElapsed);
         }
         else
         {
@@ -215,7 +214,7 @@ public class SceneTube : MonoBehaviour
         float timeElapsed = 0, duration = 1.0f;
         while (timeElapsed < duration)
         {
-            float fraction = (float)timeElapsed / duration;
+            float fraction = timeElapsed / duration;
             _gateLeft.GetComponent<SpriteRenderer>().color = Color.Lerp(Color.clear, Color.white, fraction);
             _gateRight.GetComponent<SpriteRenderer>().color = Color.Lerp(Color.clear, Color.white, fraction);
 
@@ -282,7 +281,7 @@ public class SceneTube : MonoBehaviour
         float timeElapsed = 0, duration = Random.Range(0.25f, 0.5f);
         while (timeElapsed < duration)
         {
-            float f = (float)timeElapsed / duration;
+            float f = timeElapsed / duration;
 
             clonePeople.transform.position = Vector3.Lerp(positionStart, positionEnd, f);
 
