@@ -71,7 +71,7 @@ public class Callendar : MonoBehaviour {
             if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut()) {
                 _gameover = true;
                 gameObject.GetComponent<Difficulty>().Failed();
-                GlobalObject.Instance.GameOverWithType(0);
+                GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
             }
 
             Vector3 mousePos = Vector3.zero;

@@ -61,7 +61,7 @@ public class City2 : MonoBehaviour {
         {
             _gameover = true;
             gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         // TEST: TOUCH ME

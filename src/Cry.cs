@@ -51,7 +51,7 @@ public class Cry : MonoBehaviour {
         {
             _gameover = true;
             gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         // TEST: TOUCH ME

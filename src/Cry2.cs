@@ -56,7 +56,7 @@ public class Cry2 : MonoBehaviour {
         {
             _gameover = true;
             gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         // TEST: TOUCH ME

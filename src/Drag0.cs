@@ -97,7 +97,7 @@ public class Drag0 : MonoBehaviour {
         if (_canvas.GetComponent<GameButtons>().isTimeOut())
         {
             gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         // TEST: TOUCH ME
@@ -196,6 +196,6 @@ public class Drag0 : MonoBehaviour {
     public void OnFadeOutEnd()
     { // 如果有使用 UI 淡出功能，當淡出完成時會呼叫此方法
         // Type 0 is the same game over used on time-out.
-        GlobalObject.Instance.GameOverWithType(0);
+        GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
     }
 }

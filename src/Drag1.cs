@@ -53,7 +53,7 @@ public class Drag1 : MonoBehaviour {
         {
             _gameover = true;
             gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         // TEST: TOUCH ME

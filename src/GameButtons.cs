@@ -182,7 +182,7 @@ public class GameButtons : MonoBehaviour {
     }
 
     private void gotoHome() {
-        GlobalObject.Instance.GameOverWithType(0);
+        GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
 		// Time scale is reset here because leaving from a paused state would otherwise carry a
 		// zero time scale into the next scene.
 		Time.timeScale = 1;

@@ -23,12 +23,12 @@ public class GameState : StateMachineBehaviour
 
         if (stateInfo.IsName("GameOver"))
         {
-            GlobalObject.Instance.GameOverWithType((int)GlobalObject.GameOverType.GAMEOVER_FAIL);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         if (stateInfo.IsName("LoadGameOverSceneWithType0"))
         {
-            GlobalObject.Instance.LoadGameOverSceneWithType(0);
+            GlobalObject.Instance.LoadGameOverSceneWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         if (stateInfo.IsName("Achievement"))

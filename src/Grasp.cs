@@ -43,7 +43,7 @@ public class Grasp : MonoBehaviour {
 		if (!_gameover && _canvas.GetComponent<GameButtons> ().isTimeOut ()) {
 			_gameover = true;
 			gameObject.GetComponent<Difficulty> ().Failed ();
-			GlobalObject.Instance.GameOverWithType (0);
+			GlobalObject.Instance.GameOverWithType (GameOverType.LOSE_TIMEOUT);
 		}
         if (Application.platform == RuntimePlatform.IPhonePlayer ||
             Application.platform == RuntimePlatform.Android)

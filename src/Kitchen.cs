@@ -58,7 +58,7 @@ public class Kitchen : MonoBehaviour {
         if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut()) {
             _gameover = true;
             this.gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         Vector3 touchPos = Vector3.zero;

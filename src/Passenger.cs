@@ -100,7 +100,7 @@ public class Passenger : MonoBehaviour
             this.gameObject.GetComponent<Difficulty>().Failed();
             // Time-out is checked before input, so a tap on the frame the clock runs out is still
             // read after failure has been reported.
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         Vector3 pos = Vector3.zero;

@@ -60,7 +60,7 @@ public class Pole : MonoBehaviour
         {
             _gameover = true;
             this.gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         Vector3 pos = Vector3.zero;

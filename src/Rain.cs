@@ -56,7 +56,7 @@ public class Rain : MonoBehaviour
         if (_canvas.GetComponent<GameButtons>().isTimeOut())
         {
             this.gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         Vector3 pos = Vector3.zero;
@@ -196,6 +196,6 @@ public class Rain : MonoBehaviour
     /// </summary>
     public void OnFadeOutEnd()
     {
-        GlobalObject.Instance.GameOverWithType(0);
+        GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
     }
 }

@@ -63,7 +63,7 @@ public class RainSnow : MonoBehaviour
         {
             _gameover = true;
             this.gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         // Moves the snow down 0.5 units per frame, not per second, so the fall speed depends on
@@ -124,7 +124,7 @@ public class RainSnow : MonoBehaviour
         {
             _gameover = true;
             this.gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
     }
 

@@ -72,7 +72,7 @@ public class RainSnow1 : MonoBehaviour
         {
             _gameover = true;
             gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         Vector3 mousePos = new Vector3(0, 0, 0);

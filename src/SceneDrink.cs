@@ -56,7 +56,7 @@ public class SceneDrink : MonoBehaviour
         if (!_gameover && _canvas.GetComponent<GameButtons>().isTimeOut()) {
             _gameover = true;
             gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         Vector3 mousePos = Vector3.zero;

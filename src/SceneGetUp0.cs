@@ -102,7 +102,7 @@ public class SceneGetUp0 : MonoBehaviour {
 		if (!_gameover && _canvas.GetComponent<GameButtons> ().isTimeOut ()) {
 			_gameover = true;
 			gameObject.GetComponent<Difficulty> ().Failed ();
-			GlobalObject.Instance.GameOverWithType (0);
+			GlobalObject.Instance.GameOverWithType (GameOverType.LOSE_TIMEOUT);
 		}
 		// On phones only a touch in its Began phase counts as a tap. Elsewhere only the frame the
 		// left mouse button goes down counts.

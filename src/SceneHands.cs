@@ -59,7 +59,7 @@ public class Hands : MonoBehaviour {
 		}
 		if (_canvas.GetComponent<GameButtons> ().isTimeOut ()) {
 			gameObject.GetComponent<Difficulty> ().Failed ();
-			GlobalObject.Instance.GameOverWithType (0);
+			GlobalObject.Instance.GameOverWithType (GameOverType.LOSE_TIMEOUT);
 		}
         if (Application.platform == RuntimePlatform.IPhonePlayer ||
             Application.platform == RuntimePlatform.Android)
@@ -172,7 +172,7 @@ public class Hands : MonoBehaviour {
     /// </summary>
     public void OnFadeOutEnd()
     {
-        GlobalObject.Instance.GameOverWithType(0);
+        GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
     }
 }
 

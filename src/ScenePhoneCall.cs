@@ -94,7 +94,7 @@ public class ScenePhoneCall : MonoBehaviour
         if (_canvas.GetComponent<GameButtons>().isTimeOut())
         {
             this.gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         Vector3 pos = Vector3.zero;

@@ -57,7 +57,7 @@ public class SceneSleep : MonoBehaviour
         if (_canvas.GetComponent<GameButtons>().isTimeOut())
         {
             gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         Vector3 pos = new Vector3(0, 0, 0);

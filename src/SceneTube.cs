@@ -91,7 +91,7 @@ public class SceneTube : MonoBehaviour
         {
             _gameover = true;
             this.gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         Vector3 posHead = _head.transform.position;
@@ -101,7 +101,7 @@ public class SceneTube : MonoBehaviour
         if (_gameover && false)
         {
             _gameover = true;
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         Vector3 touchPos = Vector3.zero;
@@ -233,7 +233,7 @@ public class SceneTube : MonoBehaviour
         {
             _gameover = true;
             this.gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
             Debug.Log("Failed!!!");
         }
     }

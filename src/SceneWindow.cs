@@ -67,7 +67,7 @@ public class SceneWindow : MonoBehaviour
         {
             _gameover = true;
             this.gameObject.GetComponent<Difficulty>().Failed();
-            GlobalObject.Instance.GameOverWithType(0);
+            GlobalObject.Instance.GameOverWithType(GameOverType.LOSE_TIMEOUT);
         }
 
         Vector3 touchPos = Vector3.zero;
