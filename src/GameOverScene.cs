@@ -275,7 +275,7 @@ public class GameOverScene : MonoBehaviour {
         }
 
         // levels holds rows whose first column is the scene name.
-        string currentLevelName = (string)GlobalObject.Instance.levels[GlobalObject.Instance.currentLevelID][0];
+        string currentLevelName = (string)GlobalObject.Instance.levels[GlobalObject.Instance.currentLevelID][(int)GlobalObject.eLevelProperty.Name];
         // Once the hint has been seen, the drawing scenes are skipped and the level reloads
         // directly.
         if(GlobalObject.Instance.hintHasShown)

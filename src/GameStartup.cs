@@ -78,7 +78,7 @@ public class GameStartup : MonoBehaviour {
         self = null;
         GlobalObject.Instance.currentLevelID = 0;
 
-        SceneManager.LoadScene(GlobalObject.Instance.levels[GlobalObject.Instance.currentLevelID][0].ToString());
+        SceneManager.LoadScene(GlobalObject.Instance.levels[GlobalObject.Instance.currentLevelID][(int)GlobalObject.eLevelProperty.Name].ToString());
     }
 
     // 广告和隐私协议完成回调
