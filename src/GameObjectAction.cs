@@ -799,7 +799,7 @@ public class IntervalAction
     public Vector3 vector3Var2=Vector3.zero;
 
     /// <summary>
-    /// Used by Loop. intVar is the 1-based step to jump to, and intVar1 is the repeat count, where
+    /// Used by Loop. intVar is the index of the step to jump to, and intVar1 is the repeat count, where
     /// a negative value means forever.
     /// </summary>
     public int intVar;
